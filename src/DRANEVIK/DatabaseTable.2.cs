@@ -1,0 +1,11 @@
+using System.Xml;
+
+namespace DRANEVIK
+{
+	
+	/// <summary>
+	/// Builds one entry from the reader's current position.
+	/// </summary>
+	public delegate DatabaseEntry DatabaseEntryFactoryDelegate(XmlReader reader);	
+		
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace DRANEVIK
+{
+	public delegate void HideNotificationsDel(bool hide);
+}

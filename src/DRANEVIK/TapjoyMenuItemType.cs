@@ -1,0 +1,8 @@
+namespace DRANEVIK
+{
+	public enum TapjoyMenuItemType
+	{
+        Video,
+        Offers
+	}
+}

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Facebook;
+using Facebook.MiniJSON;
+
+namespace DRANEVIK
+{
+public class vmFaceBook  {
+
+	public enum fbFriendState
+	{
+		NoFriends,
+		GettingFriends,
+		FriendsError,
+		HaveFriends
+	}
+	private fbFriendState 				mFriendState;					// Friend state
+	private List<object> 				mFriends;						// Friend List
+	private fbDelegateCB				mGetFriendsCB;					// Callback for get friends completion
+	private fbDelegateCB 				mLoginCB;						// Callback for login
+	private fbDelegateCB				mPostFeedCB;					// Called after feed posted
+	private fbImageDelegateCB			mGetImageCB;					// Called after image is retrieved
+	private fbDelegateCB				mPostImageCB;					// Called after image is posted
+	private string						mLastError;	
+	private string photoURL;
+	#region PUBLIC_METHODS
+	// Constructor 
+	public vmFaceBook() {
+		mLastError = string.Empty;
+		mFriendState = fbFriendState.NoFriends;
+		mFriends = new List<object>();
+		FB.Init(OnInitComplete, OnHideUnity);
+	
+		
+	}
+	// Properties
+	public fbFriendState GetFriendState { 
+		get { return mFriendState; }
+	}				
+	// Public Methods
+	public int GetNumFriends() { return mFriends.Count; }
+	public List<object> GetFriends() { return mFriends; }
+	public string GetLastError() { return mLastError; }
+	// Check if we are logged in
+	public bool IsLoggedIn() {
+		return FB.IsLoggedIn;
+	}
+	// Log into facebook
+	public void Login(fbDelegateCB loginCB = null) {
+		// When already logged in, the new callback is neither stored nor invoked.
+		if (!FB.IsLoggedIn) {
+
+			mLoginCB = loginCB;
+			FB.Login("email,publish_actions", LoginCallback);
+		}
+	}
+	// Called with results of login
+	private void LoginCallback(FBResult result)
+	{
+		mLastError = result.Error;
+		if (mLoginCB != null) {
+			mLoginCB();
+		}
+	}
+	// Logout
+	public void Logout() {
+		if (IsLoggedIn()) {
+			FB.Logout();
+		}
+	}
+	// Get the current users profile image
+	public void GetProfileImage(fbImageDelegateCB imageCB = null) {
+		if (IsLoggedIn()) {
+			// Only one image callback is stored, so a second request made before the first answers
+			// replaces it, and both results then go to the newer callback.
+			mGetImageCB = imageCB;
+			FB.API(GetPictureURL("me", 128, 128, null), Facebook.HttpMethod.GET, GetProfileImageCallback);
+		}
+	}
+	// Callback for profile image
+	private void GetProfileImageCallback(FBResult result) {
+		Texture texture = null;
+		mLastError = result.Error;
+		if (result.Error == null) {
+			texture = result.Texture;
+		}
+		if (mGetImageCB != null) {
+			mGetImageCB(texture);
+		}
+	}
+	// Get friends profile image
+	public void GetFriendProfileImage(string friendId, fbImageDelegateCB imageCB = null) {
+		if (IsLoggedIn()) {
+			mGetImageCB = imageCB;
+			FB.API(GetPictureURL(friendId, 128, 128, null), Facebook.HttpMethod.GET, GetProfileImageCallback);
+		}
+	}
+	// Get the list of friends for this user
+	public void GetFriendList(fbDelegateCB friendCB = null) {
+		if (IsLoggedIn()) {
+			mGetFriendsCB = friendCB;
+			mFriendState = fbFriendState.GettingFriends;
+			// Requests at most 100 friends in a single call, and no later pages are fetched.
+			string queryString = "/me?fields=id,first_name,friends.limit(100).fields(first_name,id)";
+			FB.API(queryString, Facebook.HttpMethod.GET, FriendsCallback);
+		}
+	}
+	// Called with friends query results
+	private void FriendsCallback(FBResult result)
+	{
+		
+		mLastError = result.Error;
+		if (result.Error != null) {
+			mFriendState = fbFriendState.FriendsError;
+		} else {
+			mFriendState = fbFriendState.HaveFriends;
+			DeserializeJSONFriends(result.Text);
+		}
+		if (mGetFriendsCB != null) {
+			mGetFriendsCB();
+		}
+	}
+	// Get a random friend from the list
+	public Dictionary<string, string> RandomFriend() {
+
+		Dictionary<string, string> retDict = new Dictionary<string, string>();
+		// Throws when the friend list is empty, because Range(0, 0) returns 0 and index 0 is out
+		// of range. The upper bound is exclusive for ints, so every index stays inside the list.
+		Dictionary<string,object>	item = (Dictionary<string, object>) mFriends[UnityEngine.Random.Range(0, mFriends.Count)];
+		retDict["id"] = (string)item["id"];
+		retDict["first_name"] = (string)item["first_name"];
+		return retDict;
+	}
+	// Helpers
+	// Deserialize Data json from facebook API - Friends
+	public void DeserializeJSONFriends(string response)
+	{
+		var responseObject = Json.Deserialize(response) as Dictionary<string, object>;
+		object test;
+		if (responseObject.TryGetValue("friends", out test)) {
+			// When the response has no "friends" key, the previous list is kept, yet the caller
+			// has already been set to HaveFriends.
+			mFriends = (List<object>) ((Dictionary<string, object>)test)["data"];
+		}
+	}
+	// Get Picture URL
+	public string GetPictureURL(string facebookID, int? width=null, int? height=null, string type=null)
+	{
+		string url = string.Format("/{0}/picture", facebookID);
+		string query = width != null ? "&width=" + width.ToString() : "";
+		query += height != null ? "&height=" + height.ToString() : "";
+		query += type != null ? "&type=" + type : "";
+		if (query != "") 
+			url = url + "?g" + query;
+		return url;
+	}
+	public void PostImage(string message, byte[] imageData, fbDelegateCB imageCB = null)
+	{
+		
+	}
+	void PostImageCallback (FBResult result)
+	{
+		var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
+		object objectId;
+
+		// Posting runs as a chain: the upload id is used to fetch the photo's "source" URL, and
+		// that URL is then put into a feed post.
+		if (responseObject.TryGetValue("id", out objectId)) {
+			FB.API ("/"+objectId, Facebook.HttpMethod.GET ,PhotoIDCallBack);
+		}
+	}
+	private void PhotoIDCallBack(FBResult result)
+	{
+		var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
+		object objectPicURLID;
+		if (responseObject.TryGetValue("source", out objectPicURLID)) {
+			string picURL = objectPicURLID.ToString();
+			PostFeed("https://postcards.example/app","Dranevik App Postcard"," ","postcards.example",picURL);
+		}
+		// The error is recorded only after the response body has been parsed, so a failed call
+		// that returns no JSON can throw before this line runs.
+		mLastError = result.Error;
+	}
+	#endregion
+	#region SHARING
+	// Post Feed to wall
+	public void PostFeed(string pfLink, string pfLinkName, string pfLinkCaption, string pfLinkDesc, string pfPicURL,  fbDelegateCB postFeedCB = null) {
+		if (IsLoggedIn()) {
+			mPostFeedCB = postFeedCB;
+			Dictionary<string, string[]> dictguy = null;
+
+			FB.Feed(string.Empty, pfLink, pfLinkName, pfLinkCaption, pfLinkDesc, pfPicURL, string.Empty, string.Empty, string.Empty, string.Empty, dictguy,PostFeedCB);
+		}
+	}
+	// Callback for post feed
+	private void PostFeedCB(FBResult result) {
+		mLastError = result.Error;
+		// The success flag is set only when a callback was supplied, and it is set after the
+		// callback has already run. A callback that reads SucsessfulfbPost therefore sees the
+		// value left from the previous post.
+		if (mPostFeedCB != null) {
+			mPostFeedCB();
+			var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
+			object test;
+			if (responseObject.TryGetValue("id", out test)) {
+				FBManager.SucsessfulfbPost = true;
+			}
+			else {
+				FBManager.SucsessfulfbPost = false;
+			}
+		}
+	}
+	#endregion
+	// Facebook Init Complete
+	private void OnInitComplete()
+	{
+		
+	}
+	// Facebook Unity Pause
+	private void OnHideUnity(bool isGameShown)
+	{
+		
+	}
+}
+}
