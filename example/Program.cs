@@ -1,1 +1,54 @@
-class Program { static void Main() {} }
+// The host: plays Unity's part for the app. It builds the first scene, builds each scene that
+// SceneManager loads, runs frames and takes the user's input as lines on standard input.
+using System;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+	static int Main()
+	{
+		EngineHost.Reset(Environment.GetEnvironmentVariable("DRANEVIK_DATA") ?? Path.Combine(Path.GetTempPath(), "dranevik"));
+		EngineHost.LevelLoader = Scenes.Load;
+		Scenes.BuildFirst();
+		EngineHost.Frames(10);
+		Console.WriteLine("commands: tap OBJECT | send OBJECT MESSAGE [ARG] | frames N | screen | quit");
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				continue;
+			}
+			GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+			switch (words[0])
+			{
+				case "tap":
+					if (!target) { Console.WriteLine("no object " + words[1]); break; }
+					target.SendMessage("OnPress", true);
+					EngineHost.Frame();
+					target.SendMessage("OnPress", false);
+					EngineHost.Frames(10);
+					break;
+				case "send":
+					if (!target) { Console.WriteLine("no object " + words[1]); break; }
+					target.SendMessage(words[2], words.Length > 3 ? words[3] : null);
+					EngineHost.Frames(10);
+					break;
+				case "frames":
+					EngineHost.Frames(int.Parse(words[1]));
+					break;
+				case "screen":
+					Console.WriteLine(UIScreen.Print());
+					break;
+				case "quit":
+					return 0;
+				default:
+					Console.WriteLine("unknown command " + words[0]);
+					break;
+			}
+		}
+		return 0;
+	}
+}

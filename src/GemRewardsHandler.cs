@@ -165,7 +165,10 @@ public class GemRewardsHandler : DRANEVIK.SingletonComponent<GemRewardsHandler>
 						default: Debug.LogError("Invalid selection"); break;
 					}				
 					
-					dataLoadedEvent();
+					if(dataLoadedEvent != null)
+					{
+						dataLoadedEvent();
+					}
 					Save();
 					DisplayGemBux.Instance.Show();
 					

@@ -131,6 +131,8 @@ public class NotificationsData : MonoBehaviour
 		// tutorials_ON is static and would otherwise carry over into the next scene load.
 		tutorials_ON = false;
 		tutorialStage = 1;
+		// Static too: a destroyed panel must not download again when a later tour ends.
+		NotificationBase.SwitchFormTutoiralToStandardNotificationsCB -= DownloadingURI;
 	}
 	
 	void Init()

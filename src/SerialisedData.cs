@@ -696,10 +696,13 @@ public class OfflineSerialisedData : global::SerialisedData
 
 		bucket.Query(query, delegate(KiiQueryResult<KiiObject>result, Exception queryException)
 		{
-			DRANEVIK.SingletonComponent<DRANEVIK.AccountManager>.Instance.ConnectionRefreshed();
-
-			if (queryException == null)
+			if (queryException != null)
 			{
+				DRANEVIK.SingletonComponent<DRANEVIK.AccountManager>.Instance.KiiErrorHandler(queryException);
+			}
+			else
+			{
+				DRANEVIK.SingletonComponent<DRANEVIK.AccountManager>.Instance.ConnectionRefreshed();
 				foreach(KiiObject obj in result)
 				{
 					foreach(KeyValuePair<string, object> entry in serialisedData.data)

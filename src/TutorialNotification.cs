@@ -169,7 +169,7 @@ public class TutorialNotification : NotificationBase {
 	}
 	
 	
-	public void GetTutNotification(int tutStage, bool specialReturnToHomeNotifcication)
+	public void GetTutNotification(int tutStage, bool specialReturnToHomeNotifcication = false)
 	{
 		
 		// Registered lazily on the first notification and removed again in OnDestroy.

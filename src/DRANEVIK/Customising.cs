@@ -615,9 +615,9 @@ namespace DRANEVIK
 			if (mActive)
 			{
 				// Screen changes and arrow updates wait until every screen has been created,
-				// except before a sex is chosen (Sex.Default), when the first creation screens
+				// except before a sex is chosen (Sex.None), when the first creation screens
 				// must run without that.
-				if (mAllCreated || mSexChosen == Sex.Default)
+				if (mAllCreated || mSexChosen == Sex.None)
 				{
 					// A requested screen is applied only when the UI manager is idle and the
 					// request differs from the current screen, so repeated requests for the same

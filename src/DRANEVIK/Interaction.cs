@@ -67,6 +67,8 @@ namespace DRANEVIK
 
 		private GameObject mCaptureButton;
 
+		private GameObject mFullscreenButton;
+
 		private GameObject mScreenFlash;
 
 		private GameObject gemsProfileButton;
@@ -129,6 +131,7 @@ namespace DRANEVIK
 
 		private static float SCREEN_FLASH_SPEED = 4.0f;
 		private static float MinTimeBetweenPoses = 0.3F;
+		private static float MinHoldTime = 0.3F;
 
 		private string destinationString;
 
@@ -149,6 +152,7 @@ namespace DRANEVIK
 
 		private AudioClip recordedClip;
 		private float recordTick;
+		private float capturePressTime;
 		private bool captureAllowed = true;
 		private bool hadPermissionBeforeStarting;
 		private bool releasing;
@@ -307,6 +311,8 @@ namespace DRANEVIK
 			}
 
 			UpdateScreenFlash();
+
+			UpdateDranevikRotation();
 		}
 
 		private void InitInteraction()
@@ -351,6 +357,9 @@ namespace DRANEVIK
 			// release.
 			mCaptureButton.GetComponent<CustomButton>().SetReleaseOnDragOut(false);
 
+			// The full-screen button under the others: a tap on Dranevik does the next pose.
+			mFullscreenButton = AddHomeButton("FullscreenButton", FullscreenButton, Vector3.zero);
+
 			// Make the change profile buttons work
 			gemsProfileButton = GameObject.Find("GemButton");
 			vbuxProfileButton = GameObject.Find("VBuxButton");
@@ -390,6 +399,7 @@ namespace DRANEVIK
 
 		private void CaptureButtonDown(GameObject obj, string data)
 		{
+			capturePressTime = Time.time;
 			// Stored before the request so RecordPermissionCheck can tell a fresh grant from an
 			// existing one. The handler stays subscribed until a fresh grant removes it.
 			hadPermissionBeforeStarting = MessageReceiver.gotRecordP;
@@ -436,6 +446,18 @@ namespace DRANEVIK
 
 		private void CaptureButtonUp(GameObject obj, string data)
 		{
+			// A tap saves a picture (ButtonCB's "CaptureButton" case); only a hold records.
+			if(Time.time - capturePressTime < MinHoldTime)
+			{
+				if(!captureAllowed && !releasing)
+				{
+					Microphone.End(Microphone.devices[0]);
+					Dranevik.Instance.GetAnim().TalkEnd();
+					captureAllowed = true;
+				}
+				ButtonCB(obj, data);
+				return;
+			}
 			if(MessageReceiver.gotRecordP && Microphone.devices.Length != 0 && !releasing)
 			{
 				// Guards against a second release starting another stop routine while the 0.3 s
@@ -874,6 +896,7 @@ namespace DRANEVIK
 					Destroy(mCustomiseButton);
 					Destroy(mLeftMenuButton);
 					Destroy(mCaptureButton);
+					Destroy(mFullscreenButton);
 
 					Destroy(mHelpObj);
 					Destroy(mScreenFlash);

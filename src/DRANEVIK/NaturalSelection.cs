@@ -44,9 +44,10 @@ namespace DRANEVIK
 		EyeShadow,
 		Freckles,
 		ChangeSex,
+		WardrobeButtons,
 		
 		/// <summary>
-		/// Max is the count of values below it (23).
+		/// Max is the count of values below it (24).
 		/// </summary>
 		Max
 	}

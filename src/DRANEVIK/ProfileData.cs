@@ -147,12 +147,13 @@ namespace DRANEVIK
             {
                 // Set, but nothing in this method reads it.
                 bool bReadGems = false;
+                Validate(this, obj);
                 try
                 {
                     // Needs to remove inconsistency, sometimes the serialiser returns long and sometimes int.
                     vbux = ExternalData.GetAsInt(obj, "prof_vbux");
-                    // Currency, wallpaper and slot count have no fallback: a missing or unreadable
-                    // key jumps straight to the hard reset below.
+                    // Missing keys got their defaults from Validate above; an unreadable value
+                    // jumps straight to the hard reset below.
                     gems = ExternalData.GetAsInt(obj, "prof_gems");
                     bReadGems = true;
 

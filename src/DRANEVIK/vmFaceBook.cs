@@ -197,11 +197,9 @@ public class vmFaceBook  {
 	// Callback for post feed
 	private void PostFeedCB(FBResult result) {
 		mLastError = result.Error;
-		// The success flag is set only when a callback was supplied, and it is set after the
-		// callback has already run. A callback that reads SucsessfulfbPost therefore sees the
-		// value left from the previous post.
+		// The success flag is set only when a callback was supplied, before the callback runs,
+		// so a callback that reads SucsessfulfbPost sees this post's result.
 		if (mPostFeedCB != null) {
-			mPostFeedCB();
 			var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
 			object test;
 			if (responseObject.TryGetValue("id", out test)) {
@@ -210,6 +208,7 @@ public class vmFaceBook  {
 			else {
 				FBManager.SucsessfulfbPost = false;
 			}
+			mPostFeedCB();
 		}
 	}
 	#endregion

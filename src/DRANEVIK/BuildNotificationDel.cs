@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DRANEVIK
+{
+	/// <summary>
+	/// Raised when notification data is ready to build.
+	/// </summary>
+	public delegate void BuildNotificationDel();
+}

@@ -1,0 +1,562 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace DRANEVIK
+{
+	/// <summary>
+	/// The editor half of Customising: the bars, the screens, swipe selection, the randomiser and
+	/// the avatar's rotation.
+	/// </summary>
+	public partial class Customising
+	{
+		/// <summary>
+		/// The randomiser's steps: it rolls through mRandDranevikMax random presets, then waits
+		/// for a swipe to roll again.
+		/// </summary>
+		private enum eRandSequence
+		{
+			None,
+			Rolling,
+			Done
+		}
+
+		/// <summary>
+		/// The order of CusPrefabs.
+		/// </summary>
+		private enum eCusPrefab
+		{
+			TopBar = 0,
+			BotBar,
+			FullScreenButton
+		}
+
+		/// <summary>
+		/// Saves what the editor changed: the active slot's look and, when it changed, the
+		/// wallpaper in the profile.
+		/// </summary>
+		private class SavingAndExporting
+		{
+			public void Save(DranevikData data, int slot, bool wallpaperChanged)
+			{
+				data.Save(DranevikProfile.PROFILE_BUCKET_SLOTS, DranevikData.CreateSlotName(slot));
+
+				if (wallpaperChanged)
+				{
+					ProfileData.Save(DranevikProfile.PROFILE_BUCKET_NAME, false);
+				}
+			}
+		}
+
+		private const float RandStepTime = 0.2f;
+		private const float RotateStep = 45f;
+
+		private GameObject[] mScreens = new GameObject[(int)eCustomiseSequences.Max];
+		private bool mFullScreen = false;
+
+		private DranevikData CurrentData()
+		{
+			return Dranevik.Instance.GetProfile().GetDranevikData(false);
+		}
+
+		private eCustomiseSequences[] FaceSequence()
+		{
+			return mSexChosen == Sex.Female ? CustomiseSequenceF : CustomiseSequenceM;
+		}
+
+		private void CreateUIParent()
+		{
+			if (mUIParent == null)
+			{
+				mUIParent = new GameObject("CustomiseUI").transform;
+				mUIParent.parent = transform;
+			}
+		}
+
+		private GameObject CreateFromPrefab(eCusPrefab prefab)
+		{
+			CreateUIParent();
+			GameObject obj = (GameObject)Instantiate(CusPrefabs[(int)prefab]);
+			obj.name = CusPrefabs[(int)prefab].name;
+			obj.transform.parent = mUIParent;
+			return obj;
+		}
+
+		private CustomButton SetButton(Transform buttonT)
+		{
+			CustomButton button = buttonT.GetComponent<CustomButton>();
+			button.PressReleasedCallBack = ButtonCB;
+			return button;
+		}
+
+		/// <summary>
+		/// The top bar holds the screen title and the TopBarIcons buttons.
+		/// </summary>
+		private void CreateTopBar(int startSeq)
+		{
+			mTopBar = CreateFromPrefab(eCusPrefab.TopBar);
+			mTitleText = mTopBar.transform.Find("Title").GetComponent<UILabel>();
+
+			foreach (string icon in TopBarIcons)
+			{
+				SetButton(mTopBar.transform.Find(icon));
+			}
+		}
+
+		/// <summary>
+		/// The bottom bar holds the swipe arrows, the rotate buttons and one category button per
+		/// face screen of the avatar's sex, plus the randomiser.
+		/// </summary>
+		private void CreateBotBar(int startSeq)
+		{
+			mBotBar = CreateFromPrefab(eCusPrefab.BotBar);
+			Transform barT = mBotBar.transform;
+
+			mLeftSwipeSpr = barT.Find("LeftArrow").GetComponent<UISprite>();
+			mRightSwipeSpr = barT.Find("RightArrow").GetComponent<UISprite>();
+			mLeftSwipeBtn = SetButton(mLeftSwipeSpr.transform);
+			mRightSwipeBtn = SetButton(mRightSwipeSpr.transform);
+
+			mRotateLeftButton = barT.Find("RotateLeft").gameObject;
+			mRotateRightButton = barT.Find("RotateRight").gameObject;
+			SetButton(mRotateLeftButton.transform);
+			SetButton(mRotateRightButton.transform);
+
+			mSexChosen = CurrentData().sex;
+			Transform categoriesT = barT.Find("Categories");
+			List<eCustomiseSequences> categories = new List<eCustomiseSequences>(FaceSequence());
+			categories.Add(eCustomiseSequences.Randomise);
+			foreach (eCustomiseSequences seq in categories)
+			{
+				GameObject category = new GameObject("Category_" + seq);
+				category.transform.parent = categoriesT;
+				category.AddComponent<UISprite>().spriteName = "Customise_Category_" + seq;
+				category.AddComponent<CustomButton>();
+				SetButton(category.transform).Data = seq.ToString();
+			}
+		}
+
+		/// <summary>
+		/// A tap on the full-screen button hides the bars and the screen to show the avatar
+		/// alone; a second tap brings them back.
+		/// </summary>
+		private void CreateFullScreenButton()
+		{
+			mFullScreenPreviewObj = CreateFromPrefab(eCusPrefab.FullScreenButton);
+			SetButton(mFullScreenPreviewObj.transform);
+		}
+
+		/// <summary>
+		/// Reads the avatar's current choices and option counts, and picks the sequence that
+		/// startSeq belongs to; its first screen is requested.
+		/// </summary>
+		private void UpdateSelection(int startSeq)
+		{
+			DranevikData data = CurrentData();
+			mSexChosen = data.sex;
+
+			// Every screen up to ChangeSex; WardrobeButtons is only a start value, never a screen.
+			for (int i = 1; i < mSelection.Length; ++i)
+			{
+				eCustomiseSequences seq = (eCustomiseSequences)i;
+				mMaxSelection[i] = OptionCount(seq);
+				int choice = seq == eCustomiseSequences.BackGround ? Dranevik.Instance.GetProfile().GetProfileData().wallpaper : data.selection[i];
+				mSelection[i] = Mathf.Clamp(choice, 0, Mathf.Max(0, mMaxSelection[i] - 1));
+			}
+
+			eCustomiseSequences start = (eCustomiseSequences)startSeq;
+			switch (start)
+			{
+				case eCustomiseSequences.Start:
+					mSeq = CreationSequence;
+					break;
+				case eCustomiseSequences.Wardrobe:
+				case eCustomiseSequences.WardrobeButtons:
+					mSeq = WardrobeSequence;
+					break;
+				case eCustomiseSequences.BackGround:
+					mSeq = BackGroundSequence;
+					break;
+				case eCustomiseSequences.Slots:
+					mSeq = SlotSequence;
+					break;
+				case eCustomiseSequences.ChangeSex:
+					mSeq = ChangeSexSequence;
+					break;
+				default:
+					mSeq = FaceSequence();
+					break;
+			}
+
+			mSeqIndex = Mathf.Max(0, Array.IndexOf(mSeq, start));
+			mRequestSequence = mSeq[mSeqIndex];
+		}
+
+		/// <summary>
+		/// The option count of a screen: from its style enum for the avatar's sex, from its
+		/// colour list, or from its asset list; 0 for screens without options.
+		/// </summary>
+		private int OptionCount(eCustomiseSequences seq)
+		{
+			bool female = mSexChosen == Sex.Female;
+			switch (seq)
+			{
+				case eCustomiseSequences.Chin:
+					return StyleCount(typeof(JawStyle));
+				case eCustomiseSequences.Nose:
+					return StyleCount(typeof(NoseStyle));
+				case eCustomiseSequences.Eyes:
+					return StyleCount(typeof(EyeStyle));
+				case eCustomiseSequences.EyeBrows:
+					return StyleCount(typeof(BrowStyle));
+				case eCustomiseSequences.Mouth:
+					return StyleCount(typeof(MouthStyle));
+				case eCustomiseSequences.Ears:
+					return StyleCount(typeof(EarStyle));
+				case eCustomiseSequences.Hair:
+					return hairColours.Length;
+				case eCustomiseSequences.Skin:
+					return skinColours.Length;
+				case eCustomiseSequences.FacialHair:
+					return facialHairColours.Length;
+				case eCustomiseSequences.EyeShadow:
+					return eyeShadowColours.Length;
+				case eCustomiseSequences.Glasses:
+					return (female ? FemaleGlassesAssets : MaleGlassesAssets).Count;
+				case eCustomiseSequences.BackGround:
+					return BGInfo != null ? BGInfo.Length : 0;
+				default:
+					return 0;
+			}
+		}
+
+		private int StyleCount(Type styleEnum)
+		{
+			string suffix = "_" + (mSexChosen == Sex.Female ? Sex.Female : Sex.Male);
+			return Enum.GetNames(styleEnum).Count(name => name.EndsWith(suffix));
+		}
+
+		/// <summary>
+		/// Builds every screen once, hidden, from ScreenPrefabs (indexed by eCustomiseSequences),
+		/// with its title key.
+		/// </summary>
+		private IEnumerator CreateAll()
+		{
+			mAllCreated = false;
+			yield return null;
+
+			CreateUIParent();
+			for (int i = 1; i < mSelection.Length; ++i)
+			{
+				eCustomiseSequences seq = (eCustomiseSequences)i;
+				cusTitles[i] = "kCus" + seq;
+
+				if (ScreenPrefabs != null && i < ScreenPrefabs.Length && ScreenPrefabs[i] != null)
+				{
+					GameObject screen = (GameObject)Instantiate(ScreenPrefabs[i]);
+					screen.name = seq + "Screen";
+					screen.transform.parent = mUIParent;
+					screen.SetActive(false);
+					mScreens[i] = screen;
+				}
+			}
+
+			mRandomiserScreenGO = mScreens[(int)eCustomiseSequences.Randomise];
+			if (mRandomiserScreenGO != null)
+			{
+				mRandomiserLabel = mRandomiserScreenGO.transform.Find("Label").GetComponent<UILabel>();
+			}
+
+			mAllCreated = true;
+		}
+
+		/// <summary>
+		/// Shows the screen of mSequenceNo and sets its title, its option label and the UI state
+		/// the tutorial reads.
+		/// </summary>
+		private void CreateSequence()
+		{
+			currentScreen = mSequenceNo;
+
+			int index = Array.IndexOf(mSeq, mSequenceNo);
+			if (index >= 0)
+			{
+				mSeqIndex = index;
+			}
+
+			mActiveObj = mScreens[(int)mSequenceNo];
+			if (mActiveObj != null)
+			{
+				mActiveObj.SetActive(!mFullScreen);
+			}
+
+			if (mTitleText != null)
+			{
+				mTitleText.text = Localization.Get(cusTitles[(int)mSequenceNo]);
+			}
+
+			switch (mSequenceNo)
+			{
+				case eCustomiseSequences.Wardrobe:
+					mUIMan.mUIState = UIManager.eState.Customise_Wardrobe;
+					break;
+				case eCustomiseSequences.Randomise:
+					mRandSeq = eRandSequence.Rolling;
+					mRandTimer = 0;
+					mRandDranevikNum = 0;
+					mUIMan.mUIState = UIManager.eState.Customise_Customising;
+					break;
+				default:
+					mUIMan.mUIState = UIManager.eState.Customise_Customising;
+					break;
+			}
+
+			UpdateOptionLabel();
+		}
+
+		/// <summary>
+		/// The screen's label shows the choice as "n / count" (the randomiser shows its state).
+		/// </summary>
+		private void UpdateOptionLabel()
+		{
+			if (mActiveObj == null)
+			{
+				return;
+			}
+			Transform labelT = mActiveObj.transform.Find("Label");
+			if (labelT == null)
+			{
+				return;
+			}
+
+			UILabel label = labelT.GetComponent<UILabel>();
+			int seq = (int)mSequenceNo;
+			if (mSequenceNo == eCustomiseSequences.Randomise)
+			{
+				label.text = Localization.Get(mRandSeq == eRandSequence.Done ? "kCusRandomDone" : "kCusRandomising");
+			}
+			else
+			{
+				label.text = mMaxSelection[seq] > 0 ? string.Format("{0} / {1}", mSelection[seq] + 1, mMaxSelection[seq]) : string.Empty;
+			}
+		}
+
+		/// <summary>
+		/// A swipe left shows the next option of the current screen, a swipe right the previous
+		/// one; the choice goes into the avatar's data. On the randomiser a swipe rolls again.
+		/// </summary>
+		private void HandleSwipeGesture(int fingerIndex, FingerGestures.SwipeDirection direction)
+		{
+			if (!mActive || mFullScreen || IsAssetLoading())
+			{
+				return;
+			}
+
+			if (mSequenceNo == eCustomiseSequences.Randomise)
+			{
+				if (mRandSeq == eRandSequence.Done)
+				{
+					mRandSeq = eRandSequence.Rolling;
+					mRandDranevikNum = 0;
+					UpdateOptionLabel();
+				}
+				return;
+			}
+
+			int step = direction == FingerGestures.SwipeDirection.Left ? 1 : direction == FingerGestures.SwipeDirection.Right ? -1 : 0;
+			Select(mSequenceNo, mSelection[(int)mSequenceNo] + step);
+		}
+
+		/// <summary>
+		/// Sets the screen's choice (kept within its options) and writes it into the avatar's
+		/// data; the background choice goes to the profile's wallpaper.
+		/// </summary>
+		private void Select(eCustomiseSequences seq, int choice)
+		{
+			int i = (int)seq;
+			if (mMaxSelection[i] == 0)
+			{
+				return;
+			}
+
+			choice = Mathf.Clamp(choice, 0, mMaxSelection[i] - 1);
+			if (choice == mSelection[i])
+			{
+				return;
+			}
+
+			mSelection[i] = choice;
+			if (seq == eCustomiseSequences.BackGround)
+			{
+				Dranevik.Instance.GetProfile().GetProfileData().wallpaper = choice;
+			}
+			else
+			{
+				CurrentData().selection[i] = choice;
+			}
+
+			if (seq == mSequenceNo)
+			{
+				UpdateOptionLabel();
+				SingletonComponent<Manager>.Instance.audioMan.PlaySound(ClipType.ButtonSwipeItem);
+			}
+		}
+
+		private bool IsAssetLoading()
+		{
+			return !string.IsNullOrEmpty(assetLoading);
+		}
+
+		/// <summary>
+		/// While rolling, a new random preset (a random choice on every face screen) is shown
+		/// every RandStepTime seconds, mRandDranevikMax times; the last one stays.
+		/// </summary>
+		private void UpdateRandomiser()
+		{
+			if (mRandSeq != eRandSequence.Rolling)
+			{
+				return;
+			}
+
+			mRandTimer += Time.deltaTime;
+			if (mRandTimer < RandStepTime)
+			{
+				return;
+			}
+			mRandTimer = 0;
+
+			foreach (eCustomiseSequences seq in FaceSequence())
+			{
+				Select(seq, UnityEngine.Random.Range(0, mMaxSelection[(int)seq]));
+			}
+
+			mRandDranevikNum++;
+			if (mRandDranevikNum >= mRandDranevikMax)
+			{
+				mRandSeq = eRandSequence.Done;
+				UpdateOptionLabel();
+			}
+		}
+
+		/// <summary>
+		/// The avatar's angle eases toward the desired angle.
+		/// </summary>
+		private void UpdateDranevikRotation()
+		{
+			vmUtils.TendToValue(ref mDranevikRotationY, mDranevikDesiredRotationY, mDranevikRotationSpeed);
+
+			if (Dranevik.Instance != null)
+			{
+				Dranevik.Instance.transform.localEulerAngles = new Vector3(0, mDranevikRotationY, 0);
+			}
+		}
+
+		private void StopCustomisingHair()
+		{
+			mModifier = 0;
+			if (CameraRoot != null)
+			{
+				CameraRoot.SetActive(false);
+			}
+		}
+
+		/// <summary>
+		/// The tutorial's call: it shows the wardrobe.
+		/// </summary>
+		private void TutNotifCB()
+		{
+			mRequestSequence = eCustomiseSequences.Wardrobe;
+		}
+
+		/// <summary>
+		/// The editor's buttons. The top-bar icons jump to a sequence (the face screens for the
+		/// avatar's sex, the wardrobe, the background, the slots) or save and leave; a tap also
+		/// plays the button sound, a jump made by SelectSequence (backButtonRunning) does not.
+		/// </summary>
+		private void ButtonCB(GameObject obj, string data)
+		{
+			if (!backButtonRunning)
+			{
+				SingletonComponent<Manager>.Instance.audioMan.PlaySound(ClipType.ButtonPress);
+			}
+
+			switch (obj.name)
+			{
+				case "Icon1_Customise":
+					JumpTo(FaceSequence());
+					break;
+				case "Icon2_Wardrobe":
+					JumpTo(WardrobeSequence);
+					break;
+				case "Icon3_Background":
+					JumpTo(BackGroundSequence);
+					break;
+				case "Icon5_Slots":
+					JumpTo(SlotSequence);
+					break;
+				case "Icon6_Exit":
+					SaveAndExit();
+					break;
+				case "LeftArrow":
+					Select(mSequenceNo, mSelection[(int)mSequenceNo] - 1);
+					break;
+				case "RightArrow":
+					Select(mSequenceNo, mSelection[(int)mSequenceNo] + 1);
+					break;
+				case "RotateLeft":
+					mDranevikDesiredRotationY += RotateStep;
+					break;
+				case "RotateRight":
+					mDranevikDesiredRotationY -= RotateStep;
+					break;
+				case "FullScreenButton":
+					ToggleFullScreen();
+					break;
+				default:
+					if (Enum.IsDefined(typeof(eCustomiseSequences), data ?? string.Empty))
+					{
+						mRequestSequence = (eCustomiseSequences)Enum.Parse(typeof(eCustomiseSequences), data);
+					}
+					break;
+			}
+		}
+
+		private void JumpTo(eCustomiseSequences[] sequence)
+		{
+			mSeq = sequence;
+			mSeqIndex = 0;
+			mRequestSequence = sequence[0];
+		}
+
+		private void ToggleFullScreen()
+		{
+			mFullScreen = !mFullScreen;
+			mTopBar.SetActive(!mFullScreen);
+			mBotBar.SetActive(!mFullScreen);
+			if (mActiveObj != null)
+			{
+				mActiveObj.SetActive(!mFullScreen);
+			}
+		}
+
+		/// <summary>
+		/// Saves the slot's look (and the wallpaper when it changed), hides the editor and asks
+		/// for the home state.
+		/// </summary>
+		private void SaveAndExit()
+		{
+			DranevikProfile profile = Dranevik.Instance.GetProfile();
+
+			savingAndExporting = new SavingAndExporting();
+			savingAndExporting.Save(profile.GetDranevikData(false), profile.GetActiveSlot(), profile.GetProfileData().wallpaper != mPrevBackground);
+
+			HideUI();
+			mActive = false;
+
+			mUIMan.CloseDranevikDoors(false);
+			SingletonComponent<Manager>.Instance.sessionMan.RequestState = AppState.eHome;
+		}
+	}
+}

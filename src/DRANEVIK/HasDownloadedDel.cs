@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DRANEVIK
+{
+	/// <summary>
+	/// Raised when a notification download (or the tutorial) has finished.
+	/// </summary>
+	public delegate void HasDownloadedDel();
+}

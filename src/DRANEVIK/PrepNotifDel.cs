@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DRANEVIK
+{
+	/// <summary>
+	/// Asks the notifications to prepare for standard (non-tutorial) mode.
+	/// </summary>
+	public delegate void PrepNotifDel();
+}

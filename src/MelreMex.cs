@@ -1,0 +1,4 @@
+// First.cs names this namespace; nothing from it is used.
+namespace MelreMex
+{
+}

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DRANEVIK;
+using JsonOrg;
+using KiiCorp.Cloud.Storage;
+using UnityEngine;
+using Xunit;
+
+public class CloudTests
+{
+	public CloudTests()
+	{
+		TestApp.Reset();
+		new GameObject("ExternalData").AddComponent<AccountManager>();
+	}
+
+	[Fact]
+	public void RegisterRefusesEmptyEmailThenLogsOutAndIn()
+	{
+		List<string> seen = new List<string>();
+		Action<string> registered = name => seen.Add("registered " + name);
+		Action registerFailed = () => seen.Add("register failed");
+		Action<string> loggedIn = name => seen.Add("logged in " + name);
+		Action<AccountManager.FailureReason> logInFailed = reason => seen.Add("log in failed " + reason);
+		ExternalData.userRegisteredEvent += registered;
+		ExternalData.userRegisterFailedEvent += registerFailed;
+		ExternalData.userLoggedInEvent += loggedIn;
+		ExternalData.userLogInFailedEvent += logInFailed;
+		try
+		{
+			ExternalData.Register("alice", "secret1", "", null, null);
+			Assert.Empty(seen);
+			Assert.False(ExternalData.IsSignedIn());
+
+			ExternalData.Register("alice", "secret1", "alice@example.com", null, "GB");
+			Assert.Equal("LIVE", ExternalData.GetCurrentUser().GetString(ExternalData.USER_ENVIRONMENT));
+
+			ExternalData.LogOut();
+			Assert.False(ExternalData.IsSignedIn());
+
+			ExternalData.LogIn("alice", "wrong1");
+			ExternalData.LogIn("alice", "secret1");
+
+			Assert.Equal(new[] { "registered alice", "log in failed InvalidCredentials", "logged in alice" }, seen);
+			Assert.Equal("alice", SingletonComponent<AccountManager>.Instance.AutoLogin());
+		}
+		finally
+		{
+			ExternalData.userRegisteredEvent -= registered;
+			ExternalData.userRegisterFailedEvent -= registerFailed;
+			ExternalData.userLoggedInEvent -= loggedIn;
+			ExternalData.userLogInFailedEvent -= logInFailed;
+		}
+	}
+
+	[Fact]
+	public void GuestBecomesRealAccountAndSignsInAgainWithStoredToken()
+	{
+		ExternalData.RegisterAsPseudoUser();
+		Assert.True(ExternalData.IsPseudoUser());
+
+		ExternalData.RegisterPseudoAsRealUser("bob", "secret1", "bob@example.com", null, null);
+		Assert.False(ExternalData.IsPseudoUser());
+		Assert.Equal("bob", SingletonComponent<AccountManager>.Instance.AutoLogin());
+
+		// a restart: the stored token signs the same user in
+		KiiUser.LogOut();
+		KiiUser signedIn = null;
+		KiiUser.LoginWithToken(PlayerPrefs.GetString("UTKN", ""), (user, e) => signedIn = user);
+		Assert.Equal("bob@example.com", signedIn.Email);
+
+		bool found = false;
+		Action onFound = () => found = true;
+		ExternalData.emailFoundEvent += onFound;
+		try
+		{
+			ExternalData.FindUserByEmail("bob@example.com");
+			Assert.True(found);
+		}
+		finally
+		{
+			ExternalData.emailFoundEvent -= onFound;
+		}
+	}
+
+	[Fact]
+	public void ServerExtensionErrorsRaiseTheErrorEventAndTheServerCodeIsRemoved()
+	{
+		new GameObject("Manager").AddComponent<Manager>();
+		DataSecurity.Instance.ServerCode = "code42";
+		KiiUser.BuilderWithName("carol").Build().Register("secret1", (u, e) => { });
+
+		string codeSeen = null;
+		KiiServer.RegisterServerCode("claim", args =>
+		{
+			codeSeen = KiiUser.CurrentUser.GetString("SC");
+			JsonObject body = new JsonObject();
+			body.Put("returnedValue", args.GetString("item") == "gem" ? "[Error] not allowed" : "ok");
+			return body;
+		});
+
+		List<string> seen = new List<string>();
+		Action<string> completed = value => seen.Add("completed " + value);
+		Action failed = () => seen.Add("error");
+		ExternalData.serverExtensionCompletedEvent += completed;
+		ExternalData.serverExtensionErrorEvent += failed;
+		try
+		{
+			ExternalData.RunServerExtension("claim", new Dictionary<string, string> { { "item", "gem" } });
+			ExternalData.RunServerExtension("claim", new Dictionary<string, string> { { "item", "hat" } });
+			ExternalData.RunServerExtension("unknown", new Dictionary<string, string>());
+
+			Assert.Equal(new[] { "error", "completed ok", "error" }, seen);
+			Assert.Equal("code42", codeSeen);
+			Assert.False(KiiUser.CurrentUser.Has("SC"));
+		}
+		finally
+		{
+			ExternalData.serverExtensionCompletedEvent -= completed;
+			ExternalData.serverExtensionErrorEvent -= failed;
+			DataSecurity.Instance.ServerCode = string.Empty;
+		}
+	}
+
+	[Fact]
+	public void PostcardIsPublishedAtAUrlThatServesTheImage()
+	{
+		KiiUser.BuilderWithName("dave").Build().Register("secret1", (u, e) => { });
+		byte[] image = { 1, 2, 3, 4 };
+		string url = null;
+
+		ExternalData.PostcardShareBody(image, link => url = link);
+
+		Assert.Equal(image, KiiServer.Download(url));
+	}
+
+	[Fact]
+	public void SavedProfileObjectIsInTheEncryptedDeviceFileAndReadsBackWithItsTypes()
+	{
+		KiiUser.BuilderWithName("erin").Build().Register("secret1", (u, e) => { });
+		bool saved = false;
+
+		ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_TEST", obj =>
+		{
+			obj["prof_gems"] = 5;
+			obj["prof_name"] = "Zed";
+			obj["prof_warn"] = true;
+			obj["prof_since"] = 1234567890123L;
+		}, () => saved = true);
+
+		Assert.True(saved);
+		string file = OfflineSerialisedData.GetFilename("erin", "VME_Profile", "VME_OBJ_TEST");
+		Assert.DoesNotContain("Zed", File.ReadAllText(file));
+		KiiQueryResult<KiiObject> online = KiiUser.CurrentUser.Bucket("VME_Profile").Query(new KiiQuery(KiiClause.Equals("VME_OBJ_NAME", "VME_OBJ_TEST")));
+		Assert.Equal(5, online[0]["prof_gems"]);
+
+		SerialisedData loaded = null;
+		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_TEST", obj => loaded = obj, null);
+
+		Assert.IsType<OfflineSerialisedData>(loaded);
+		Assert.Equal(5, loaded["prof_gems"]);
+		Assert.Equal(1234567890123L, loaded["prof_since"]);
+		Assert.Equal(5, ExternalData.GetAsInt(loaded, "prof_gems"));
+		Assert.Equal(5f, ExternalData.GetAsFloat(loaded, "prof_gems"));
+		Assert.Equal("Zed", ExternalData.GetAsString(loaded, "prof_name"));
+		Assert.True(ExternalData.GetAsBool(loaded, "prof_warn"));
+	}
+
+	[Fact]
+	public void SecondLoadAnswersForTheDeviceFileAndThenForTheServer()
+	{
+		KiiUser.BuilderWithName("fay").Build().Register("secret1", (u, e) => { });
+		List<string> seen = new List<string>();
+		Action<SerialisedData> loaded = obj => seen.Add(obj.GetType().Name + " " + obj.GetString("level"));
+		Action failed = () => seen.Add("failed");
+
+		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_LEVEL", loaded, failed, true);
+		ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_LEVEL", obj => obj["level"] = "3", null);
+		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_LEVEL", loaded, failed, true);
+
+		Assert.Equal(new[] { "failed", "failed", "OfflineSerialisedData 3", "KiiSerialisedData 3" }, seen);
+	}
+
+	[Fact]
+	public void UnreachableServerSaveIsKeptOnTheDeviceAndReportedAsNotOnline()
+	{
+		KiiUser.BuilderWithName("gus").Build().Register("secret1", (u, e) => { });
+		AccountManager account = SingletonComponent<AccountManager>.Instance;
+		Assert.Equal("gus", account.CurrentUsername);
+		KiiServer.Unreachable = true;
+
+		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 7, null));
+		Assert.False(account.CurrentlyOnline);
+
+		// signed out offline, the stored account still finds its device data
+		KiiUser.LogOut();
+		int gems = 0;
+		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_GEMS", obj => gems = obj.GetInt("gems"), null, false, true);
+		Assert.Equal(7, gems);
+		KiiServer.Unreachable = false;
+		KiiUser.LogIn("gus", "secret1", (u, e) => { });
+		Assert.Empty(KiiUser.CurrentUser.Bucket("VME_Profile").Query(null));
+	}
+
+	[Fact]
+	public void StoreSortOrderLoadsFromTheAppBucketAndIsCachedOnTheDevice()
+	{
+		KiiObject sortObj = Kii.Bucket("VME_STORE_SORT_DATA").NewKiiObject();
+		sortObj["list"] = new JsonArray("[\"hats\",\"shoes\",\"capes\"]");
+		sortObj.Save((o, e) => { });
+
+		StoreSortData.Load();
+
+		Assert.Equal("hats", StoreSortData.Get(0));
+		Assert.Equal(1, StoreSortData.Get("shoes"));
+		Assert.Equal(-1, StoreSortData.Get("boots"));
+		OfflineSerialisedData cached = new OfflineSerialisedData(null, "VME_STORE_SORT_DATA", null);
+		Assert.True(cached.Load());
+		Assert.Equal("capes", cached.GetJsonArray("list").GetString(2));
+	}
+
+	[Fact]
+	public void UsersAreFoundByUriAndKeywordAndMessagesAreSavedInTheChannel()
+	{
+		string[][] users = { new[] { "alice", "alice@example.com", "kiicloud://users/1" },
+			new[] { "bob", "bob@example.com", "kiicloud://users/2" },
+			new[] { "carol", "al@example.com", "kiicloud://users/3" } };
+		foreach (string[] u in users)
+		{
+			KiiObject obj = UserManager.GetBucket().NewKiiObject();
+			obj[User.USER_FIELD_NAME] = u[0];
+			obj[User.USER_FIELD_EMAIL] = u[1];
+			obj[User.USER_FIELD_URI] = u[2];
+			obj.Save((o, e) => { });
+		}
+
+		Assert.Equal("bob", UserManager.FindByUri(new Uri("kiicloud://users/2")).GetUsername());
+		Assert.Null(UserManager.FindByUri(new Uri("kiicloud://users/9")));
+		Assert.Equal(new[] { "alice", "carol" }, UserManager.SearchByKeyword("al").ConvertAll(u => u.GetUsername()));
+		Assert.Equal(3, UserManager.SearchByKeyword("*").Count);
+
+		Channel channel = new Channel(Kii.Group("friends"));
+		Message message = new Message(channel);
+		message.SetSenderUri("kiicloud://users/1");
+		message.Send();
+
+		KiiObject sent = channel.GetContainer().Query(new KiiQuery())[0];
+		Assert.Equal("kiicloud://users/1", sent.GetString("sender_uri"));
+		Assert.Equal(channel.GetChannelContainer().Uri.ToString(), sent.GetString("channel_uri"));
+		Assert.Equal(0, sent["message_type"]);
+	}
+}

@@ -1,0 +1,226 @@
+using System.IO;
+using System.Reflection;
+using DRANEVIK;
+using UnityEngine;
+using Xunit;
+
+// The home screen (Interaction in state eHome): buttons, routing, drag and poses, screenshot,
+// voice, help, the HUD's camera/gyro view and the banner.
+public class HomeTests
+{
+	readonly string mDataDir;
+
+	public HomeTests()
+	{
+		mDataDir = TestApp.Reset();
+		// Static handlers of an earlier test's objects would still answer.
+		foreach (FieldInfo f in typeof(MessageReceiver).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+		}
+		typeof(DranevikIdle).GetField("poseCompletedEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		FingerGestures.HostTouchCount = 0;
+	}
+
+	// From the first scene to the home screen, its buttons faded in.
+	static void EnterHome()
+	{
+		Scenes.BuildFirst();
+		for (int i = 0; i < 300 && GameObject.Find("CaptureButton") == null; i++)
+		{
+			EngineHost.Frame();
+		}
+		EngineHost.Frames(30);
+	}
+
+	static void Press(string name, bool pressed)
+	{
+		GameObject.Find(name).SendMessage("OnPress", pressed);
+	}
+
+	static void Tap(string name)
+	{
+		Press(name, true);
+		EngineHost.Frame();
+		Press(name, false);
+	}
+
+	static float AvatarYaw()
+	{
+		float y = Dranevik.Instance.transform.localEulerAngles.y;
+		return y > 180.0f ? y - 360.0f : y;
+	}
+
+	// Job 14: the buttons are laid out, a drag turns Dranevik and he eases back, a tap on him
+	// poses (a second tap within 0.3 s is ignored), and the buttons route to the menus, the
+	// profile and the editor.
+	[Fact]
+	public void HomeScreenLaysOutButtonsRotatesPosesAndRoutes()
+	{
+		EnterHome();
+		UIManager uiMan = Manager.Instance.uiMan;
+		string screen = UIScreen.Print();
+		foreach (string sprite in new[] { "MessageButton", "CustomiseButton", "MenuButton", "CaptureButton", "GemButton", "VBuxButton", "HelpButton" })
+		{
+			Assert.Contains(sprite, screen);
+		}
+		Assert.Equal(new Vector3(-uiMan.panelWidth / 2 + 116, uiMan.panelHeight / 2 - 90, 0), GameObject.Find("LeftMenuButton").transform.localPosition);
+
+		FingerGestures.HostTouchCount = 1;
+		GameObject.Find("Interaction").GetComponent<GesturesController>().OnDrag(new DragGesture { DeltaMove = new Vector2(-100, 0) });
+		EngineHost.Frames(5);
+		Assert.Equal(60.0f, AvatarYaw(), 1);
+		FingerGestures.HostTouchCount = 0;
+		EngineHost.Frames(60);
+		Assert.Equal(0.0f, AvatarYaw(), 1);
+
+		int poses = 0;
+		DranevikIdle.poseCompletedEvent += () => poses++;
+		Tap("FullscreenButton");
+		Tap("FullscreenButton");
+		EngineHost.Frames(90);
+		Assert.Equal(1, poses);
+
+		Tap("MessageButton");
+		Assert.True(uiMan.CustomMenu1.IsActive());
+		Assert.Equal(UIManager.eState.Home_Go, uiMan.mUIState);
+		Tap("LeftMenuButton");
+		Assert.True(uiMan.LeftMenu.IsActive());
+		Assert.Equal("Home", uiMan.LeftMenu.title.text);
+		Tap("GemButton");
+		Assert.True(uiMan.RightMenu.IsActive());
+		Tap("CustomiseButton");
+		Assert.Equal(AppState.eCustomise, Manager.Instance.sessionMan.RequestState);
+		Assert.Equal((int)CustomiseScene.eSelect, Manager.Instance.sessionMan.SubScene);
+	}
+
+	// Job 15: a tap on the capture button flashes, saves a picture under the pictures folder and
+	// shows the export pop-up; View opens the image; the next capture gets a new name.
+	[Fact]
+	public void CaptureTapSavesPictureWithNewNameAndViewsIt()
+	{
+		EnterHome();
+		string folder = Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported");
+
+		System.IO.File.AppendAllText("/tmp/e_scratch/dbg.txt", "DBG flash " + Time.time + " " + Manager.Instance.sessionMan.RequestState + " " + (GameObject.FindWithTag("ScreenFlashImage") != null) + " " + (GameObject.Find("ScreenFlash") != null)+ " " + (GameObject.Find("FlashImage") != null) + " " + GameObject.Find("FlashImage")?.tag + "\n" + UIScreen.Print() + "\n");
+		Tap("CaptureButton");
+		EngineHost.Frame();
+		Assert.Equal(1.0f, GameObject.FindWithTag("ScreenFlashImage").GetComponent<UISprite>().alpha);
+		EngineHost.Frames(20);
+		Assert.True(File.Exists(Path.Combine(folder, "Dranevik.jpg")));
+		Assert.Contains(folder + "/Dranevik.jpg", AndroidDevice.RefreshedGallery);
+		Assert.Contains(Localization.Get("kDranevikExportTitle"), UIScreen.Print());
+
+		Tap("Box/TwoButtons/Button2");
+		EngineHost.Frames(60);
+		Assert.Equal(new[] { "file://" + folder + "/Dranevik.jpg" }, AndroidDevice.ViewedImages.ToArray());
+		Assert.DoesNotContain(Localization.Get("kDranevikExportTitle"), UIScreen.Print());
+
+		Tap("CaptureButton");
+		EngineHost.Frames(20);
+		Assert.True(File.Exists(Path.Combine(folder, "Dranevik1.jpg")));
+	}
+
+	// Job 16: holding the capture button records; on release Dranevik plays it back at pitch 1.4
+	// moving his mouth while the button is off, then the button comes back.
+	[Fact]
+	public void CaptureHoldRecordsThenTalksWithMouthAndButtonComesBack()
+	{
+		EnterHome();
+		GameObject button = GameObject.Find("CaptureButton");
+		Transform mouth = Dranevik.Instance.GetComponentInChildren<FaceAnimCTRL>().Mouth_Anim_CTRL;
+
+		Press("CaptureButton", true);
+		EngineHost.Frames(60);
+		Press("CaptureButton", false);
+		EngineHost.Frames(10);
+		Assert.False(button.GetComponent<BoxCollider>().enabled);
+
+		// 0.5 s later the clip (2.3 s held) plays for 2.3 / 1.4 s with the mouth moving.
+		EngineHost.Frames(20);
+		Assert.NotEqual(0, (int)(mouth.localPosition.x * -100));
+		Assert.False(button.GetComponent<BoxCollider>().enabled);
+
+		EngineHost.Frames(60);
+		Assert.Equal(0, (int)(mouth.localPosition.x * -100));
+		Assert.True(button.GetComponent<BoxCollider>().enabled);
+		Assert.False(File.Exists(Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported", "Dranevik.jpg")));
+	}
+
+	// Job 17: the first help shows the initial overlay, whose close chains to its next page;
+	// later the topic's own overlay, which blocks dragging; once-only topics are saved.
+	[Fact]
+	public void HelpShowsInitialChainThenOverlayAndSavesOnceOnlyTopics()
+	{
+		EnterHome();
+		Transform helpRoot = GameObject.Find("Help").transform.parent;
+		GameObject overlay = helpRoot.Find("HelpOverlay").gameObject;
+		GameObject initial = helpRoot.Find("HelpInitial").gameObject;
+
+		Tap("Help");
+		Assert.True(initial.activeSelf);
+		Assert.False(overlay.activeSelf);
+		initial.GetComponent<Help>().CloseHelp();
+		Assert.False(initial.transform.Find("Page1").gameObject.activeSelf);
+		Assert.True(initial.transform.Find("Page2").gameObject.activeSelf);
+
+		Tap("Help");
+		Assert.True(overlay.activeSelf);
+		FingerGestures.HostTouchCount = 1;
+		GameObject.Find("Interaction").GetComponent<GesturesController>().OnDrag(new DragGesture { DeltaMove = new Vector2(-100, 0) });
+		EngineHost.Frames(5);
+		Assert.Equal(0.0f, AvatarYaw(), 1);
+		GameObject.Find("Help").GetComponent<Help>().CloseHelp();
+		Assert.False(overlay.activeSelf);
+
+		Help help = GameObject.Find("Help").GetComponent<Help>();
+		help.CheckEnable();
+		Assert.True(overlay.activeSelf);
+		help.CloseHelp();
+		help.CheckEnable();
+		Assert.False(overlay.activeSelf);
+		Assert.True(new DranevikSettings().Has(HelpTopics.ShownInteraction.ToString()));
+	}
+
+	// Job 24: the HUD shows the back camera feed, follows the gyro, and a snapshot writes a PNG
+	// (the same file each time) and moves the button along.
+	[Fact]
+	public void HudShowsCameraFollowsGyroAndSnapsPng()
+	{
+		Scenes.BuildFirst();
+		GameObject go = new GameObject("Hud");
+		go.SetActive(false);
+		HudManager hud = go.AddComponent<HudManager>();
+		hud.camMaterial = new Material();
+		hud.dummyParent = new GameObject("DummyParent");
+		hud.dummyObject = new GameObject("Dummy");
+		hud.cubeTrans = new GameObject("Cube").transform;
+		hud.cubeTrans2 = new GameObject("Cube2").transform;
+		hud.mainCam = new GameObject("MainCam").transform;
+		hud.mainCam.position = new Vector3(0, 0, -10);
+		hud.buttonTrans = new GameObject("SnapButton").transform;
+		hud.label1 = new GameObject("Label").AddComponent<UILabel>();
+		go.SetActive(true);
+		EngineHost.Frames(3);
+
+		Assert.True(((WebCamTexture)hud.camMaterial.mainTexture).isPlaying);
+		Assert.True(Input.gyro.enabled);
+		Assert.Equal(180.0f, hud.cubeTrans2.eulerAngles.z, 1);
+
+		hud.Snap();
+		hud.Snap();
+		byte[] png = File.ReadAllBytes(Path.Combine(mDataDir, "dranevik.png"));
+		Assert.Equal(0x89, png[0]);
+		Assert.Equal(80.0f, hud.buttonTrans.localPosition.x);
+	}
+
+	// Job 25: the banner stays off, so the bottom row keeps its place (130 up, not 300).
+	[Fact]
+	public void BannerStaysOffAndBottomRowKeepsItsPlace()
+	{
+		EnterHome();
+		UIManager uiMan = Manager.Instance.uiMan;
+		Assert.Equal(-uiMan.panelHeight / 2 + 130, GameObject.Find("CaptureButton").transform.localPosition.y);
+		Assert.Null(typeof(Interaction).GetField("bannerView", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+	}
+}
