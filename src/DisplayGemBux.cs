@@ -22,14 +22,6 @@ public class DisplayGemBux : MonoBehaviour
 		mInstance = this;
 	}
 
-	void OnDestroy()
-	{
-		if (mInstance == this)
-		{
-			mInstance = null;
-		}
-	}
-
 	/// <summary>
 	/// Counts up from the profile's gems, before the profile has been credited.
 	/// </summary>

@@ -81,23 +81,23 @@ public abstract class NotificationBase : MonoBehaviour
 	{
 		NotificationsData data = NotificationsData.Instance;
 		float offset = mSwipe * data.swipeSensitivity;
-		float fade = Mathf.Abs(offset) / mBack.width * data.swipeReduceAlphaAmount;
 
 		if (mPressed)
 		{
 			// Keeps the avatar from rotating under the finger (Interaction.OnDragged).
 			data.buttonActive = true;
 			transform.localPosition = new Vector3(mStartPos.x + offset, mStartPos.y, mStartPos.z);
-			mBack.alpha = Mathf.Max(0f, data.standardAlpha - fade);
+			mBack.alpha = Mathf.Max(0f, data.standardAlpha - Fade());
 		}
 		else if (mReleased)
 		{
+			bool swipedAway = SwipedAway();
 			mReleased = false;
 			mSwipe = 0f;
 			data.buttonActive = false;
 			transform.localPosition = mStartPos;
 
-			if (fade >= data.standardAlpha)
+			if (swipedAway)
 			{
 				mBack.alpha = 0f;
 				recycledRealsed = true;
@@ -110,6 +110,17 @@ public abstract class NotificationBase : MonoBehaviour
 		}
 	}
 
+	private float Fade()
+	{
+		NotificationsData data = NotificationsData.Instance;
+		return Mathf.Abs(mSwipe * data.swipeSensitivity) / mBack.width * data.swipeReduceAlphaAmount;
+	}
+
+	private bool SwipedAway()
+	{
+		return Fade() >= NotificationsData.Instance.standardAlpha;
+	}
+
 	private void OnPress(bool isPressed)
 	{
 		if (isPressed)
@@ -119,6 +130,13 @@ public abstract class NotificationBase : MonoBehaviour
 		else if (mPressed)
 		{
 			mReleased = true;
+
+			// A tap on the tour's "continue" card (type 13) takes the player back to where the
+			// tour was left.
+			if (noteType == NotificationType.Tutorial && !SwipedAway())
+			{
+				BackHomeTutorialCheck();
+			}
 		}
 		mPressed = isPressed;
 	}

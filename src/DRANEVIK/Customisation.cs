@@ -4,8 +4,7 @@ namespace DRANEVIK
 {
 	/// <summary>
 	/// The customisation scene (state eCustomise). Entering the state sets the editor up on the
-	/// screen that SessionManager.SubScene asks for; leaving it, or leaving the scene, tears the
-	/// editor down.
+	/// screen that SessionManager.SubScene asks for; leaving it tears the editor down.
 	/// </summary>
 	public class Customisation : Scene
 	{
@@ -41,21 +40,7 @@ namespace DRANEVIK
 
 		public override void OnLeaveState(AppState prevState)
 		{
-			if (prevState == AppState.eCustomise)
-			{
-				Leave();
-			}
-		}
-
-		// A scene change destroys the scene without OnLeaveState.
-		private void OnDestroy()
-		{
-			Leave();
-		}
-
-		private void Leave()
-		{
-			if (mSetUp)
+			if (prevState == AppState.eCustomise && mSetUp)
 			{
 				mSetUp = false;
 				mCustomising.Terminate();

@@ -31,14 +31,6 @@ namespace DRANEVIK
 			DontDestroyOnLoad(gameObject);
 		}
 
-		void OnDestroy()
-		{
-			if (mInstance == this)
-			{
-				mInstance = null;
-			}
-		}
-
 		public DranevikProfile GetProfile()
 		{
 			return mProfile;

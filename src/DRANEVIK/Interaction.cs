@@ -612,7 +612,8 @@ namespace DRANEVIK
 			}
 			if (mCaptureButton != null)
 			{
-				mCaptureButtonSpr.alpha = mAlpha;
+				// Kept at most half while the button is off during playback.
+				mCaptureButtonSpr.alpha = mCaptureButton.GetComponent<BoxCollider>().enabled ? mAlpha : Mathf.Min(mAlpha, 0.5f);
 			}
 		}
 

@@ -257,8 +257,9 @@ namespace DRANEVIK
                     UserFields fields = new UserFields();
                     fields[ExternalData.USER_ENVIRONMENT] = "LIVE";
                     // Tags the user's environment field; the result callback is empty, so a failed
-                    // update goes unnoticed.
-                    KiiUser.CurrentUser.Update(null, fields, newCB);
+                    // update goes unnoticed. Offline there is no signed-in user to tag.
+                    if (KiiUser.CurrentUser != null)
+                        KiiUser.CurrentUser.Update(null, fields, newCB);
 
                     hardResetAccount = true;
 

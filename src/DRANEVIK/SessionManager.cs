@@ -3,9 +3,9 @@ using UnityEngine;
 namespace DRANEVIK
 {
 	/// <summary>
-	/// Holds the app state. A requested state that needs another scene loads it, and the new
-	/// scene is told of the change once it has started; otherwise the current scene leaves the
-	/// old state and enters the new one at once.
+	/// Holds the app state. The current scene leaves the old state; a requested state that needs
+	/// another scene loads it, and the new scene is told of the change once it has started;
+	/// otherwise the current scene enters the new state at once.
 	/// </summary>
 	public class SessionManager : MonoBehaviour
 	{
@@ -70,6 +70,10 @@ namespace DRANEVIK
 
 			SceneType sceneType = SceneFor(newState);
 			SceneManager sceneMan = Manager.Instance.sceneMan;
+			if (!entering && mScene != null)
+			{
+				mScene.OnLeaveState(mPrevState);
+			}
 			if (sceneType != SceneType.None && sceneType != sceneMan.Scene)
 			{
 				mSceneLoading = true;
@@ -78,7 +82,6 @@ namespace DRANEVIK
 			}
 			else if (!entering && mScene != null)
 			{
-				mScene.OnLeaveState(mPrevState);
 				mScene.OnStateChange(mPrevState, mState);
 			}
 		}

@@ -1,4 +1,3 @@
-using System.Reflection;
 using DRANEVIK;
 using UnityEngine;
 using Xunit;
@@ -8,12 +7,6 @@ public class CoreTests
 	public CoreTests()
 	{
 		TestApp.Reset();
-		// First never unsubscribes from MessageReceiver's static events, so an earlier test's
-		// First would still answer.
-		foreach (FieldInfo f in typeof(MessageReceiver).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
-		}
 	}
 
 	static void Tap(string path)

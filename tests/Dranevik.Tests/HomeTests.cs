@@ -13,12 +13,6 @@ public class HomeTests
 	public HomeTests()
 	{
 		mDataDir = TestApp.Reset();
-		// Static handlers of an earlier test's objects would still answer.
-		foreach (FieldInfo f in typeof(MessageReceiver).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
-		}
-		typeof(DranevikIdle).GetField("poseCompletedEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		FingerGestures.HostTouchCount = 0;
 	}
 
@@ -102,7 +96,6 @@ public class HomeTests
 		EnterHome();
 		string folder = Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported");
 
-		System.IO.File.AppendAllText("/tmp/e_scratch/dbg.txt", "DBG flash " + Time.time + " " + Manager.Instance.sessionMan.RequestState + " " + (GameObject.FindWithTag("ScreenFlashImage") != null) + " " + (GameObject.Find("ScreenFlash") != null)+ " " + (GameObject.Find("FlashImage") != null) + " " + GameObject.Find("FlashImage")?.tag + "\n" + UIScreen.Print() + "\n");
 		Tap("CaptureButton");
 		EngineHost.Frame();
 		Assert.Equal(1.0f, GameObject.FindWithTag("ScreenFlashImage").GetComponent<UISprite>().alpha);
@@ -134,16 +127,20 @@ public class HomeTests
 		EngineHost.Frames(60);
 		Press("CaptureButton", false);
 		EngineHost.Frames(10);
+		Assert.Equal(0.5f, button.GetComponent<UIWidget>().alpha);
 		Assert.False(button.GetComponent<BoxCollider>().enabled);
 
 		// 0.5 s later the clip (2.3 s held) plays for 2.3 / 1.4 s with the mouth moving.
 		EngineHost.Frames(20);
+		Assert.Equal("Microphone", SingletonComponent<AudioManager>.Instance.LastClip.name);
+		Assert.Equal(1.4f, SingletonComponent<AudioManager>.Instance.LastPitch);
 		Assert.NotEqual(0, (int)(mouth.localPosition.x * -100));
 		Assert.False(button.GetComponent<BoxCollider>().enabled);
 
 		EngineHost.Frames(60);
 		Assert.Equal(0, (int)(mouth.localPosition.x * -100));
 		Assert.True(button.GetComponent<BoxCollider>().enabled);
+		Assert.Equal(1.0f, button.GetComponent<UIWidget>().alpha, 2);
 		Assert.False(File.Exists(Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported", "Dranevik.jpg")));
 	}
 

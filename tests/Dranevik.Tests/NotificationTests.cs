@@ -1,4 +1,3 @@
-using System.Reflection;
 using DRANEVIK;
 using KiiCorp.Cloud.Storage;
 using UnityEngine;
@@ -13,22 +12,6 @@ public class NotificationTests
 	public NotificationTests()
 	{
 		mDataDir = TestApp.Reset();
-		ClearStaticHandlers();
-	}
-
-	// Handlers in static fields outlive a start (EngineHost.Reset runs no OnDestroy): First's
-	// MessageReceiver events and the tour's hooks, which it only takes while they are empty.
-	static void ClearStaticHandlers()
-	{
-		foreach (FieldInfo f in typeof(MessageReceiver).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
-		}
-		CustomButton.CustButtonTutorialNotificationCB = null;
-		SideMenuHeading.SideMenuHeadingTutorialNotificationCB = null;
-		CustomScrollButton.ScrollButtonTutorialNotificationCB = null;
-		Interaction.TutorialHomeScreenCB = null;
-		typeof(NotificationBase).GetField("SwitchFormTutoiralToStandardNotificationsCB", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
 	// From the first scene to the home screen with its notifications panel.
@@ -45,9 +28,7 @@ public class NotificationTests
 	// The app closed and opened again: the same data folder (PlayerPrefs, stored account) and cloud.
 	void Restart()
 	{
-		EngineHost.Reset(mDataDir);
-		EngineHost.LevelLoader = Scenes.Load;
-		ClearStaticHandlers();
+		TestApp.Restart(mDataDir);
 		EnterHome();
 	}
 
@@ -124,7 +105,8 @@ public class NotificationTests
 	}
 
 	// Job 11: a new player gets the tour's first row on the home screen, a button hit advances
-	// it, the back-home actions show / continue / advance, and the last hit saves completion.
+	// it, back home a "show" stage is shown again and an "advance" stage moves on, and the last
+	// hit saves completion.
 	[Fact]
 	public void TourAdvancesOnHitsAndBackHomeAndSavesCompletion()
 	{
@@ -140,11 +122,6 @@ public class NotificationTests
 		EngineHost.Frames(5);
 		Assert.Contains(Localization.Get("ktut2"), UIScreen.Print());
 
-		NotificationsData.Instance.tutorialStage = 5;
-		Interaction.TutorialHomeScreenCB();
-		EngineHost.Frames(5);
-		Assert.Contains(Localization.Get("kTutorialContinue"), UIScreen.Print());
-
 		NotificationsData.Instance.tutorialStage = 13;
 		Interaction.TutorialHomeScreenCB();
 		EngineHost.Frames(5);
@@ -155,6 +132,47 @@ public class NotificationTests
 		Tap("FullscreenButton");
 		Assert.True((bool)TutorialRecord()["completed"]);
 		Assert.DoesNotContain(Localization.Get("ktut16"), UIScreen.Print());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// A short drag springs the card back and keeps the tour; once swiped away, the tour is over
+	// for good: later button hits do not bring it back.
+	[Fact]
+	public void ShortDragSpringsBackSwipedAwayTourStaysGone()
+	{
+		EnterHome();
+		GameObject card = GameObject.Find("TutorialNotification");
+		card.SendMessage("OnPress", true);
+		card.SendMessage("OnDrag", new Vector2(-200, 0));
+		EngineHost.Frame();
+		card.SendMessage("OnPress", false);
+		EngineHost.Frame();
+		Assert.Contains(Localization.Get("ktut1"), UIScreen.Print());
+		Assert.Equal(NotificationsData.Instance.standardAlpha, card.GetComponent<UISprite>().alpha);
+		Assert.False(NotificationsData.Instance.buttonActive);
+
+		SwipeAway("TutorialNotification");
+		Tap("FullscreenButton");
+		Assert.True((bool)TutorialRecord()["completed"]);
+		Assert.DoesNotContain(Localization.Get("ktut2"), UIScreen.Print());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Back home mid-way through the editor's part of the tour gives the "continue" card; a tap on
+	// it reopens the editor's screen for that stage (stage 5: the wardrobe, SubScene 2).
+	[Fact]
+	public void ContinueCardTapReopensTheStagesEditorScreen()
+	{
+		EnterHome();
+		NotificationsData.Instance.tutorialStage = 5;
+		Interaction.TutorialHomeScreenCB();
+		EngineHost.Frames(5);
+		Assert.Contains(Localization.Get("kTutorialContinue"), UIScreen.Print());
+
+		Tap("TutorialNotification");
+		Assert.Equal(AppState.eCustomise, Manager.Instance.sessionMan.RequestState);
+		Assert.Equal(2, Manager.Instance.sessionMan.SubScene);
+		Assert.Equal(5, NotificationsData.Instance.tutorialStage);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using DRANEVIK;
 using KiiCorp.Cloud.Storage;
 using UnityEngine;
@@ -15,17 +14,6 @@ public class ProfileTests
 	public ProfileTests()
 	{
 		mDataDir = TestApp.Reset();
-		ForgetStaticHandlers();
-	}
-
-	// Static handlers of an earlier test's objects would still answer.
-	static void ForgetStaticHandlers()
-	{
-		foreach (FieldInfo f in typeof(MessageReceiver).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
-		}
-		typeof(DranevikIdle).GetField("poseCompletedEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
 	// From the first scene until the home state, with the profile loaded.
@@ -42,10 +30,7 @@ public class ProfileTests
 	// A new start of the app on this device (same data folder, same cloud).
 	void Restart()
 	{
-		KiiUser.LogOut();
-		EngineHost.Reset(mDataDir);
-		EngineHost.LevelLoader = Scenes.Load;
-		ForgetStaticHandlers();
+		TestApp.Restart(mDataDir);
 		EnterHome();
 	}
 
@@ -151,6 +136,21 @@ public class ProfileTests
 		Assert.Equal(1, stored.activeSlot);
 	}
 
+	// An unreadable stored profile met offline (no signed-in user) is still hard-reset, and the
+	// start goes on home.
+	[Fact]
+	public void CorruptProfileOfflineIsHardResetAndTheStartGoesOn()
+	{
+		EnterHome();
+		StoreProfile(obj => { obj["prof_gems"] = "lots"; });
+		KiiServer.Unreachable = true;
+
+		Restart();
+		Assert.True(Authenticating.OfflineMode);
+		Assert.Equal(1, Profile.GetActiveSlot());
+		Assert.Equal(AppState.eHome, Manager.Instance.sessionMan.RequestState);
+	}
+
 	// Job 8: the gift loads, is available, is claimed once (gems added), then not available;
 	// offline it shows "not signed in".
 	[Fact]
@@ -177,6 +177,28 @@ public class ProfileTests
 		GameObject offline = UnityEngine.Object.Instantiate(Resources.Load("GemGift")) as GameObject;
 		offline.GetComponent<GemGift>().Init();
 		Assert.Equal("Not signed in", offline.transform.FindChild("FootLabel").GetComponent<UILabel>().text);
+	}
+
+	// A claim that the stored profile says was already made today (e.g. on another device) shows
+	// the once-a-day pop-up and leaves the gift not available.
+	[Fact]
+	public void GemGiftClaimedElsewhereShowsOnceADayPopUp()
+	{
+		EnterHome();
+		KiiObject info = Kii.Bucket("VME_Gem_Gift_Info_DEV").NewKiiObject();
+		info["DefaultReward"] = 10;
+		info.Save((obj, e) => { });
+		ExternalData.SaveObjectData(DranevikProfile.PROFILE_BUCKET_NAME, ProfileData.DATA_NAME, obj => { obj["prof_last_gem_gift"] = GemGift.TodaysDate(); }, null, true);
+		int gems = Profile.GetProfileData().gems;
+
+		GameObject gift = UnityEngine.Object.Instantiate(Resources.Load("GemGift")) as GameObject;
+		gift.GetComponent<GemGift>().Init();
+		Tap(gift.transform.FindChild("Icon").gameObject);
+		EngineHost.Frames(2);
+
+		Assert.Contains("You have already collected today's free gems.", UIScreen.Print());
+		Assert.Equal("Come back tomorrow", gift.transform.FindChild("FootLabel").GetComponent<UILabel>().text);
+		Assert.Equal(gems, Profile.GetProfileData().gems);
 	}
 
 	// Job 9: two apps' rewards; the second cash-in, asked for while the first holds the lock,

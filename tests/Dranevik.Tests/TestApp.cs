@@ -14,15 +14,33 @@ static class TestApp
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "dranevik-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
-		EngineHost.Reset(dir);
-		EngineHost.LevelLoader = Scenes.Load;
 		KiiCorp.Cloud.Storage.KiiServer.Reset();
 		AndroidDevice.Reset();
-		// The device folder is cached once per process: point it at this test's folder.
-		typeof(OfflineSerialisedData).GetField("mRootDirectory", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		FB.Reset();
 		SIS.IAPManager.Reset();
 		SIS.DBManager.Reset();
+		Restart(dir);
 		return dir;
+	}
+
+	// The app closed and started again on the same device: its data folder and the cloud stay.
+	public static void Restart(string dir)
+	{
+		KiiCorp.Cloud.Storage.KiiUser.LogOut();
+		EngineHost.Reset(dir);
+		// The device folder is cached once per process: point it at this test's folder.
+		typeof(OfflineSerialisedData).GetField("mRootDirectory", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// The game's static events and hooks outlive the scene objects of an earlier start.
+		foreach (Type t in Array.FindAll(typeof(MessageReceiver).Assembly.GetTypes(), t => !t.ContainsGenericParameters))
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+			{
+				if (!f.IsInitOnly && !f.IsLiteral && (typeof(Delegate).IsAssignableFrom(f.FieldType) || t == typeof(MessageReceiver)))
+				{
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
+		}
+		EngineHost.LevelLoader = Scenes.Load;
 	}
 }
