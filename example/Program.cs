@@ -12,7 +12,7 @@ static class Program
 		EngineHost.LevelLoader = Scenes.Load;
 		Scenes.BuildFirst();
 		EngineHost.Frames(10);
-		Console.WriteLine("commands: tap OBJECT | send OBJECT MESSAGE [ARG] | frames N | screen | quit");
+		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | frames N | screen | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -25,10 +25,25 @@ static class Program
 			switch (words[0])
 			{
 				case "tap":
+				case "press":
+				case "release":
+				case "drag":
 					if (!target) { Console.WriteLine("no object " + words[1]); break; }
-					target.SendMessage("OnPress", true);
-					EngineHost.Frame();
-					target.SendMessage("OnPress", false);
+					if (words[0] != "release")
+					{
+						target.SendMessage("OnPress", true);
+						EngineHost.Frame();
+					}
+					if (words[0] == "drag")
+					{
+						// NGUI's drag message: the finger moved by DX, DY while pressed.
+						target.SendMessage("OnDrag", new Vector2(float.Parse(words[2]), words.Length > 3 ? float.Parse(words[3]) : 0));
+						EngineHost.Frame();
+					}
+					if (words[0] != "press")
+					{
+						target.SendMessage("OnPress", false);
+					}
 					EngineHost.Frames(10);
 					break;
 				case "send":
