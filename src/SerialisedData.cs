@@ -696,13 +696,10 @@ public class OfflineSerialisedData : global::SerialisedData
 
 		bucket.Query(query, delegate(KiiQueryResult<KiiObject>result, Exception queryException)
 		{
-			if (queryException != null)
-			{
-				DRANEVIK.SingletonComponent<DRANEVIK.AccountManager>.Instance.KiiErrorHandler(queryException);
-			}
-			else
+			if (queryException == null)
 			{
 				DRANEVIK.SingletonComponent<DRANEVIK.AccountManager>.Instance.ConnectionRefreshed();
+
 				foreach(KiiObject obj in result)
 				{
 					foreach(KeyValuePair<string, object> entry in serialisedData.data)
@@ -724,6 +721,10 @@ public class OfflineSerialisedData : global::SerialisedData
 					
 					newObj.Save(SaveCallback);
 				}
+			}
+			else
+			{
+				OnlineSaveError(queryException);
 			}
 		});
 	}

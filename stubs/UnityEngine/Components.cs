@@ -33,24 +33,19 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return mGameObject.GetComponents(type); }
-		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type type) { return mGameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return mGameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { mGameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component
@@ -72,11 +67,6 @@ namespace UnityEngine
 				mEnabled = value;
 				Engine.EnabledChanged(this);
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return mLive; }
 		}
 	}
 
@@ -104,12 +94,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Engine.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke(this, methodName, time, repeatRate);
+			Engine.AddInvoke(this, methodName, time);
 		}
 
 		public void CancelInvoke()
@@ -120,16 +105,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 
@@ -327,32 +302,6 @@ namespace UnityEngine
 			return mChildren[index];
 		}
 
-		public int GetSiblingIndex()
-		{
-			return (object)mParent == null ? 0 : mParent.mChildren.IndexOf(this);
-		}
-
-		public void SetAsLastSibling()
-		{
-			if ((object)mParent != null)
-			{
-				mParent.mChildren.Remove(this);
-				mParent.mChildren.Add(this);
-			}
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t.mParent)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		// Child by name or by path "A/B" (inactive children included).
 		public Transform Find(string name)
 		{
@@ -398,57 +347,29 @@ namespace UnityEngine
 
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = Vector2.one;
-		public Color color = Color.white;
-
-		public Material()
-		{
-		}
-
-		public Material(Material source)
-		{
-			mName = source.mName;
-			mainTexture = source.mainTexture;
-			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
-			color = source.color;
-			foreach (KeyValuePair<string, object> kv in source.mProperties)
-			{
-				mProperties[kv.Key] = kv.Value;
-			}
-		}
 
 		public void SetVector(string propertyName, Vector4 vector) { mProperties[propertyName] = vector; }
 		public Vector4 GetVector(string propertyName) { return mProperties.TryGetValue(propertyName, out object v) ? (Vector4)v : default(Vector4); }
-		public void SetFloat(string propertyName, float value) { mProperties[propertyName] = value; }
-		public float GetFloat(string propertyName) { return mProperties.TryGetValue(propertyName, out object v) ? (float)v : 0f; }
-		public void SetColor(string propertyName, Color value) { mProperties[propertyName] = value; }
-		public void SetTexture(string propertyName, Texture value) { mProperties[propertyName] = value; }
 	}
 
 	public class Renderer : Component
 	{
 		Material mMaterial;
-		public Material sharedMaterial;
 		public bool enabled = true;
 
-		// Per-instance copy of the shared material, made on first use (as Unity does).
+		// The renderer's own material, made on first use.
 		public Material material
 		{
 			get
 			{
 				if ((object)mMaterial == null)
 				{
-					mMaterial = (object)sharedMaterial != null ? new Material(sharedMaterial) : new Material();
+					mMaterial = new Material();
 				}
 				return mMaterial;
 			}
 			set { mMaterial = value; }
 		}
-	}
-
-	public class MeshRenderer : Renderer
-	{
 	}
 
 	public class Collider : Component
@@ -458,25 +379,9 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
 	}
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic;
-		public float orthographicSize = 1f;
-		public float fieldOfView = 60f;
-		public int cullingMask = -1;
-		public float depth;
-
-		public static Camera main
-		{
-			get
-			{
-				GameObject go = GameObject.FindWithTag("MainCamera");
-				return (object)go != null ? go.GetComponent<Camera>() : null;
-			}
-		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (engine, not rebuilt): textures (pixels kept, PNG/JPG via StbImage), audio, microphone, webcam, gyroscope, AndroidJNI.
+// Stand-in for UnityEngine (engine, not rebuilt): textures (pixels kept, PNG/JPG via StbImage), microphone, webcam, gyroscope, AndroidJNI.
 using System;
 using System.IO;
 using StbImageSharp;
@@ -14,7 +14,6 @@ namespace UnityEngine
 		public virtual int width { get { return mWidth; } set { mWidth = value; } }
 		public virtual int height { get { return mHeight; } set { mHeight = value; } }
 		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
 	}
 
 	public class Texture2D : Texture
@@ -35,46 +34,6 @@ namespace UnityEngine
 			mPixels = new Color32[width * height];
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			return mPixels[Math.Clamp(y, 0, mHeight - 1) * mWidth + Math.Clamp(x, 0, mWidth - 1)];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < mWidth && y < mHeight)
-			{
-				mPixels[y * mWidth + x] = color;
-			}
-		}
-
-		public Color32[] GetPixels32()
-		{
-			return (Color32[])mPixels.Clone();
-		}
-
-		public void SetPixels32(Color32[] colors)
-		{
-			Array.Copy(colors, mPixels, Math.Min(colors.Length, mPixels.Length));
-		}
-
-		public Color[] GetPixels()
-		{
-			return Array.ConvertAll(mPixels, c => (Color)c);
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			SetPixels32(Array.ConvertAll(colors, c => (Color32)c));
-		}
-
-		public void Resize(int width, int height)
-		{
-			mWidth = width;
-			mHeight = height;
-			mPixels = new Color32[width * height];
-		}
-
 		public void Apply()
 		{
 		}
@@ -82,11 +41,12 @@ namespace UnityEngine
 		// The stand-in screen is blank: black, opaque.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
-			for (int y = 0; y < (int)source.height; y++)
+			Color32 black = new Color32(0, 0, 0, 255);
+			for (int y = Math.Max(0, destY); y < Math.Min(mHeight, destY + (int)source.height); y++)
 			{
-				for (int x = 0; x < (int)source.width; x++)
+				for (int x = Math.Max(0, destX); x < Math.Min(mWidth, destX + (int)source.width); x++)
 				{
-					SetPixel(destX + x, destY + y, Color.black);
+					mPixels[y * mWidth + x] = black;
 				}
 			}
 		}
@@ -144,7 +104,9 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			Resize(image.Width, image.Height);
+			mWidth = image.Width;
+			mHeight = image.Height;
+			mPixels = new Color32[mWidth * mHeight];
 			for (int y = 0; y < mHeight; y++)
 			{
 				for (int x = 0; x < mWidth; x++)
@@ -160,10 +122,8 @@ namespace UnityEngine
 	public struct WebCamDevice
 	{
 		internal string mName;
-		internal bool mFront;
 
 		public string name { get { return mName; } }
-		public bool isFrontFacing { get { return mFront; } }
 	}
 
 	// The device's cameras: a back and a front camera; the feed is blank.
@@ -171,23 +131,9 @@ namespace UnityEngine
 	{
 		bool mPlaying;
 
-		public string deviceName;
-		public int requestedWidth;
-		public int requestedHeight;
-		public float requestedFPS;
-
-		public WebCamTexture()
-		{
-			mWidth = 640;
-			mHeight = 480;
-		}
-
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
 		{
-			this.deviceName = deviceName;
-			this.requestedWidth = requestedWidth;
-			this.requestedHeight = requestedHeight;
-			this.requestedFPS = requestedFPS;
+			mName = deviceName;
 			mWidth = requestedWidth;
 			mHeight = requestedHeight;
 		}
@@ -198,109 +144,44 @@ namespace UnityEngine
 			{
 				return new WebCamDevice[]
 				{
-					new WebCamDevice { mName = "Camera 0", mFront = false },
-					new WebCamDevice { mName = "Camera 1", mFront = true }
+					new WebCamDevice { mName = "Camera 0" },
+					new WebCamDevice { mName = "Camera 1" }
 				};
 			}
 		}
 
 		public bool isPlaying { get { return mPlaying; } }
 		public int videoRotationAngle { get { return 0; } }
-		public bool videoVerticallyMirrored { get { return false; } }
-		public bool didUpdateThisFrame { get { return mPlaying; } }
 
 		public void Play() { mPlaying = true; }
-		public void Pause() { mPlaying = false; }
-		public void Stop() { mPlaying = false; }
 	}
 
 	public class Gyroscope
 	{
 		public bool enabled;
-		public float updateInterval = 0.1f;
 
 		public Quaternion attitude { get { return Quaternion.identity; } }
-		public Vector3 rotationRate { get { return Vector3.zero; } }
-		public Vector3 gravity { get { return new Vector3(0, -1, 0); } }
 	}
 
 	public sealed class AudioClip : Object
 	{
 		internal float mLength;
-		internal int mFrequency = 44100;
-		internal int mChannels = 1;
 
 		public float length { get { return mLength; } }
-		public int frequency { get { return mFrequency; } }
-		public int channels { get { return mChannels; } }
-		public int samples { get { return (int)(mLength * mFrequency); } }
-	}
-
-	// Plays nothing: isPlaying lasts the clip's length at the pitch, on the frame clock.
-	public class AudioSource : Behaviour
-	{
-		double mEnd = -1;
-
-		public AudioClip clip;
-		public float pitch = 1f;
-		public float volume = 1f;
-		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
-
-		public bool isPlaying { get { return mEnd >= 0 && (loop || Time.sTime < mEnd); } }
-
-		public void Play()
-		{
-			mEnd = Time.sTime + (clip != null ? clip.length / Math.Max(0.01f, Math.Abs(pitch)) : 0);
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			mEnd = Math.Max(mEnd, Time.sTime + (clip != null ? clip.length / Math.Max(0.01f, Math.Abs(pitch)) : 0));
-		}
-
-		public void Stop()
-		{
-			mEnd = -1;
-		}
-	}
-
-	public class AudioListener : Behaviour
-	{
 	}
 
 	// One microphone; Start gives a clip of the length asked for.
 	public static class Microphone
 	{
-		static string sRecording;
-
 		public static string[] devices { get { return new string[] { "Microphone" }; } }
 
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
-			sRecording = deviceName;
-			return new AudioClip { mName = "Microphone", mLength = lengthSec, mFrequency = frequency };
+			return new AudioClip { mName = deviceName, mLength = lengthSec };
 		}
 
 		public static void End(string deviceName)
 		{
-			sRecording = null;
-		}
-
-		public static bool IsRecording(string deviceName)
-		{
-			return sRecording != null;
-		}
-
-		internal static void Reset()
-		{
-			sRecording = null;
 		}
 	}
 

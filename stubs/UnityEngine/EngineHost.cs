@@ -18,30 +18,25 @@ namespace UnityEngine
 		// Exceptions thrown by engine messages (logged and swallowed, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		// Destroys every object at once and clears time, coroutines, PlayerPrefs cache; sets the data folder.
+		// Destroys every object at once (OnDisable/OnDestroy run, as when the app quits) and clears
+		// time, coroutines, PlayerPrefs cache; sets the data folder.
 		public static void Reset(string dataPath)
 		{
-			// Silently: no OnDisable/OnDestroy of the previous run's objects.
-			Engine.sSilent = true;
 			foreach (GameObject go in Engine.sRoots.ToArray())
 			{
 				Engine.DestroyNow(go);
 			}
-			Engine.sSilent = false;
 			Engine.sRoots.Clear();
 			Engine.sBehaviours.Clear();
 			Engine.sCoroutines.Clear();
 			Engine.sInvokes.Clear();
 			Engine.sDestroyQueue.Clear();
 			Engine.sPendingLevel = null;
-			Engine.sLevelLoadTime = 0;
 			Time.sTime = 0;
 			Time.sFrameCount = 0;
-			Time.timeScale = 1f;
 			Input.sKeysUp.Clear();
 			Input.sGyro.enabled = false;
 			Screen.orientation = ScreenOrientation.Portrait;
-			Application.sLoadedLevelName = "";
 			Application.sPersistentDataPath = dataPath;
 			if (!string.IsNullOrEmpty(dataPath))
 			{
@@ -49,7 +44,6 @@ namespace UnityEngine
 			}
 			PlayerPrefs.Reset();
 			Resources.Reset();
-			Microphone.Reset();
 			Random.Reset();
 			LevelLoader = null;
 			QuitRequested = false;
@@ -71,11 +65,10 @@ namespace UnityEngine
 			}
 		}
 
-		// One frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy, level load.
+		// One frame: Start, Update, Invoke, coroutines, end of frame, Destroy, level load.
 		public static void Frame()
 		{
-			Time.sDeltaTime = FrameStep * Time.timeScale;
-			Time.sTime += Time.sDeltaTime;
+			Time.sTime += FrameStep;
 			Time.sFrameCount++;
 
 			Behaviour[] behaviours = Engine.sBehaviours.ToArray();
@@ -96,13 +89,6 @@ namespace UnityEngine
 			}
 			Engine.RunInvokes();
 			Engine.ResumeCoroutines(false);
-			foreach (Behaviour b in behaviours)
-			{
-				if (b.mLive && b.mStarted && !b.mDestroyed)
-				{
-					Engine.Call(b, "LateUpdate");
-				}
-			}
 			Engine.ResumeCoroutines(true);
 			Engine.RunDestroyQueue();
 			Input.sKeysUp.Clear();
@@ -118,8 +104,6 @@ namespace UnityEngine
 						Engine.DestroyNow(go);
 					}
 				}
-				Application.sLoadedLevelName = level;
-				Engine.sLevelLoadTime = Time.sTime;
 				if (LevelLoader != null)
 				{
 					LevelLoader(level);
@@ -135,7 +119,6 @@ namespace UnityEngine
 			public MonoBehaviour Owner;
 			public string Method;
 			public double Due;
-			public float Repeat;
 		}
 
 		internal static readonly List<GameObject> sRoots = new List<GameObject>();
@@ -144,8 +127,6 @@ namespace UnityEngine
 		internal static readonly List<Invocation> sInvokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, double>> sDestroyQueue = new List<KeyValuePair<Object, double>>();
 		internal static string sPendingLevel;
-		internal static bool sSilent;
-		internal static double sLevelLoadTime;
 		static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
 
 		// ---- messages ----
@@ -172,7 +153,7 @@ namespace UnityEngine
 
 		internal static void Call(Behaviour b, string name)
 		{
-			if (sSilent || !(b is MonoBehaviour mb))
+			if (!(b is MonoBehaviour mb))
 			{
 				return;
 			}
@@ -478,7 +459,7 @@ namespace UnityEngine
 			}
 			if ((object)owner.mGameObject == null || !owner.mGameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine(owner, routine);
@@ -607,19 +588,14 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			sInvokes.Add(new Invocation { Owner = owner, Method = method, Due = Time.sTime + time, Repeat = repeat });
+			sInvokes.Add(new Invocation { Owner = owner, Method = method, Due = Time.sTime + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			sInvokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return sInvokes.Exists(i => ReferenceEquals(i.Owner, owner) && i.Method == method);
 		}
 
 		internal static void RunInvokes()
@@ -635,14 +611,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (i.Repeat > 0)
-				{
-					i.Due += i.Repeat;
-				}
-				else
-				{
-					sInvokes.Remove(i);
-				}
+				sInvokes.Remove(i);
 				if (i.Owner.mLive)
 				{
 					Call(i.Owner, i.Method);
@@ -663,12 +632,7 @@ namespace UnityEngine
 				GameObject copy = CloneHierarchy(c.mGameObject);
 				return copy.mComponents[c.mGameObject.mComponents.IndexOf(c)];
 			}
-			if (original is Material m)
-			{
-				return new Material(m);
-			}
-			Object o = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-			return o;
+			throw new NotSupportedException("The stand-in instantiates GameObjects and Components only");
 		}
 
 		// Copies the hierarchy (serialized fields; references inside it point to the copies), then
@@ -703,7 +667,6 @@ namespace UnityEngine
 			GameObject copy = new GameObject(original.mName, false);
 			copy.mActiveSelf = original.mActiveSelf;
 			copy.tag = original.tag;
-			copy.layer = original.layer;
 			map[original] = copy;
 			map[original.mTransform] = copy.mTransform;
 			Transform t = copy.mTransform;

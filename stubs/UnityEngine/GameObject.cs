@@ -13,12 +13,6 @@ namespace UnityEngine
 		internal bool mDontDestroy;
 		string mTag = "Untagged";
 
-		public int layer;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, true)
 		{
 		}
@@ -154,11 +148,6 @@ namespace UnityEngine
 			return mComponents.FindAll(c => type.IsInstanceOfType(c) && !c.mDestroyed).ToArray();
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			Component[] all = GetComponentsInChildren(type, false);
@@ -182,19 +171,6 @@ namespace UnityEngine
 			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = mTransform; (object)t != null; t = t.mParent)
-			{
-				Component c = t.mGameObject.GetComponent(typeof(T));
-				if (c != null)
-				{
-					return (T)(object)c;
-				}
-			}
-			return default(T);
-		}
-
 		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)
 		{
 			if (!includeInactive && go.mInScene && !go.activeInHierarchy)
@@ -211,21 +187,6 @@ namespace UnityEngine
 		public Renderer renderer
 		{
 			get { return GetComponent<Renderer>(); }
-		}
-
-		public Collider collider
-		{
-			get { return GetComponent<Collider>(); }
-		}
-
-		public Camera camera
-		{
-			get { return GetComponent<Camera>(); }
-		}
-
-		public AudioSource audio
-		{
-			get { return GetComponent<AudioSource>(); }
 		}
 
 		public void SendMessage(string methodName)
@@ -246,19 +207,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			Engine.Send(this, methodName, null, false, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy)
-			{
-				return;
-			}
-			Engine.Send(this, methodName, parameter, parameter != null, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in mTransform.mChildren.ToArray())
-			{
-				child.mGameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			}
 		}
 
 		// By name, or by path "A/B/C" (an active object named C under B under A; "/A/..." = A is a root).
@@ -297,11 +245,6 @@ namespace UnityEngine
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -10,16 +10,12 @@ namespace UnityEngine
 	{
 		internal static double sTime;
 		internal static int sFrameCount;
-		internal static float sDeltaTime = EngineHost.FrameStep;
 
 		public static float time { get { return (float)sTime; } }
-		public static float deltaTime { get { return sDeltaTime; } }
-		public static float unscaledDeltaTime { get { return sDeltaTime; } }
+		public static float deltaTime { get { return EngineHost.FrameStep; } }
 		// The stand-in's clock is the fixed frame clock, so runs are repeatable.
 		public static float realtimeSinceStartup { get { return (float)sTime; } }
-		public static float timeSinceLevelLoad { get { return (float)(sTime - Engine.sLevelLoadTime); } }
 		public static int frameCount { get { return sFrameCount; } }
-		public static float timeScale = 1f;
 	}
 
 	public static class Screen
@@ -29,13 +25,11 @@ namespace UnityEngine
 		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 		public static bool fullScreen = true;
-		public static float dpi { get { return 320f; } }
 	}
 
 	public static class Application
 	{
 		internal static string sPersistentDataPath;
-		internal static string sLoadedLevelName = "";
 
 		// Setting DRANEVIK_DATA, else a folder in the temp folder (EngineHost.Reset may set it).
 		public static string persistentDataPath
@@ -50,15 +44,10 @@ namespace UnityEngine
 				return sPersistentDataPath;
 			}
 		}
-		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static string loadedLevelName { get { return sLoadedLevelName; } }
 		public static int targetFrameRate = 30;
-		public static string version { get { return "1.0"; } }
-		public static string bundleIdentifier { get { return "com.dranevik.app"; } }
 
 		// Scene change: performed at the end of the frame by the host (EngineHost.LevelLoader).
 		public static void LoadLevel(string name)
@@ -83,22 +72,12 @@ namespace UnityEngine
 		internal static readonly Gyroscope sGyro = new Gyroscope();
 
 		public static bool GetKeyUp(KeyCode key) { return sKeysUp.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return sKeysUp.Contains(key); }
-		public static bool GetKey(KeyCode key) { return false; }
 		public static Gyroscope gyro { get { return sGyro; } }
-		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
 	}
 
 	public static class SystemInfo
 	{
 		public static bool supportsGyroscope { get { return true; } }
-		public static string deviceUniqueIdentifier { get { return "stand-in-device-0001"; } }
-		public static string deviceModel { get { return "Android stand-in"; } }
-		public static string operatingSystem { get { return "Android OS 8.0.0 / API-26"; } }
 	}
 
 	public static class Debug
@@ -106,15 +85,11 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 
 		// Unity's log goes to the device log; here it is standard error, so standard output stays the host's.
 		static void Write(string level, object message)
@@ -216,58 +191,36 @@ namespace UnityEngine
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
 	}
 
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
-		Menu = 319
+		Escape = 27
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11
 	}
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0,
 		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5
+		LandscapeLeft = 3
 	}
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
 		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
+		RGBA32 = 4
 	}
 
 	public enum TextureWrapMode
 	{
 		Repeat = 0,
 		Clamp = 1
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
 	}
 }
