@@ -1,4 +1,4 @@
-using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The bridge to the app's Android plugin. Permission answers come back asynchronously as
@@ -6,9 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class CallNative
 {
-	/// <summary>
-	/// Four permissions; the upper-case Android names and Microphone are aliases.
-	/// </summary>
+	// Four permissions; the upper-case Android names and Microphone are aliases.
 	public enum Permission
 	{
 		WriteStorage = 0,
@@ -24,7 +22,7 @@ public static class CallNative
 
 	public static bool HasPermission(Permission permission)
 	{
-		return AndroidDevice.HasPermission(permission);
+		return !AndroidDevice.DeniedPermissions.Contains(permission);
 	}
 
 	public static void RequestPermission(Permission permission)
@@ -32,41 +30,39 @@ public static class CallNative
 		AndroidDevice.RequestPermission(permission);
 	}
 
-	/// <summary>
-	/// A parameter of the activity's launch, or null.
-	/// </summary>
+	// A parameter of the activity's launch, or null.
 	public static string GetApplicationParameter(string name)
 	{
-		return AndroidDevice.GetApplicationParameter(name);
+		return AndroidDevice.LaunchParameters.GetValueOrDefault(name);
 	}
 
 	public static string GetExternalStorageDir()
 	{
-		return AndroidDevice.GetExternalStorageDir();
+		return AndroidDevice.Folder("sdcard");
 	}
 
 	public static string GetFilesDir()
 	{
-		return AndroidDevice.GetFilesDir();
+		return AndroidDevice.Folder("files");
 	}
 
 	public static string GetPicturesDir()
 	{
-		return AndroidDevice.GetPicturesDir();
+		return AndroidDevice.Folder("sdcard/Pictures");
 	}
 
 	public static void LaunchApp(string packageName)
 	{
-		AndroidDevice.LaunchApp(packageName);
+		AndroidDevice.LaunchedApps.Add(packageName);
 	}
 
 	public static void RefreshGallery(string path)
 	{
-		AndroidDevice.RefreshGallery(path);
+		AndroidDevice.RefreshedGallery.Add(path);
 	}
 
 	public static void ViewImage(string uri)
 	{
-		AndroidDevice.ViewImage(uri);
+		AndroidDevice.ViewedImages.Add(uri);
 	}
 }

@@ -10,15 +10,12 @@ using DRANEVIK;
 public abstract class NotificationBase : MonoBehaviour
 {
 	/// <summary>
-	/// The type codes held in dType. Gem reward n has the code 100 + n.
+	/// The type codes held in dType; only the tour's "continue" card (13) is told apart.
 	/// </summary>
 	public enum NotificationType
 	{
 		Standard = 0,
-		Tutorial = 13,
-		DailyGems = 15,
-		VideoGems = 16,
-		GemRewards = 100,
+		Tutorial = 13
 	}
 
 	public delegate void tutCustDel();
@@ -159,20 +156,7 @@ public abstract class NotificationBase : MonoBehaviour
 
 	public NotificationType GetNotType()
 	{
-		int code;
-		if (!int.TryParse(dType, out code))
-		{
-			return NotificationType.Standard;
-		}
-		if (code >= (int)NotificationType.GemRewards)
-		{
-			return NotificationType.GemRewards;
-		}
-		if (!System.Enum.IsDefined(typeof(NotificationType), code))
-		{
-			return NotificationType.Standard;
-		}
-		return (NotificationType)code;
+		return dType == "13" ? NotificationType.Tutorial : NotificationType.Standard;
 	}
 
 	// Shows or hides the card's parts and its touch area; the slot's panel is left as it is.

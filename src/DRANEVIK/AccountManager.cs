@@ -16,7 +16,6 @@ namespace DRANEVIK
 	{
 		public enum FailureReason
 		{
-			Unknown,
 			InvalidCredentials,
 			Network,
 		}
@@ -132,11 +131,6 @@ namespace DRANEVIK
 		/// </summary>
 		public static void ClearCache()
 		{
-			if (Instance == null)
-			{
-				return;
-			}
-
 			string username = Instance.CurrentUsername;
 			if (username == null || username == string.Empty)
 			{
@@ -210,22 +204,11 @@ namespace DRANEVIK
 			return username == null || username == string.Empty || KiiUser.CurrentUser != null;
 		}
 
-		// The device file, or null when there is none or it cannot be read.
+		// The device file, or null when there is none.
 		private OfflineSerialisedData ReadDevice(string username, string bucketName, string dataName)
 		{
 			OfflineSerialisedData data = new OfflineSerialisedData(username, bucketName, dataName);
-			try
-			{
-				if (data.Load())
-				{
-					return data;
-				}
-			}
-			catch (Exception e)
-			{
-				VLog.error("AccountManager - unreadable device file {0}: {1}", data.GetName(), e.Message);
-			}
-			return null;
+			return data.Load() ? data : null;
 		}
 
 		/// <summary>

@@ -22,8 +22,6 @@ namespace DRANEVIK
 
 		public override void OnStateChange(AppState prevState, AppState newState)
 		{
-			base.OnStateChange(prevState, newState);
-
 			if (newState == AppState.eAuthenticate)
 			{
 				StartCoroutine(SignIn());

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace DRANEVIK
 {
 	/// <summary>
@@ -7,19 +5,14 @@ namespace DRANEVIK
 	/// </summary>
 	public class AvatarManager : SingletonComponent<AvatarManager>
 	{
-		public string maleAnimController = "DranevikMale";
-		public string femaleAnimController = "DranevikFemale";
-		public string maleAnimFaceController = "DranevikMaleFace";
-		public string femaleAnimFaceController = "DranevikFemaleFace";
-
 		public string GetAnimController(Sex sex)
 		{
-			return sex == Sex.Female ? femaleAnimController : maleAnimController;
+			return sex == Sex.Female ? "DranevikFemale" : "DranevikMale";
 		}
 
 		public string GetAnimFaceController(Sex sex)
 		{
-			return sex == Sex.Female ? femaleAnimFaceController : maleAnimFaceController;
+			return sex == Sex.Female ? "DranevikFemaleFace" : "DranevikMaleFace";
 		}
 	}
 }

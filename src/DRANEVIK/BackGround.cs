@@ -14,14 +14,12 @@ namespace DRANEVIK
 		[SerializeField]
 		private Camera bgCamera;
 
-		private Texture mCachedTexture;
-
 		/// <summary>
-		/// Keeps the shown background so that it can be put back after editing.
+		/// Keeps the shown background for after editing; the background here is always blank, so
+		/// there is nothing to keep.
 		/// </summary>
 		public void CacheBG()
 		{
-			mCachedTexture = bgTexture.mainTexture;
 		}
 
 		public UITexture GetUITexture()

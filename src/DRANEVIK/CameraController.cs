@@ -10,16 +10,14 @@ namespace DRANEVIK
 	{
 		public static CameraController instance;
 
-		private Camera mUICamera;
-
 		void Awake()
 		{
 			instance = this;
 		}
 
+		// Nothing here renders through the UI camera, so it is not kept.
 		public void SetUICamera(Camera cam)
 		{
-			mUICamera = cam;
 		}
 	}
 }

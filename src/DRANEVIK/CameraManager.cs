@@ -8,19 +8,14 @@ namespace DRANEVIK
 	/// </summary>
 	public class CameraManager : MonoBehaviour
 	{
-		private WebCamTexture mCamTexture;
-
 		public bool IsActive
 		{
-			get
-			{
-				return mCamTexture != null && mCamTexture.isPlaying;
-			}
+			get { return false; }
 		}
 
 		public int GetVideoRotationAngle()
 		{
-			return mCamTexture != null ? mCamTexture.videoRotationAngle : 0;
+			return 0;
 		}
 	}
 }

@@ -15,21 +15,10 @@ namespace DRANEVIK
 		public CustomButtonCB CallBack;
 		public CustomButtonCB PressReleasedCallBack;
 
-		private bool mEnabled = true;
-		private string mData = string.Empty;
+		public bool IsEnabled = true;
+		public string Data = string.Empty;
+
 		private bool mReleaseOnDragOut = true;
-
-		public bool IsEnabled
-		{
-			get { return mEnabled; }
-			set { mEnabled = value; }
-		}
-
-		public string Data
-		{
-			get { return mData; }
-			set { mData = value; }
-		}
 
 		/// <summary>
 		/// With false, the press stays alive when the finger drags off the button.
@@ -41,12 +30,12 @@ namespace DRANEVIK
 
 		void OnPress(bool isPressed)
 		{
-			if (isPressed && mEnabled && UIManager.currentlyPressedButton == null)
+			if (isPressed && IsEnabled && UIManager.currentlyPressedButton == null)
 			{
 				UIManager.currentlyPressedButton = gameObject;
 				if (CallBack != null)
 				{
-					CallBack(gameObject, mData);
+					CallBack(gameObject, Data);
 				}
 			}
 			else if (!isPressed && UIManager.currentlyPressedButton == gameObject)
@@ -54,7 +43,7 @@ namespace DRANEVIK
 				UIManager.currentlyPressedButton = null;
 				if (PressReleasedCallBack != null)
 				{
-					PressReleasedCallBack(gameObject, mData);
+					PressReleasedCallBack(gameObject, Data);
 				}
 				if (CustButtonTutorialNotificationCB != null)
 				{

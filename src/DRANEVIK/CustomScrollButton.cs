@@ -3,19 +3,11 @@ using UnityEngine;
 namespace DRANEVIK
 {
 	/// <summary>
-	/// A button in a scrolling list. Its release is reported to the guided tutorial.
+	/// A button in a scrolling list; the guided tutorial sets its hook (no such list is built here).
 	/// </summary>
 	public class CustomScrollButton : MonoBehaviour
 	{
-		// Set by TutorialNotification while the tour runs; told of every release.
+		// Set by TutorialNotification while the tour runs.
 		public static CustomButtonCB ScrollButtonTutorialNotificationCB;
-
-		private void OnPress(bool isPressed)
-		{
-			if (!isPressed && ScrollButtonTutorialNotificationCB != null)
-			{
-				ScrollButtonTutorialNotificationCB(gameObject, name);
-			}
-		}
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace DRANEVIK
 {
 	/// <summary>
@@ -9,40 +7,26 @@ namespace DRANEVIK
 	public class Customisation : Scene
 	{
 		private Customising mCustomising;
-		private bool mSetUp = false;
 
 		private void Awake()
 		{
 			mCustomising = GetComponent<Customising>();
 		}
 
-		/// <summary>
-		/// The wardrobe sub-scene starts on the wardrobe; eSelect and the customising sub-scene
-		/// start on the face screens.
-		/// </summary>
-		public static eCustomiseSequences StartSequence(int subScene)
-		{
-			if (subScene == (int)CustomiseScene.eWardrobe)
-			{
-				return eCustomiseSequences.WardrobeButtons;
-			}
-			return eCustomiseSequences.Chin;
-		}
-
 		public override void OnStateChange(AppState prevState, AppState newState)
 		{
-			if (newState == AppState.eCustomise && !mSetUp)
+			// The wardrobe sub-scene starts on the wardrobe; the others on the face screens.
+			if (newState == AppState.eCustomise)
 			{
-				mSetUp = true;
-				mCustomising.SetUp((int)StartSequence(Manager.Instance.sessionMan.SubScene));
+				bool wardrobe = Manager.Instance.sessionMan.SubScene == (int)CustomiseScene.eWardrobe;
+				mCustomising.SetUp((int)(wardrobe ? eCustomiseSequences.WardrobeButtons : eCustomiseSequences.Chin));
 			}
 		}
 
 		public override void OnLeaveState(AppState prevState)
 		{
-			if (prevState == AppState.eCustomise && mSetUp)
+			if (prevState == AppState.eCustomise)
 			{
-				mSetUp = false;
 				mCustomising.Terminate();
 			}
 		}

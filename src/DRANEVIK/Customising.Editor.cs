@@ -66,18 +66,13 @@ namespace DRANEVIK
 			return mSexChosen == Sex.Female ? CustomiseSequenceF : CustomiseSequenceM;
 		}
 
-		private void CreateUIParent()
+		private GameObject CreateFromPrefab(eCusPrefab prefab)
 		{
 			if (mUIParent == null)
 			{
 				mUIParent = new GameObject("CustomiseUI").transform;
 				mUIParent.parent = transform;
 			}
-		}
-
-		private GameObject CreateFromPrefab(eCusPrefab prefab)
-		{
-			CreateUIParent();
 			GameObject obj = (GameObject)Instantiate(CusPrefabs[(int)prefab]);
 			obj.name = CusPrefabs[(int)prefab].name;
 			obj.transform.parent = mUIParent;
@@ -119,10 +114,8 @@ namespace DRANEVIK
 			mLeftSwipeBtn = SetButton(mLeftSwipeSpr.transform);
 			mRightSwipeBtn = SetButton(mRightSwipeSpr.transform);
 
-			mRotateLeftButton = barT.Find("RotateLeft").gameObject;
-			mRotateRightButton = barT.Find("RotateRight").gameObject;
-			SetButton(mRotateLeftButton.transform);
-			SetButton(mRotateRightButton.transform);
+			SetButton(barT.Find("RotateLeft"));
+			SetButton(barT.Find("RotateRight"));
 
 			mSexChosen = CurrentData().sex;
 			Transform categoriesT = barT.Find("Categories");
@@ -149,8 +142,7 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Reads the avatar's current choices and option counts, and picks the sequence that
-		/// startSeq belongs to; its first screen is requested.
+		/// Reads the avatar's current choices and option counts, and requests the first screen.
 		/// </summary>
 		private void UpdateSelection(int startSeq)
 		{
@@ -166,32 +158,7 @@ namespace DRANEVIK
 				mSelection[i] = Mathf.Clamp(choice, 0, Mathf.Max(0, mMaxSelection[i] - 1));
 			}
 
-			eCustomiseSequences start = (eCustomiseSequences)startSeq;
-			switch (start)
-			{
-				case eCustomiseSequences.Start:
-					mSeq = CreationSequence;
-					break;
-				case eCustomiseSequences.Wardrobe:
-				case eCustomiseSequences.WardrobeButtons:
-					mSeq = WardrobeSequence;
-					break;
-				case eCustomiseSequences.BackGround:
-					mSeq = BackGroundSequence;
-					break;
-				case eCustomiseSequences.Slots:
-					mSeq = SlotSequence;
-					break;
-				case eCustomiseSequences.ChangeSex:
-					mSeq = ChangeSexSequence;
-					break;
-				default:
-					mSeq = FaceSequence();
-					break;
-			}
-
-			mSeqIndex = Mathf.Max(0, Array.IndexOf(mSeq, start));
-			mRequestSequence = mSeq[mSeqIndex];
+			mRequestSequence = startSeq == (int)eCustomiseSequences.WardrobeButtons ? eCustomiseSequences.Wardrobe : (eCustomiseSequences)startSeq;
 		}
 
 		/// <summary>
@@ -247,26 +214,16 @@ namespace DRANEVIK
 			mAllCreated = false;
 			yield return null;
 
-			CreateUIParent();
 			for (int i = 1; i < mSelection.Length; ++i)
 			{
 				eCustomiseSequences seq = (eCustomiseSequences)i;
 				cusTitles[i] = "kCus" + seq;
 
-				if (ScreenPrefabs != null && i < ScreenPrefabs.Length && ScreenPrefabs[i] != null)
-				{
-					GameObject screen = (GameObject)Instantiate(ScreenPrefabs[i]);
-					screen.name = seq + "Screen";
-					screen.transform.parent = mUIParent;
-					screen.SetActive(false);
-					mScreens[i] = screen;
-				}
-			}
-
-			mRandomiserScreenGO = mScreens[(int)eCustomiseSequences.Randomise];
-			if (mRandomiserScreenGO != null)
-			{
-				mRandomiserLabel = mRandomiserScreenGO.transform.Find("Label").GetComponent<UILabel>();
+				GameObject screen = (GameObject)Instantiate(ScreenPrefabs[i]);
+				screen.name = seq + "Screen";
+				screen.transform.parent = mUIParent;
+				screen.SetActive(false);
+				mScreens[i] = screen;
 			}
 
 			mAllCreated = true;
@@ -280,37 +237,20 @@ namespace DRANEVIK
 		{
 			currentScreen = mSequenceNo;
 
-			int index = Array.IndexOf(mSeq, mSequenceNo);
-			if (index >= 0)
-			{
-				mSeqIndex = index;
-			}
-
 			mActiveObj = mScreens[(int)mSequenceNo];
 			if (mActiveObj != null)
 			{
 				mActiveObj.SetActive(!mFullScreen);
 			}
 
-			if (mTitleText != null)
-			{
-				mTitleText.text = Localization.Get(cusTitles[(int)mSequenceNo]);
-			}
+			mTitleText.text = Localization.Get(cusTitles[(int)mSequenceNo]);
 
-			switch (mSequenceNo)
+			mUIMan.mUIState = mSequenceNo == eCustomiseSequences.Wardrobe ? UIManager.eState.Customise_Wardrobe : UIManager.eState.Customise_Customising;
+			if (mSequenceNo == eCustomiseSequences.Randomise)
 			{
-				case eCustomiseSequences.Wardrobe:
-					mUIMan.mUIState = UIManager.eState.Customise_Wardrobe;
-					break;
-				case eCustomiseSequences.Randomise:
-					mRandSeq = eRandSequence.Rolling;
-					mRandTimer = 0;
-					mRandDranevikNum = 0;
-					mUIMan.mUIState = UIManager.eState.Customise_Customising;
-					break;
-				default:
-					mUIMan.mUIState = UIManager.eState.Customise_Customising;
-					break;
+				mRandSeq = eRandSequence.Rolling;
+				mRandTimer = 0;
+				mRandDranevikNum = 0;
 			}
 
 			UpdateOptionLabel();
@@ -325,13 +265,7 @@ namespace DRANEVIK
 			{
 				return;
 			}
-			Transform labelT = mActiveObj.transform.Find("Label");
-			if (labelT == null)
-			{
-				return;
-			}
-
-			UILabel label = labelT.GetComponent<UILabel>();
+			UILabel label = mActiveObj.transform.Find("Label").GetComponent<UILabel>();
 			int seq = (int)mSequenceNo;
 			if (mSequenceNo == eCustomiseSequences.Randomise)
 			{
@@ -349,7 +283,7 @@ namespace DRANEVIK
 		/// </summary>
 		private void HandleSwipeGesture(int fingerIndex, FingerGestures.SwipeDirection direction)
 		{
-			if (!mActive || mFullScreen || IsAssetLoading())
+			if (!mActive || mFullScreen)
 			{
 				return;
 			}
@@ -446,16 +380,11 @@ namespace DRANEVIK
 		private void UpdateDranevikRotation()
 		{
 			vmUtils.TendToValue(ref mDranevikRotationY, mDranevikDesiredRotationY, mDranevikRotationSpeed);
-
-			if (Dranevik.Instance != null)
-			{
-				Dranevik.Instance.transform.localEulerAngles = new Vector3(0, mDranevikRotationY, 0);
-			}
+			Dranevik.Instance.transform.localEulerAngles = new Vector3(0, mDranevikRotationY, 0);
 		}
 
 		private void StopCustomisingHair()
 		{
-			mModifier = 0;
 			if (CameraRoot != null)
 			{
 				CameraRoot.SetActive(false);
@@ -485,16 +414,16 @@ namespace DRANEVIK
 			switch (obj.name)
 			{
 				case "Icon1_Customise":
-					JumpTo(FaceSequence());
+					mRequestSequence = FaceSequence()[0];
 					break;
 				case "Icon2_Wardrobe":
-					JumpTo(WardrobeSequence);
+					mRequestSequence = WardrobeSequence[0];
 					break;
 				case "Icon3_Background":
-					JumpTo(BackGroundSequence);
+					mRequestSequence = BackGroundSequence[0];
 					break;
 				case "Icon5_Slots":
-					JumpTo(SlotSequence);
+					mRequestSequence = SlotSequence[0];
 					break;
 				case "Icon6_Exit":
 					SaveAndExit();
@@ -515,19 +444,10 @@ namespace DRANEVIK
 					ToggleFullScreen();
 					break;
 				default:
-					if (Enum.IsDefined(typeof(eCustomiseSequences), data ?? string.Empty))
-					{
-						mRequestSequence = (eCustomiseSequences)Enum.Parse(typeof(eCustomiseSequences), data);
-					}
+					// A category button of the bottom bar: its Data names the screen.
+					mRequestSequence = (eCustomiseSequences)Enum.Parse(typeof(eCustomiseSequences), data);
 					break;
 			}
-		}
-
-		private void JumpTo(eCustomiseSequences[] sequence)
-		{
-			mSeq = sequence;
-			mSeqIndex = 0;
-			mRequestSequence = sequence[0];
 		}
 
 		private void ToggleFullScreen()

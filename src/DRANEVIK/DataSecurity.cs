@@ -60,9 +60,7 @@ namespace DRANEVIK
 			using (Aes aes = Aes.Create())
 			{
 				aes.Key = mKey;
-				byte[] iv = new byte[16];
-				Array.Copy(input, iv, 16);
-				byte[] plain = aes.DecryptCbc(new ArraySegment<byte>(input, 16, input.Length - 16).ToArray(), iv);
+				byte[] plain = aes.DecryptCbc(input.AsSpan(16), input.AsSpan(0, 16));
 				return Encoding.UTF8.GetString(plain);
 			}
 		}

@@ -23,7 +23,6 @@ namespace DRANEVIK
 
 		private DranevikProfile mProfile = new DranevikProfile();
 		private DranevikSettings mSettings = new DranevikSettings();
-		private Sex mSex = Sex.None;
 
 		void Awake()
 		{
@@ -52,8 +51,7 @@ namespace DRANEVIK
 		/// </summary>
 		public void Init(Sex sex)
 		{
-			mSex = sex;
-			VLog.log("Dranevik - Init: {0}, slot {1}", mSex, mProfile.GetActiveSlot());
+			VLog.log("Dranevik - Init: {0}, slot {1}", sex, mProfile.GetActiveSlot());
 
 			if (finishedLoadingEquippedAssetsEvent != null)
 			{
@@ -66,7 +64,6 @@ namespace DRANEVIK
 		/// </summary>
 		public void Shutdown()
 		{
-			mSex = Sex.None;
 			mProfile = new DranevikProfile();
 		}
 

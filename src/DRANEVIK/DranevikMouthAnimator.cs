@@ -17,7 +17,6 @@ namespace DRANEVIK
 		private static readonly int[] HAPPY_FRAMES = { 1, 2, 3, 2 };
 
 		private FaceAnimCTRL mFace;
-		private int[] mFrames;
 		private float mTimeLeft;
 		private float mPitch;
 		private float mFrameTimer;
@@ -31,12 +30,11 @@ namespace DRANEVIK
 		public void Start(float seconds, float pitch, MouthAnimation animation)
 		{
 			mFace = GetComponent<FaceAnimCTRL>();
-			mFrames = HAPPY_FRAMES;
 			mPitch = pitch;
 			mTimeLeft = seconds / pitch;
 			mFrameTimer = 0.0f;
 			mFrame = 0;
-			SetMouthFrame(mFrames[0]);
+			SetMouthFrame(HAPPY_FRAMES[0]);
 		}
 
 		void Update()
@@ -58,18 +56,13 @@ namespace DRANEVIK
 			if (mFrameTimer >= FRAME_TIME)
 			{
 				mFrameTimer -= FRAME_TIME;
-				mFrame = (mFrame + 1) % mFrames.Length;
-				SetMouthFrame(mFrames[mFrame]);
+				mFrame = (mFrame + 1) % HAPPY_FRAMES.Length;
+				SetMouthFrame(HAPPY_FRAMES[mFrame]);
 			}
 		}
 
 		private void SetMouthFrame(int frame)
 		{
-			if (mFace == null || mFace.Mouth_Anim_CTRL == null)
-			{
-				return;
-			}
-
 			// Half a frame more, so FaceAnimCTRL's truncation lands on the frame.
 			Vector3 pos = mFace.Mouth_Anim_CTRL.localPosition;
 			pos.x = (frame + 0.5f) * -0.01f;

@@ -1,17 +1,14 @@
 using System;
-using System.Collections.Generic;
 using KiiCorp.Cloud.Storage;
 
 namespace DRANEVIK
 {
 	/// <summary>
-	/// Base of records kept as cloud objects (Message). Without an object the values are only kept
-	/// in memory and Save logs an error.
+	/// Base of records kept as cloud objects (Message).
 	/// </summary>
 	public class ExternalDataWrapper
 	{
 		private KiiObject mObject;
-		private Dictionary<string, object> mValues = new Dictionary<string, object>();
 
 		public ExternalDataWrapper()
 		{
@@ -24,24 +21,12 @@ namespace DRANEVIK
 
 		protected void SetInt(string key, int value)
 		{
-			Put(key, value);
+			mObject[key] = value;
 		}
 
 		public void Set(string key, string value)
 		{
-			Put(key, value);
-		}
-
-		private void Put(string key, object value)
-		{
-			if (mObject != null)
-			{
-				mObject[key] = value;
-			}
-			else
-			{
-				mValues[key] = value;
-			}
+			mObject[key] = value;
 		}
 
 		/// <summary>
@@ -49,23 +34,11 @@ namespace DRANEVIK
 		/// </summary>
 		public string GetString(string key)
 		{
-			if (mObject != null)
-			{
-				return mObject.GetString(key, null);
-			}
-			object value;
-			mValues.TryGetValue(key, out value);
-			return value == null ? null : value.ToString();
+			return mObject.GetString(key, null);
 		}
 
 		public void Save()
 		{
-			if (mObject == null)
-			{
-				VLog.error("ExternalDataWrapper - Save - no cloud object");
-				return;
-			}
-
 			mObject.Save(delegate(KiiObject obj, Exception e)
 			{
 				if (e != null)

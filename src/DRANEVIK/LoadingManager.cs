@@ -7,23 +7,11 @@ namespace DRANEVIK
 	/// </summary>
 	public class LoadingManager : SingletonComponent<LoadingManager>
 	{
-		[SerializeField]
-		private bool mSkipLoadingAnim = false;
-
-		private LoadingState mState = LoadingState.None;
-
-		public LoadingState State
-		{
-			get { return mState; }
-			set { mState = value; }
-		}
+		public LoadingState State { get; set; }
 
 		/// <summary>
-		/// When true, the home scene skips its door-closing intro.
+		/// When true, the home scene skips its door-closing intro (an inspector setting, off).
 		/// </summary>
-		public bool SkipLoadingAnim
-		{
-			get { return mSkipLoadingAnim; }
-		}
+		public bool SkipLoadingAnim;
 	}
 }

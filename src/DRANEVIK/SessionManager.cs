@@ -11,7 +11,6 @@ namespace DRANEVIK
 	{
 		private AppState mState = AppState.eNoState;
 		private AppState mPrevState = AppState.eNoState;
-		private int mSubScene;
 
 		private Scene mScene;
 		private bool mSceneLoading;
@@ -27,11 +26,7 @@ namespace DRANEVIK
 		/// <summary>
 		/// The customise sub-screen (CustomiseScene) to open.
 		/// </summary>
-		public int SubScene
-		{
-			get { return mSubScene; }
-			set { mSubScene = value; }
-		}
+		public int SubScene { get; set; }
 
 		public static SceneType SceneFor(AppState state)
 		{

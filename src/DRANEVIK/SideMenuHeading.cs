@@ -3,19 +3,11 @@ using UnityEngine;
 namespace DRANEVIK
 {
 	/// <summary>
-	/// A heading in a side menu. Its release is reported to the guided tutorial.
+	/// A heading in a side menu; the guided tutorial sets its hook (no heading is built here).
 	/// </summary>
 	public class SideMenuHeading : MonoBehaviour
 	{
-		// Set by TutorialNotification while the tour runs; told of every release.
+		// Set by TutorialNotification while the tour runs.
 		public static sideMenuCB SideMenuHeadingTutorialNotificationCB;
-
-		private void OnPress(bool isPressed)
-		{
-			if (!isPressed && SideMenuHeadingTutorialNotificationCB != null)
-			{
-				SideMenuHeadingTutorialNotificationCB(gameObject, name);
-			}
-		}
 	}
 }

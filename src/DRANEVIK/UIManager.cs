@@ -40,10 +40,6 @@ namespace DRANEVIK
 		private DoorState mDoors = DoorState.Open;
 		private float mDoorTimer;
 
-		private bool mBusy;
-		private bool mPopUpActive;
-		private bool mBackExit;
-
 		private UIPanel mPanel;
 		private UILabel mEnvLabel;
 		private List<PopUp> mPopUps = new List<PopUp>();
@@ -59,17 +55,9 @@ namespace DRANEVIK
 			get { return mDoors; }
 		}
 
-		public bool Busy
-		{
-			get { return mBusy; }
-			set { mBusy = value; }
-		}
+		public bool Busy { get; set; }
 
-		public bool PopUpActive
-		{
-			get { return mPopUpActive; }
-			set { mPopUpActive = value; }
-		}
+		public bool PopUpActive { get; set; }
 
 		public UIPanel Panel
 		{
@@ -143,12 +131,12 @@ namespace DRANEVIK
 		/// </summary>
 		public bool IsBusy()
 		{
-			return mBusy || mPopUpActive || mDoors != DoorState.Open;
+			return Busy || PopUpActive || mDoors != DoorState.Open;
 		}
 
 		public void SetUnbusy()
 		{
-			mBusy = false;
+			Busy = false;
 		}
 
 		// ------------------------------------------------------------------ Doors
@@ -169,7 +157,7 @@ namespace DRANEVIK
 			mDoorTimer = DOOR_TIME;
 		}
 
-		// ------------------------------------------------------------------ Labels and back exit
+		// ------------------------------------------------------------------ Labels
 
 		/// <summary>
 		/// Shows the server environment name; an empty name (LIVE) hides the label.
@@ -181,21 +169,14 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Sets the "press back again to exit" state.
+		/// The "press back again to exit" state: no back press here reads it.
 		/// </summary>
 		public void ResetBackExit(bool backExit)
 		{
-			mBackExit = backExit;
 		}
 
 		public void ResetBackExitDelayed(float seconds)
 		{
-			Invoke("ClearBackExit", seconds);
-		}
-
-		private void ClearBackExit()
-		{
-			ResetBackExit(false);
 		}
 
 		/// <summary>
@@ -235,8 +216,6 @@ namespace DRANEVIK
 		{
 			GameObject go = Instantiate(Resources.Load("PopUp", typeof(GameObject))) as GameObject;
 			go.transform.parent = transform;
-			go.transform.localPosition = Vector3.zero;
-			go.transform.localScale = Vector3.one;
 
 			Transform box = go.transform.Find("Box");
 			PopUp popUp = box.GetComponent<PopUp>();

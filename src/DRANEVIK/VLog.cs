@@ -24,7 +24,7 @@ namespace DRANEVIK
 
 		private static string Format(string format, object[] args)
 		{
-			if (args == null || args.Length == 0)
+			if (args.Length == 0)
 			{
 				return format;
 			}

@@ -3,32 +3,16 @@ using UnityEngine;
 
 public class FBResult
 {
-	private string mText;
-	private string mError;
-	private Texture2D mTexture;
-
-	public FBResult(string text, string error = null, Texture2D texture = null)
+	public FBResult(string text, Texture2D texture = null, string error = null)
 	{
-		mText = text;
-		mError = error;
-		mTexture = texture;
+		Text = text;
+		Texture = texture;
+		Error = error;
 	}
 
-	/// <summary>
-	/// Null on success.
-	/// </summary>
-	public string Error
-	{
-		get { return mError; }
-	}
+	public string Error { get; private set; }
 
-	public string Text
-	{
-		get { return mText; }
-	}
+	public string Text { get; private set; }
 
-	public Texture2D Texture
-	{
-		get { return mTexture; }
-	}
+	public Texture2D Texture { get; private set; }
 }

@@ -7,8 +7,6 @@ namespace Facebook
 
 	public enum HttpMethod
 	{
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 }

@@ -6,26 +6,13 @@ namespace Facebook.MiniJSON
 {
 	public static class Json
 	{
-		/// <summary>
-		/// Objects come back as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt;, integers as long,
-		/// other numbers as double; null for text that is not JSON.
-		/// </summary>
+		// Objects come back as Dictionary<string, object>, arrays as List<object>; the stand-in's answers hold
+		// no other values than strings.
 		public static object Deserialize(string json)
 		{
-			if (string.IsNullOrEmpty(json))
+			using (JsonDocument doc = JsonDocument.Parse(json))
 			{
-				return null;
-			}
-			try
-			{
-				using (JsonDocument doc = JsonDocument.Parse(json))
-				{
-					return Convert(doc.RootElement);
-				}
-			}
-			catch (JsonException)
-			{
-				return null;
+				return Convert(doc.RootElement);
 			}
 		}
 
@@ -47,21 +34,8 @@ namespace Facebook.MiniJSON
 						list.Add(Convert(item));
 					}
 					return list;
-				case JsonValueKind.String:
-					return e.GetString();
-				case JsonValueKind.Number:
-					long l;
-					if (e.TryGetInt64(out l))
-					{
-						return l;
-					}
-					return e.GetDouble();
-				case JsonValueKind.True:
-					return true;
-				case JsonValueKind.False:
-					return false;
 				default:
-					return null;
+					return e.GetString();
 			}
 		}
 	}

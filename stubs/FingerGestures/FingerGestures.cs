@@ -1,7 +1,5 @@
 // Stand-in for FingerGestures (outside input library, not rebuilt): the finger list and swipe directions.
-using UnityEngine;
-
-public class FingerGestures : MonoBehaviour
+public static class FingerGestures
 {
 	public enum SwipeDirection
 	{
@@ -11,12 +9,7 @@ public class FingerGestures : MonoBehaviour
 		Down = 1 << 3,
 	}
 
-	public interface IFingerList
-	{
-		int Count { get; }
-	}
-
-	class FingerList : IFingerList
+	public class FingerList
 	{
 		public int Count
 		{
@@ -27,10 +20,5 @@ public class FingerGestures : MonoBehaviour
 	// Host-side: the number of fingers on the screen (none unless the host or a test sets it).
 	public static int HostTouchCount;
 
-	static readonly FingerList mTouches = new FingerList();
-
-	public static IFingerList Touches
-	{
-		get { return mTouches; }
-	}
+	public static readonly FingerList Touches = new FingerList();
 }

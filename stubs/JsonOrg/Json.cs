@@ -31,10 +31,6 @@ namespace JsonOrg
 					return Convert(doc.RootElement);
 				}
 			}
-			catch (JsonException)
-			{
-				throw;
-			}
 			catch (Exception e)
 			{
 				throw new JsonException(e.Message);

@@ -1,5 +1,4 @@
 // Stand-in for JsonOrg (the JSON library shipped with the Kii cloud SDK): a JSON array.
-using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -39,10 +38,6 @@ namespace JsonOrg
 
 		public string GetString(int index)
 		{
-			if (index < 0 || index >= mValues.Count || mValues[index] == null)
-			{
-				throw new JsonException("JSONArray[" + index + "] not found.");
-			}
 			return Json.AsString(mValues[index]);
 		}
 

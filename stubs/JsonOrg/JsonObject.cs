@@ -9,23 +9,9 @@ namespace JsonOrg
 	{
 		private Dictionary<string, object> mValues = new Dictionary<string, object>();
 
-		public JsonObject()
-		{
-		}
-
-		/// <summary>
-		/// A null value removes the name.
-		/// </summary>
 		public JsonObject Put(string name, object value)
 		{
-			if (value == null)
-			{
-				mValues.Remove(name);
-			}
-			else
-			{
-				mValues[name] = value;
-			}
+			mValues[name] = value;
 			return this;
 		}
 

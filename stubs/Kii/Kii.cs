@@ -12,23 +12,13 @@ namespace KiiCorp.Cloud.Storage
 			CN,
 		}
 
-		private static string mAppId;
-		private static string mAppKey;
+		public static string AppId { get; private set; }
+		public static string AppKey { get; private set; }
 
 		public static void Initialize(string appId, string appKey, Site site)
 		{
-			mAppId = appId;
-			mAppKey = appKey;
-		}
-
-		public static string AppId
-		{
-			get { return mAppId; }
-		}
-
-		public static string AppKey
-		{
-			get { return mAppKey; }
+			AppId = appId;
+			AppKey = appKey;
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace KiiCorp.Cloud.Storage
 {
 	/// <summary>
 	/// Values come back boxed as they were stored; a missing key throws
-	/// IllegalKiiBaseObjectFormatException. Keys starting with "_" are reserved.
+	/// IllegalKiiBaseObjectFormatException.
 	/// </summary>
 	public abstract class KiiBaseObject
 	{
@@ -28,14 +28,6 @@ namespace KiiCorp.Cloud.Storage
 				{
 					Remove(key);
 					return;
-				}
-				if (value is byte[])
-				{
-					value = Convert.ToBase64String((byte[])value);
-				}
-				else if (value is Uri)
-				{
-					value = value.ToString();
 				}
 				mFields[key] = value;
 				mChanged.Add(key);
@@ -58,17 +50,39 @@ namespace KiiCorp.Cloud.Storage
 			return new IllegalKiiBaseObjectFormatException("The value of " + key + " is not " + type);
 		}
 
-		public IEnumerable<string> Keys()
+		// The fallback when the key is missing or its value does not convert.
+		private static T Or<T>(Func<T> get, T fallback)
 		{
-			List<string> keys = new List<string>();
-			foreach (string key in mFields.Keys)
+			try
 			{
-				if (!key.StartsWith("_"))
+				return get();
+			}
+			catch (IllegalKiiBaseObjectFormatException)
+			{
+				return fallback;
+			}
+		}
+
+		// A number, or a string holding one; anything else throws.
+		private T Number<T>(string key, Func<object, T> convert)
+		{
+			object value = Value(key);
+			try
+			{
+				if (value is string || value is int || value is long || value is double || value is float)
 				{
-					keys.Add(key);
+					return convert(value);
 				}
 			}
-			return keys;
+			catch (Exception)
+			{
+			}
+			throw Wrong(key, "a " + typeof(T).Name);
+		}
+
+		public IEnumerable<string> Keys()
+		{
+			return new List<string>(mFields.Keys);
 		}
 
 		public bool Has(string key)
@@ -78,10 +92,6 @@ namespace KiiCorp.Cloud.Storage
 
 		public void Remove(string key)
 		{
-			if (string.IsNullOrEmpty(key) || key.StartsWith("_"))
-			{
-				throw new ArgumentException("Invalid key: " + key);
-			}
 			if (mFields.Remove(key))
 			{
 				mChanged.Remove(key);
@@ -91,98 +101,32 @@ namespace KiiCorp.Cloud.Storage
 
 		public int GetInt(string key)
 		{
-			object value = Value(key);
-			try
-			{
-				if (value is string)
-				{
-					return int.Parse((string)value, CultureInfo.InvariantCulture);
-				}
-				if (value is int || value is long || value is double || value is float)
-				{
-					return Convert.ToInt32(value);
-				}
-			}
-			catch (Exception)
-			{
-			}
-			throw Wrong(key, "an int");
+			return Number(key, v => Convert.ToInt32(v, CultureInfo.InvariantCulture));
 		}
 
 		public int GetInt(string key, int fallback)
 		{
-			try
-			{
-				return GetInt(key);
-			}
-			catch (IllegalKiiBaseObjectFormatException)
-			{
-				return fallback;
-			}
+			return Or(() => GetInt(key), fallback);
 		}
 
 		public long GetLong(string key)
 		{
-			object value = Value(key);
-			try
-			{
-				if (value is string)
-				{
-					return long.Parse((string)value, CultureInfo.InvariantCulture);
-				}
-				if (value is int || value is long || value is double || value is float)
-				{
-					return Convert.ToInt64(value);
-				}
-			}
-			catch (Exception)
-			{
-			}
-			throw Wrong(key, "a long");
+			return Number(key, v => Convert.ToInt64(v, CultureInfo.InvariantCulture));
 		}
 
 		public long GetLong(string key, long fallback)
 		{
-			try
-			{
-				return GetLong(key);
-			}
-			catch (IllegalKiiBaseObjectFormatException)
-			{
-				return fallback;
-			}
+			return Or(() => GetLong(key), fallback);
 		}
 
 		public double GetDouble(string key)
 		{
-			object value = Value(key);
-			try
-			{
-				if (value is string)
-				{
-					return double.Parse((string)value, CultureInfo.InvariantCulture);
-				}
-				if (value is int || value is long || value is double || value is float)
-				{
-					return Convert.ToDouble(value);
-				}
-			}
-			catch (Exception)
-			{
-			}
-			throw Wrong(key, "a double");
+			return Number(key, v => Convert.ToDouble(v, CultureInfo.InvariantCulture));
 		}
 
 		public double GetDouble(string key, double fallback)
 		{
-			try
-			{
-				return GetDouble(key);
-			}
-			catch (IllegalKiiBaseObjectFormatException)
-			{
-				return fallback;
-			}
+			return Or(() => GetDouble(key), fallback);
 		}
 
 		/// <summary>
@@ -208,14 +152,7 @@ namespace KiiCorp.Cloud.Storage
 
 		public bool GetBoolean(string key, bool fallback)
 		{
-			try
-			{
-				return GetBoolean(key);
-			}
-			catch (IllegalKiiBaseObjectFormatException)
-			{
-				return fallback;
-			}
+			return Or(() => GetBoolean(key), fallback);
 		}
 
 		/// <summary>
@@ -223,29 +160,12 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public string GetString(string key)
 		{
-			object value = Value(key);
-			if (value is string)
-			{
-				return (string)value;
-			}
-			if (value is bool)
-			{
-				return (bool)value ? "true" : "false";
-			}
-			if (value is IFormattable)
-			{
-				return ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture);
-			}
-			return value.ToString();
+			return Json.AsString(Value(key));
 		}
 
 		public string GetString(string key, string fallback)
 		{
-			if (!Has(key))
-			{
-				return fallback;
-			}
-			return GetString(key);
+			return Or(() => GetString(key), fallback);
 		}
 
 		public Uri GetUri(string key)
@@ -259,53 +179,27 @@ namespace KiiCorp.Cloud.Storage
 		public byte[] GetByteArray(string key)
 		{
 			string text = GetString(key, null);
-			if (string.IsNullOrEmpty(text))
-			{
-				return null;
-			}
-			return Convert.FromBase64String(text);
+			return string.IsNullOrEmpty(text) ? null : Convert.FromBase64String(text);
 		}
 
 		public JsonObject GetJsonObject(string key)
 		{
-			object value = Value(key);
-			JsonObject obj = value as JsonObject;
-			if (obj == null && value is string)
-			{
-				try
-				{
-					obj = Json.Parse((string)value) as JsonObject;
-				}
-				catch (JsonException)
-				{
-				}
-			}
-			if (obj == null)
-			{
-				throw Wrong(key, "a JSON object");
-			}
-			return obj;
+			return Get<JsonObject>(key, "a JSON object");
 		}
 
 		public JsonArray GetJsonArray(string key)
 		{
-			object value = Value(key);
-			JsonArray array = value as JsonArray;
-			if (array == null && value is string)
+			return Get<JsonArray>(key, "a JSON array");
+		}
+
+		private T Get<T>(string key, string type) where T : class
+		{
+			T value = Value(key) as T;
+			if (value == null)
 			{
-				try
-				{
-					array = Json.Parse((string)value) as JsonArray;
-				}
-				catch (JsonException)
-				{
-				}
+				throw Wrong(key, type);
 			}
-			if (array == null)
-			{
-				throw Wrong(key, "a JSON array");
-			}
-			return array;
+			return value;
 		}
 
 		internal void Load(Dictionary<string, object> fields)
@@ -313,6 +207,19 @@ namespace KiiCorp.Cloud.Storage
 			mFields = new Dictionary<string, object>(fields);
 			mChanged.Clear();
 			mRemoved.Clear();
+		}
+
+		// Sends this side's changes since the last load into the server's copy of the fields.
+		internal void WriteChanges(Dictionary<string, object> fields)
+		{
+			foreach (string key in mChanged)
+			{
+				fields[key] = mFields[key];
+			}
+			foreach (string key in mRemoved)
+			{
+				fields.Remove(key);
+			}
 		}
 	}
 }

@@ -68,32 +68,22 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void Query(KiiQuery query, KiiQueryCallback<KiiObject> callback)
 		{
-			KiiQueryResult<KiiObject> result;
-			try
+			KiiQueryResult<KiiObject> result = null;
+			Exception e = KiiServer.Call(delegate
 			{
 				result = Query(query);
-			}
-			catch (Exception e)
-			{
-				callback(null, e);
-				return;
-			}
-			callback(result, null);
+			});
+			callback(result, e);
 		}
 
 		public void Count(CountCallback callback)
 		{
-			KiiQueryResult<KiiObject> result;
-			try
+			int count = 0;
+			Exception e = KiiServer.Call(delegate
 			{
-				result = Query(null);
-			}
-			catch (Exception e)
-			{
-				callback(this, null, 0, e);
-				return;
-			}
-			callback(this, null, result.Count, null);
+				count = Query(null).Count;
+			});
+			callback(this, null, count, e);
 		}
 	}
 
@@ -143,21 +133,8 @@ namespace KiiCorp.Cloud.Storage
 			return new KiiClause(fields =>
 			{
 				object stored;
-				if (!fields.TryGetValue(key, out stored))
-				{
-					return false;
-				}
-				if (object.Equals(stored, value))
-				{
-					return true;
-				}
-				return IsNumber(stored) && IsNumber(value) && Convert.ToDouble(stored) == Convert.ToDouble(value);
+				return fields.TryGetValue(key, out stored) && object.Equals(stored, value);
 			});
-		}
-
-		private static bool IsNumber(object v)
-		{
-			return v is int || v is long || v is double || v is float;
 		}
 
 		public static KiiClause StartsWith(string key, string prefix)
@@ -165,7 +142,7 @@ namespace KiiCorp.Cloud.Storage
 			return new KiiClause(fields =>
 			{
 				object stored;
-				return fields.TryGetValue(key, out stored) && stored is string && ((string)stored).StartsWith(prefix ?? "", StringComparison.Ordinal);
+				return fields.TryGetValue(key, out stored) && stored is string && ((string)stored).StartsWith(prefix, StringComparison.Ordinal);
 			});
 		}
 

@@ -30,10 +30,6 @@ namespace KiiCorp.Cloud.Storage
 			string path = uri.ToString().Substring("kiicloud://".Length);
 			int objects = path.LastIndexOf("/objects/");
 			int buckets = path.LastIndexOf("buckets/", objects);
-			if (objects < 0 || buckets < 0)
-			{
-				throw new ArgumentException("Not an object URI: " + uri);
-			}
 			KiiBucket bucket = new KiiBucket(path.Substring(0, buckets), path.Substring(buckets + "buckets/".Length, objects - buckets - "buckets/".Length));
 			return new KiiObject(bucket, path.Substring(objects + "/objects/".Length));
 		}
@@ -80,102 +76,50 @@ namespace KiiCorp.Cloud.Storage
 
 		public void Save(KiiObjectCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
+				Dictionary<string, KiiServer.ObjectRecord> bucket = KiiServer.Bucket(mBucket.Key, true);
+				mId = mId ?? KiiServer.NewId();
 				KiiServer.ObjectRecord record;
-				if (mId == null)
+				if (!bucket.TryGetValue(mId, out record))
 				{
 					record = new KiiServer.ObjectRecord();
-					record.id = KiiServer.NewId();
+					record.id = mId;
 					record.created = KiiServer.Now();
-					KiiServer.Bucket(mBucket.Key, true)[record.id] = record;
-					mId = record.id;
+					bucket[mId] = record;
 				}
-				else
-				{
-					Dictionary<string, KiiServer.ObjectRecord> bucket = KiiServer.Bucket(mBucket.Key, true);
-					if (!bucket.TryGetValue(mId, out record))
-					{
-						// saving to a URI that does not exist yet creates it there
-						record = new KiiServer.ObjectRecord();
-						record.id = mId;
-						record.created = KiiServer.Now();
-						bucket[mId] = record;
-					}
-				}
-				foreach (string key in mChanged)
-				{
-					record.fields[key] = mFields[key];
-				}
-				foreach (string key in mRemoved)
-				{
-					record.fields.Remove(key);
-				}
+				WriteChanges(record.fields);
 				record.modified = KiiServer.Now();
 				Fill(record);
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		public void Refresh(KiiObjectCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				Fill(Record());
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		public void Delete(KiiObjectCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				Record();
 				KiiServer.Bucket(mBucket.Key, false).Remove(mId);
 				mId = null;
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		public void UploadBody(string contentType, Stream stream, KiiObjectCallback callback, KiiObjectBodyProgressPercentageCallback progress)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
-				KiiServer.ObjectRecord record = Record();
 				MemoryStream copy = new MemoryStream();
 				stream.CopyTo(copy);
-				record.body = copy.ToArray();
-				record.contentType = contentType;
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			if (progress != null)
-			{
-				progress(this, 100f);
-			}
-			callback(this, null);
+				Record().body = copy.ToArray();
+			}));
 		}
 
 		/// <summary>
@@ -183,27 +127,18 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void PublishBodyExpiresIn(long expiresInSeconds, KiiObjectPublishCallback callback)
 		{
-			string url;
-			try
+			string url = null;
+			Exception e = KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
-				KiiServer.ObjectRecord record = Record();
-				if (record.body == null)
+				byte[] body = Record().body;
+				if (body == null)
 				{
 					throw new CloudException(404, "OBJECT_BODY_NOT_FOUND");
 				}
-				KiiServer.Published p = new KiiServer.Published();
-				p.body = record.body;
-				p.expires = DateTime.UtcNow.AddSeconds(expiresInSeconds);
 				url = "kiicloud-public://bodies/" + Guid.NewGuid().ToString("N");
-				KiiServer.published[url] = p;
-			}
-			catch (Exception e)
-			{
-				callback(this, null, e);
-				return;
-			}
-			callback(this, url, null);
+				KiiServer.published[url] = Tuple.Create(body, DateTime.UtcNow.AddSeconds(expiresInSeconds));
+			});
+			callback(this, url, e);
 		}
 	}
 }

@@ -7,8 +7,8 @@ namespace KiiCorp.Cloud.Storage
 {
 	/// <summary>
 	/// The in-process server: buckets of objects (app, user and group scope), users, server code
-	/// endpoints and published bodies. Setting DRANEVIK_CLOUD_UNREACHABLE=1 (read on Reset) or
-	/// Unreachable makes every call fail with a NetworkException.
+	/// endpoints and published object bodies. Setting DRANEVIK_CLOUD_UNREACHABLE=1 (read on Reset) or Unreachable makes every
+	/// call fail with a NetworkException.
 	/// </summary>
 	public static class KiiServer
 	{
@@ -19,7 +19,6 @@ namespace KiiCorp.Cloud.Storage
 			public long created;
 			public long modified;
 			public byte[] body;
-			public string contentType;
 		}
 
 		internal class UserRecord
@@ -31,15 +30,8 @@ namespace KiiCorp.Cloud.Storage
 			public string password;
 			public string token;
 			public bool pseudo;
-			public bool phoneVerified;
 			public string phoneCode;
 			public Dictionary<string, object> fields = new Dictionary<string, object>();
-		}
-
-		internal class Published
-		{
-			public byte[] body;
-			public DateTime expires;
 		}
 
 		// key: scope path ("" for app, "users/<id>/", "groups/<id>/") + bucket name
@@ -47,7 +39,8 @@ namespace KiiCorp.Cloud.Storage
 		internal static List<UserRecord> users;
 		internal static KiiUser current;
 		internal static Dictionary<string, Func<JsonObject, JsonObject>> serverCode;
-		internal static Dictionary<string, Published> published;
+		// Published URL -> the body and when the link expires.
+		internal static Dictionary<string, Tuple<byte[], DateTime>> published;
 		private static int nextId;
 
 		public static bool Unreachable;
@@ -68,7 +61,7 @@ namespace KiiCorp.Cloud.Storage
 			users = new List<UserRecord>();
 			current = null;
 			serverCode = new Dictionary<string, Func<JsonObject, JsonObject>>();
-			published = new Dictionary<string, Published>();
+			published = new Dictionary<string, Tuple<byte[], DateTime>>();
 			nextId = 0;
 			LastVerificationCode = null;
 			Unreachable = Environment.GetEnvironmentVariable("DRANEVIK_CLOUD_UNREACHABLE") == "1";
@@ -84,16 +77,12 @@ namespace KiiCorp.Cloud.Storage
 		}
 
 		/// <summary>
-		/// What a public URL from PublishBodyExpiresIn serves: the body, or null once it has expired.
+		/// What a URL from PublishBodyExpiresIn serves: the body, or null once the link has expired.
 		/// </summary>
 		public static byte[] Download(string url)
 		{
-			Published p;
-			if (url == null || !published.TryGetValue(url, out p) || DateTime.UtcNow > p.expires)
-			{
-				return null;
-			}
-			return p.body;
+			Tuple<byte[], DateTime> p;
+			return published.TryGetValue(url, out p) && DateTime.UtcNow < p.Item2 ? p.Item1 : null;
 		}
 
 		internal static string NewId()
@@ -107,14 +96,28 @@ namespace KiiCorp.Cloud.Storage
 			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 
-		/// <summary>
-		/// Throws a NetworkException while the server is unreachable.
-		/// </summary>
 		internal static void Connect()
 		{
 			if (Unreachable)
 			{
 				throw new NetworkException("Unable to connect to the server");
+			}
+		}
+
+		/// <summary>
+		/// Connects and runs the work; returns the exception it failed with, or null.
+		/// </summary>
+		internal static Exception Call(Action work)
+		{
+			try
+			{
+				Connect();
+				work();
+				return null;
+			}
+			catch (Exception e)
+			{
+				return e;
 			}
 		}
 
@@ -127,11 +130,6 @@ namespace KiiCorp.Cloud.Storage
 				buckets[key] = b;
 			}
 			return b;
-		}
-
-		internal static UserRecord FindUser(Predicate<UserRecord> match)
-		{
-			return users.Find(match);
 		}
 	}
 

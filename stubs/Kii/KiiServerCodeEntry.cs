@@ -19,32 +19,17 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void Execute(KiiServerCodeEntryArgument argument, KiiServerCodeEntryCallback callback)
 		{
-			KiiServerCodeExecResult result;
-			try
+			KiiServerCodeExecResult result = null;
+			Exception e = KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				Func<JsonObject, JsonObject> body;
 				if (!KiiServer.serverCode.TryGetValue(mName, out body))
 				{
 					throw new CloudException(404, "ENDPOINT_NOT_FOUND: " + mName);
 				}
-				JsonObject returned;
-				try
-				{
-					returned = body(argument.mArgs);
-				}
-				catch (Exception e)
-				{
-					throw new CloudException(400, "RUNTIME_ERROR: " + e.Message);
-				}
-				result = new KiiServerCodeExecResult(returned);
-			}
-			catch (Exception e)
-			{
-				callback(this, argument, null, e);
-				return;
-			}
-			callback(this, argument, result, null);
+				result = new KiiServerCodeExecResult(body(argument.mArgs));
+			});
+			callback(this, argument, result, e);
 		}
 	}
 

@@ -34,17 +34,9 @@ namespace KiiCorp.Cloud.Storage
 
 			public KiiUser Build()
 			{
-				if (!IsValidUserName(mUser.mUsername))
+				if (!IsValidIdentity(mUser.mUsername, mUser.mEmail, mUser.mPhone))
 				{
-					throw new ArgumentException("Invalid username: " + mUser.mUsername);
-				}
-				if (mUser.mEmail != null && !IsValidEmail(mUser.mEmail))
-				{
-					throw new ArgumentException("Invalid email: " + mUser.mEmail);
-				}
-				if (mUser.mPhone != null && !IsValidPhone(mUser.mPhone))
-				{
-					throw new ArgumentException("Invalid phone: " + mUser.mPhone);
+					throw new ArgumentException("Invalid username, email or phone");
 				}
 				return mUser;
 			}
@@ -110,6 +102,12 @@ namespace KiiCorp.Cloud.Storage
 			return password != null && Regex.IsMatch(password, @"^[\u0020-\u007E]{4,50}$");
 		}
 
+		// Email and phone are optional.
+		private static bool IsValidIdentity(string username, string email, string phone)
+		{
+			return IsValidUserName(username) && (email == null || IsValidEmail(email)) && (phone == null || IsValidPhone(phone));
+		}
+
 		public static KiiPushInstallation PushInstallation()
 		{
 			return new KiiPushInstallation();
@@ -152,16 +150,12 @@ namespace KiiCorp.Cloud.Storage
 
 		public KiiBucket Bucket(string bucketName)
 		{
-			if (mId == null)
-			{
-				throw new InvalidOperationException("The user is not registered");
-			}
 			return new KiiBucket("users/" + mId + "/", bucketName);
 		}
 
 		private KiiServer.UserRecord Record()
 		{
-			KiiServer.UserRecord record = mId == null ? null : KiiServer.FindUser(r => r.id == mId);
+			KiiServer.UserRecord record = KiiServer.users.Find(r => r.id == mId);
 			if (record == null)
 			{
 				throw new CloudException(404, "USER_NOT_FOUND");
@@ -180,36 +174,43 @@ namespace KiiCorp.Cloud.Storage
 			}
 		}
 
-		private static void SendPhoneCode(KiiServer.UserRecord record)
+		// A new phone number is sent a verification code.
+		private static void SetIdentity(KiiServer.UserRecord record, string username, string email, string phone)
 		{
-			if (record.phone != null)
+			CheckTaken(record, username, email, phone);
+			record.username = username;
+			record.email = email;
+			if (phone != null && phone != record.phone)
 			{
+				record.phone = phone;
 				record.phoneCode = new Random().Next(100000, 1000000).ToString();
 				KiiServer.LastVerificationCode = record.phoneCode;
 			}
 		}
 
+		private static void SetIdentity(KiiServer.UserRecord record, IdentityData identity)
+		{
+			if (identity == null || !IsValidIdentity(identity.mUsername, identity.mEmail, identity.mPhone))
+			{
+				throw new CloudException(400, "INVALID_INPUT_DATA");
+			}
+			SetIdentity(record, identity.mUsername, identity.mEmail, identity.mPhone);
+		}
+
+		private static void SetPassword(KiiServer.UserRecord record, string password)
+		{
+			if (!IsValidPassword(password))
+			{
+				throw new CloudException(400, "INVALID_INPUT_DATA");
+			}
+			record.password = password;
+		}
+
+		// This user's own changes, then the given fields (removals marked by RemoveFromServer too).
 		private void Apply(KiiServer.UserRecord record, UserFields fields)
 		{
-			foreach (string key in mChanged)
-			{
-				record.fields[key] = mFields[key];
-			}
-			foreach (string key in mRemoved)
-			{
-				record.fields.Remove(key);
-			}
-			if (fields != null)
-			{
-				foreach (string key in fields.mChanged)
-				{
-					record.fields[key] = fields.mFields[key];
-				}
-				foreach (string key in fields.mServerRemovals)
-				{
-					record.fields.Remove(key);
-				}
-			}
+			WriteChanges(record.fields);
+			fields.WriteChanges(record.fields);
 		}
 
 		private static KiiServer.UserRecord NewRecord()
@@ -225,35 +226,16 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void Register(string password, KiiUserCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
-				if (mId != null)
-				{
-					throw new InvalidOperationException("Already registered");
-				}
-				if (!IsValidPassword(password))
-				{
-					throw new CloudException(400, "INVALID_INPUT_DATA");
-				}
-				CheckTaken(null, mUsername, mEmail, mPhone);
 				KiiServer.UserRecord record = NewRecord();
-				record.username = mUsername;
-				record.email = mEmail;
-				record.phone = mPhone;
-				record.password = password;
-				Apply(record, null);
+				SetPassword(record, password);
+				SetIdentity(record, mUsername, mEmail, mPhone);
+				WriteChanges(record.fields);
 				KiiServer.users.Add(record);
-				SendPhoneCode(record);
 				Fill(record);
 				KiiServer.current = this;
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		/// <summary>
@@ -261,47 +243,45 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public static void RegisterAsPseudoUser(UserFields fields, KiiUserCallback callback)
 		{
-			KiiUser user;
-			try
+			KiiUser user = null;
+			Exception e = KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				KiiServer.UserRecord record = NewRecord();
 				record.username = "guest_" + record.id;
 				record.pseudo = true;
-				user = new KiiUser(record);
-				user.Apply(record, fields);
+				fields.WriteChanges(record.fields);
 				KiiServer.users.Add(record);
-				user.Fill(record);
+				user = new KiiUser(record);
 				KiiServer.current = user;
-			}
-			catch (Exception e)
+			});
+			callback(user, e);
+		}
+
+		private static void Find(Predicate<KiiServer.UserRecord> match, KiiUserCallback callback)
+		{
+			KiiUser user = null;
+			Exception e = KiiServer.Call(delegate
 			{
-				callback(null, e);
-				return;
-			}
-			callback(user, null);
+				KiiServer.UserRecord record = KiiServer.users.Find(match);
+				if (record == null)
+				{
+					throw new CloudException(404, "USER_NOT_FOUND");
+				}
+				user = new KiiUser(record);
+			});
+			callback(user, e);
 		}
 
 		private static void SignIn(Predicate<KiiServer.UserRecord> match, KiiUserCallback callback)
 		{
-			KiiUser user;
-			try
+			Find(match, delegate(KiiUser user, Exception e)
 			{
-				KiiServer.Connect();
-				KiiServer.UserRecord record = KiiServer.FindUser(match);
-				if (record == null)
+				if (user != null)
 				{
-					throw new CloudException(400, "invalid_grant");
+					KiiServer.current = user;
 				}
-				user = new KiiUser(record);
-				KiiServer.current = user;
-			}
-			catch (Exception e)
-			{
-				callback(null, e);
-				return;
-			}
-			callback(user, null);
+				callback(user, e);
+			});
 		}
 
 		/// <summary>
@@ -314,33 +294,12 @@ namespace KiiCorp.Cloud.Storage
 
 		public static void LoginWithToken(string token, KiiUserCallback callback)
 		{
-			SignIn(r => token != null && r.token == token, callback);
+			SignIn(r => r.token == token, callback);
 		}
 
 		public static void LogOut()
 		{
 			KiiServer.current = null;
-		}
-
-		private static void Find(Predicate<KiiServer.UserRecord> match, KiiUserCallback callback)
-		{
-			KiiUser user;
-			try
-			{
-				KiiServer.Connect();
-				KiiServer.UserRecord record = KiiServer.FindUser(match);
-				if (record == null)
-				{
-					throw new CloudException(404, "USER_NOT_FOUND");
-				}
-				user = new KiiUser(record);
-			}
-			catch (Exception e)
-			{
-				callback(null, e);
-				return;
-			}
-			callback(user, null);
 		}
 
 		public static void FindUserByUserName(string username, KiiUserCallback callback)
@@ -363,30 +322,15 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public static void ChangePassword(string newPassword, string oldPassword, KiiCallback callback)
 		{
-			try
+			callback(KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
-				if (KiiServer.current == null)
-				{
-					throw new InvalidOperationException("No user is signed in");
-				}
 				KiiServer.UserRecord record = KiiServer.current.Record();
 				if (record.password != oldPassword)
 				{
 					throw new CloudException(403, "WRONG_PASSWORD");
 				}
-				if (!IsValidPassword(newPassword))
-				{
-					throw new CloudException(400, "INVALID_INPUT_DATA");
-				}
-				record.password = newPassword;
-			}
-			catch (Exception e)
-			{
-				callback(e);
-				return;
-			}
-			callback(null);
+				SetPassword(record, newPassword);
+			}));
 		}
 
 		/// <summary>
@@ -394,20 +338,13 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public static void ResetPassword(string email, KiiCallback callback)
 		{
-			try
+			callback(KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
-				if (KiiServer.FindUser(r => email != null && r.email == email) == null)
+				if (KiiServer.users.Find(r => email != null && r.email == email) == null)
 				{
 					throw new CloudException(404, "USER_NOT_FOUND");
 				}
-			}
-			catch (Exception e)
-			{
-				callback(e);
-				return;
-			}
-			callback(null);
+			}));
 		}
 
 		/// <summary>
@@ -415,35 +352,19 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void PutIdentity(IdentityData identity, UserFields fields, string password, KiiUserCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				KiiServer.UserRecord record = Record();
-				if (!mPseudo || KiiServer.current != this)
+				if (!record.pseudo)
 				{
-					throw new CloudException(403, "Not a signed-in pseudo user");
+					throw new CloudException(403, "Not a pseudo user");
 				}
-				if (identity == null || !IsValidUserName(identity.mUsername) || (identity.mEmail != null && !IsValidEmail(identity.mEmail))
-				    || (identity.mPhone != null && !IsValidPhone(identity.mPhone)) || !IsValidPassword(password))
-				{
-					throw new CloudException(400, "INVALID_INPUT_DATA");
-				}
-				CheckTaken(record, identity.mUsername, identity.mEmail, identity.mPhone);
-				record.username = identity.mUsername;
-				record.email = identity.mEmail;
-				record.phone = identity.mPhone;
-				record.password = password;
+				SetPassword(record, password);
+				SetIdentity(record, identity);
 				record.pseudo = false;
 				Apply(record, fields);
-				SendPhoneCode(record);
 				Fill(record);
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		/// <summary>
@@ -451,75 +372,40 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void Update(IdentityData identity, UserFields fields, KiiUserCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				KiiServer.UserRecord record = Record();
 				if (identity != null)
 				{
-					if (!IsValidUserName(identity.mUsername) || (identity.mEmail != null && !IsValidEmail(identity.mEmail))
-					    || (identity.mPhone != null && !IsValidPhone(identity.mPhone)))
-					{
-						throw new CloudException(400, "INVALID_INPUT_DATA");
-					}
-					CheckTaken(record, identity.mUsername, identity.mEmail, identity.mPhone);
-					record.username = identity.mUsername;
-					record.email = identity.mEmail ?? record.email;
-					if (identity.mPhone != null && identity.mPhone != record.phone)
-					{
-						record.phone = identity.mPhone;
-						record.phoneVerified = false;
-						SendPhoneCode(record);
-					}
+					SetIdentity(record, identity);
 				}
 				Apply(record, fields);
 				Fill(record);
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		public void Refresh(KiiUserCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				Fill(Record());
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 
 		/// <summary>
-		/// Takes the code sent by text message to the user's phone.
+		/// Takes the code sent by text message to the user's phone (KiiServer.LastVerificationCode).
 		/// </summary>
 		public void VerifyPhone(string code, KiiUserCallback callback)
 		{
-			try
+			callback(this, KiiServer.Call(delegate
 			{
-				KiiServer.Connect();
 				KiiServer.UserRecord record = Record();
 				if (record.phoneCode == null || record.phoneCode != code)
 				{
 					throw new CloudException(400, "INVALID_VERIFICATION_CODE");
 				}
-				record.phoneVerified = true;
 				record.phoneCode = null;
-			}
-			catch (Exception e)
-			{
-				callback(this, e);
-				return;
-			}
-			callback(this, null);
+			}));
 		}
 	}
 
@@ -528,18 +414,9 @@ namespace KiiCorp.Cloud.Storage
 	/// </summary>
 	public class UserFields : KiiBaseObject
 	{
-		internal List<string> mServerRemovals = new List<string>();
-
 		public string Country
 		{
-			set
-			{
-				if (value == null || !Regex.IsMatch(value, "^[A-Z]{2}$"))
-				{
-					throw new ArgumentException("Invalid country: " + value);
-				}
-				this["country"] = value;
-			}
+			set { this["country"] = value; }
 		}
 
 		/// <summary>
@@ -547,7 +424,7 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public void RemoveFromServer(string key)
 		{
-			mServerRemovals.Add(key);
+			mRemoved.Add(key);
 		}
 	}
 

@@ -13,37 +13,23 @@ public class UIGrid : MonoBehaviour
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public int maxPerLine = 0;
-	public bool hideInactive = false;
 
 	// Children sorted by name, each placed in the next cell (x to the right, y downwards); z is kept.
-	public virtual void Reposition()
+	public void Reposition()
 	{
 		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
+		foreach (Transform t in transform)
 		{
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf)
-			{
-				list.Add(t);
-			}
+			list.Add(t);
 		}
 		list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 
-		int x = 0;
-		int y = 0;
-		foreach (Transform t in list)
+		for (int i = 0; i < list.Count; ++i)
 		{
-			float z = t.localPosition.z;
+			Transform t = list[i];
 			t.localPosition = (arrangement == Arrangement.Horizontal) ?
-				new Vector3(cellWidth * x, -cellHeight * y, z) :
-				new Vector3(cellWidth * y, -cellHeight * x, z);
-
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+				new Vector3(cellWidth * i, 0f, t.localPosition.z) :
+				new Vector3(0f, -cellHeight * i, t.localPosition.z);
 		}
 	}
 }

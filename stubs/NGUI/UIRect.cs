@@ -9,23 +9,14 @@ public abstract class UIRect : MonoBehaviour
 		public Transform target;
 		public float relative;
 		public int absolute;
-
-		public AnchorPoint()
-		{
-		}
-
-		public AnchorPoint(float relative)
-		{
-			this.relative = relative;
-		}
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
-	public AnchorPoint rightAnchor = new AnchorPoint(1f);
+	public AnchorPoint rightAnchor = new AnchorPoint();
 	public AnchorPoint bottomAnchor = new AnchorPoint();
-	public AnchorPoint topAnchor = new AnchorPoint(1f);
+	public AnchorPoint topAnchor = new AnchorPoint();
 
-	// NGUI re-resolves the anchor targets here; the stand-in keeps no layout, so nothing to do.
+	// The stand-in keeps no layout, so there are no anchors to resolve again.
 	public void ResetAnchors()
 	{
 	}

@@ -20,7 +20,7 @@ public static class UIScreen
 	static void Append(Transform t, int level, float alpha, bool panelOn, StringBuilder sb)
 	{
 		GameObject go = t.gameObject;
-		if (go == null || !go.activeSelf)
+		if (!go.activeSelf)
 		{
 			return;
 		}

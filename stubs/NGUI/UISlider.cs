@@ -1,4 +1,7 @@
-// Stand-in for NGUI (outside UI library, not rebuilt): UISlider, a progress bar the user can drag.
-public class UISlider : UIProgressBar
+// Stand-in for NGUI (outside UI library, not rebuilt): UISlider, a 0..1 value the user can drag.
+using UnityEngine;
+
+public class UISlider : MonoBehaviour
 {
+	public float value = 1f;
 }

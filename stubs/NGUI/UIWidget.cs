@@ -8,13 +8,13 @@ public class UIWidget : UIRect
 	public int height = 100;
 	public int depth;
 
-	public virtual float alpha
+	public float alpha
 	{
 		get { return color.a; }
 		set { Color c = color; c.a = value; color = c; }
 	}
 
-	public virtual void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 	}
 }

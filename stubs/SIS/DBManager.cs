@@ -14,9 +14,7 @@ namespace SIS
 
 		public static void IncreaseFunds(string currency, int value)
 		{
-			int funds;
-			Funds.TryGetValue(currency, out funds);
-			Funds[currency] = funds + value;
+			Funds[currency] = Funds.GetValueOrDefault(currency) + value;
 		}
 	}
 }

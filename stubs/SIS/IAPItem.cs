@@ -8,9 +8,7 @@ namespace SIS
 		public IAPType type;
 		public UILabel title;
 
-		/// <summary>
-		/// Set by Purchased: the item is owned.
-		/// </summary>
+		// Set by Purchased: the item is owned.
 		public bool owned;
 
 		public void Purchased(bool state)

@@ -1,10 +1,9 @@
 // Stand-in for SIS (Simple IAP System, billing plug-in, not rebuilt): the purchase events. Billing answers unpaid; only a test's own ReportPurchase call reports a purchase.
 using System;
-using UnityEngine;
 
 namespace SIS
 {
-	public class IAPManager : MonoBehaviour
+	public static class IAPManager
 	{
 		public static event Action<string> purchaseSucceededEvent;
 		public static event Action<string> purchaseFailedEvent;
@@ -12,18 +11,7 @@ namespace SIS
 		public static event Action<string> virtualPurchaseSucceededEvent;
 		public static event Action<string, string> virtualPurchaseFailedEvent;
 
-		public static void Reset()
-		{
-			purchaseSucceededEvent = null;
-			purchaseFailedEvent = null;
-			inventoryRequestFailedEvent = null;
-			virtualPurchaseSucceededEvent = null;
-			virtualPurchaseFailedEvent = null;
-		}
-
-		/// <summary>
-		/// The store's report of a completed purchase of id; only a test calls this.
-		/// </summary>
+		// The store's report of a completed purchase of id; only a test calls this.
 		public static void ReportPurchase(string id)
 		{
 			if (purchaseSucceededEvent != null)

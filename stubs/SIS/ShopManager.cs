@@ -12,9 +12,7 @@ namespace SIS
 
 		private static ShopManager mInstance;
 
-		/// <summary>
-		/// The shop's items by store id.
-		/// </summary>
+		// The shop's items by store id.
 		public Dictionary<string, IAPItem> IAPItems = new Dictionary<string, IAPItem>();
 
 		private void Awake()
@@ -22,9 +20,7 @@ namespace SIS
 			mInstance = this;
 		}
 
-		/// <summary>
-		/// The shop in the scene, or null when there is none.
-		/// </summary>
+		// The shop in the scene, or null when there is none.
 		public static ShopManager GetInstance()
 		{
 			return mInstance;
@@ -32,12 +28,7 @@ namespace SIS
 
 		public static IAPItem GetIAPItem(string id)
 		{
-			IAPItem item;
-			if (mInstance && mInstance.IAPItems.TryGetValue(id, out item))
-			{
-				return item;
-			}
-			return null;
+			return mInstance.IAPItems.GetValueOrDefault(id);
 		}
 
 		public static void ShowMessage(string text)

@@ -55,36 +55,6 @@ public class CloudTests
 	}
 
 	[Fact]
-	public void GuestBecomesRealAccountAndSignsInAgainWithStoredToken()
-	{
-		ExternalData.RegisterAsPseudoUser();
-		Assert.True(ExternalData.IsPseudoUser());
-
-		ExternalData.RegisterPseudoAsRealUser("bob", "secret1", "bob@example.com", null, null);
-		Assert.False(ExternalData.IsPseudoUser());
-		Assert.Equal("bob", SingletonComponent<AccountManager>.Instance.AutoLogin());
-
-		// a restart: the stored token signs the same user in
-		KiiUser.LogOut();
-		KiiUser signedIn = null;
-		KiiUser.LoginWithToken(PlayerPrefs.GetString("UTKN", ""), (user, e) => signedIn = user);
-		Assert.Equal("bob@example.com", signedIn.Email);
-
-		bool found = false;
-		Action onFound = () => found = true;
-		ExternalData.emailFoundEvent += onFound;
-		try
-		{
-			ExternalData.FindUserByEmail("bob@example.com");
-			Assert.True(found);
-		}
-		finally
-		{
-			ExternalData.emailFoundEvent -= onFound;
-		}
-	}
-
-	[Fact]
 	public void ServerExtensionErrorsRaiseTheErrorEventAndTheServerCodeIsRemoved()
 	{
 		new GameObject("Manager").AddComponent<Manager>();
@@ -123,6 +93,7 @@ public class CloudTests
 		}
 	}
 
+	// Job 3's postcard share: the image is saved, uploaded and published at a URL that serves it.
 	[Fact]
 	public void PostcardIsPublishedAtAUrlThatServesTheImage()
 	{

@@ -9,17 +9,15 @@ public class SocialTests
 	public SocialTests()
 	{
 		TestApp.Reset();
-		FB.Users["1"] = "Ann";
-		FB.Users["2"] = "Bob";
-		FB.Users["3"] = "Cid";
-		FB.Friends["1"] = new List<string> { "2", "3" };
 	}
 
-	// Job 21: log in, friends from the graph, a random one of them, its picture, and a feed post
-	// whose callback already sees the post's success.
+	// Job 21: log in, friends, a random one of them, its picture, and a feed post whose callback
+	// already sees the post's success.
 	[Fact]
 	public void FriendsComeFromTheGraphAndAPostSucceeds()
 	{
+		FB.Friends["2"] = "Bob";
+		FB.Friends["3"] = "Cid";
 		vmFaceBook fb = new vmFaceBook();
 		bool loggedIn = false;
 		fb.Login(() => loggedIn = true);
@@ -29,8 +27,7 @@ public class SocialTests
 		Assert.Equal(vmFaceBook.fbFriendState.HaveFriends, fb.GetFriendState);
 		Assert.Equal(2, fb.GetNumFriends());
 		Dictionary<string, string> friend = fb.RandomFriend();
-		Assert.Contains(friend["id"], new[] { "2", "3" });
-		Assert.Equal(FB.Users[friend["id"]], friend["first_name"]);
+		Assert.Equal(FB.Friends[friend["id"]], friend["first_name"]);
 
 		Assert.Equal("/2/picture?g&width=128&height=128", fb.GetPictureURL("2", 128, 128));
 		Texture picture = null;

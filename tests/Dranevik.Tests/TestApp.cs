@@ -17,7 +17,6 @@ static class TestApp
 		KiiCorp.Cloud.Storage.KiiServer.Reset();
 		AndroidDevice.Reset();
 		FB.Reset();
-		SIS.IAPManager.Reset();
 		SIS.DBManager.Reset();
 		Restart(dir);
 		return dir;

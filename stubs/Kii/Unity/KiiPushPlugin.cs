@@ -8,9 +8,8 @@ namespace KiiCorp.Cloud.Unity
 	public class KiiPushPlugin : MonoBehaviour
 	{
 		public delegate void KiiUnregisterPushCallback(Exception e);
-		public delegate void KiiPushMessageReceivedCallback(ReceivedMessage message);
 
-		public event KiiPushMessageReceivedCallback OnPushMessageReceived;
+		public event Action<ReceivedMessage> OnPushMessageReceived;
 
 		public void UnregisterPush(KiiUnregisterPushCallback callback)
 		{
