@@ -8,19 +8,15 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		internal int mWidth;
-		internal int mHeight;
-
-		public virtual int width { get { return mWidth; } set { mWidth = value; } }
-		public virtual int height { get { return mHeight; } set { mHeight = value; } }
 		public TextureWrapMode wrapMode;
 	}
 
+	// Pixels as RGBA bytes, rows top-down as in image files.
 	public class Texture2D : Texture
 	{
-		Color32[] mPixels;
-
-		public TextureFormat format;
+		int mWidth;
+		int mHeight;
+		byte[] mRgba;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
 		{
@@ -30,67 +26,38 @@ namespace UnityEngine
 		{
 			mWidth = width;
 			mHeight = height;
-			this.format = format;
-			mPixels = new Color32[width * height];
+			mRgba = new byte[width * height * 4];
 		}
 
 		public void Apply()
 		{
 		}
 
-		// The stand-in screen is blank: black, opaque.
+		// The stand-in screen is blank: every pixel read is black, opaque (callers read the whole screen).
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
-			Color32 black = new Color32(0, 0, 0, 255);
-			for (int y = Math.Max(0, destY); y < Math.Min(mHeight, destY + (int)source.height); y++)
+			for (int i = 3; i < mRgba.Length; i += 4)
 			{
-				for (int x = Math.Max(0, destX); x < Math.Min(mWidth, destX + (int)source.width); x++)
-				{
-					mPixels[y * mWidth + x] = black;
-				}
+				mRgba[i] = 255;
 			}
-		}
-
-		// Unity rows run bottom-up, image files top-down.
-		byte[] Rgba()
-		{
-			byte[] data = new byte[mWidth * mHeight * 4];
-			for (int y = 0; y < mHeight; y++)
-			{
-				for (int x = 0; x < mWidth; x++)
-				{
-					Color32 c = mPixels[(mHeight - 1 - y) * mWidth + x];
-					int i = (y * mWidth + x) * 4;
-					data[i] = c.r;
-					data[i + 1] = c.g;
-					data[i + 2] = c.b;
-					data[i + 3] = c.a;
-				}
-			}
-			return data;
 		}
 
 		public byte[] EncodeToPNG()
 		{
 			using (MemoryStream ms = new MemoryStream())
 			{
-				new ImageWriter().WritePng(Rgba(), mWidth, mHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
-				return ms.ToArray();
-			}
-		}
-
-		public byte[] EncodeToJPG(int quality)
-		{
-			using (MemoryStream ms = new MemoryStream())
-			{
-				new ImageWriter().WriteJpg(Rgba(), mWidth, mHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms, quality);
+				new ImageWriter().WritePng(mRgba, mWidth, mHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
 				return ms.ToArray();
 			}
 		}
 
 		public byte[] EncodeToJPG()
 		{
-			return EncodeToJPG(75);
+			using (MemoryStream ms = new MemoryStream())
+			{
+				new ImageWriter().WriteJpg(mRgba, mWidth, mHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms, 75);
+				return ms.ToArray();
+			}
 		}
 
 		public bool LoadImage(byte[] data)
@@ -106,15 +73,7 @@ namespace UnityEngine
 			}
 			mWidth = image.Width;
 			mHeight = image.Height;
-			mPixels = new Color32[mWidth * mHeight];
-			for (int y = 0; y < mHeight; y++)
-			{
-				for (int x = 0; x < mWidth; x++)
-				{
-					int i = (y * mWidth + x) * 4;
-					mPixels[(mHeight - 1 - y) * mWidth + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
-				}
-			}
+			mRgba = image.Data;
 			return true;
 		}
 	}
@@ -133,9 +92,6 @@ namespace UnityEngine
 
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
 		{
-			mName = deviceName;
-			mWidth = requestedWidth;
-			mHeight = requestedHeight;
 		}
 
 		public static WebCamDevice[] devices
@@ -151,7 +107,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return mPlaying; } }
-		public int videoRotationAngle { get { return 0; } }
 
 		public void Play() { mPlaying = true; }
 	}
@@ -165,19 +120,16 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		internal float mLength;
-
-		public float length { get { return mLength; } }
 	}
 
-	// One microphone; Start gives a clip of the length asked for.
+	// One microphone; Start gives a clip named after it.
 	public static class Microphone
 	{
 		public static string[] devices { get { return new string[] { "Microphone" }; } }
 
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
-			return new AudioClip { mName = deviceName, mLength = lengthSec };
+			return new AudioClip { mName = deviceName };
 		}
 
 		public static void End(string deviceName)
@@ -185,22 +137,22 @@ namespace UnityEngine
 		}
 	}
 
-	// Reads only android.os.Build$VERSION.SDK_INT (Android 8.0, level 26).
+	// The device runs Android 8.0: the one static field read (android.os.Build$VERSION.SDK_INT) is 26.
 	public static class AndroidJNI
 	{
 		public static IntPtr FindClass(string name)
 		{
-			return name == "android.os.Build$VERSION" ? (IntPtr)1 : IntPtr.Zero;
+			return IntPtr.Zero;
 		}
 
 		public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig)
 		{
-			return clazz == (IntPtr)1 && name == "SDK_INT" ? (IntPtr)1 : IntPtr.Zero;
+			return IntPtr.Zero;
 		}
 
 		public static int GetStaticIntField(IntPtr clazz, IntPtr fieldID)
 		{
-			return fieldID == (IntPtr)1 ? 26 : 0;
+			return 26;
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		// Builds the scene named by Application.LoadLevel (called at the end of the frame).
 		public static Action<string> LevelLoader;
 		public static bool QuitRequested;
-		public static readonly List<string> OpenedUrls = new List<string>();
 		// Exceptions thrown by engine messages (logged and swallowed, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -29,32 +28,18 @@ namespace UnityEngine
 			Engine.sRoots.Clear();
 			Engine.sBehaviours.Clear();
 			Engine.sCoroutines.Clear();
-			Engine.sInvokes.Clear();
 			Engine.sDestroyQueue.Clear();
 			Engine.sPendingLevel = null;
 			Time.sTime = 0;
 			Time.sFrameCount = 0;
-			Input.sKeysUp.Clear();
-			Input.sGyro.enabled = false;
-			Screen.orientation = ScreenOrientation.Portrait;
-			Application.sPersistentDataPath = dataPath;
-			if (!string.IsNullOrEmpty(dataPath))
-			{
-				System.IO.Directory.CreateDirectory(dataPath);
-			}
+			Input.gyro.enabled = false;
+			Application.persistentDataPath = dataPath;
+			System.IO.Directory.CreateDirectory(dataPath);
 			PlayerPrefs.Reset();
 			Resources.Reset();
-			Random.Reset();
 			LevelLoader = null;
 			QuitRequested = false;
-			OpenedUrls.Clear();
 			Exceptions.Clear();
-		}
-
-		// The Android back key (or another key) is released during the next frame.
-		public static void KeyUp(KeyCode key)
-		{
-			Input.sKeysUp.Add(key);
 		}
 
 		public static void Frames(int n)
@@ -65,7 +50,7 @@ namespace UnityEngine
 			}
 		}
 
-		// One frame: Start, Update, Invoke, coroutines, end of frame, Destroy, level load.
+		// One frame: Start, Update, coroutines, end of frame, Destroy, level load.
 		public static void Frame()
 		{
 			Time.sTime += FrameStep;
@@ -74,7 +59,7 @@ namespace UnityEngine
 			Behaviour[] behaviours = Engine.sBehaviours.ToArray();
 			foreach (Behaviour b in behaviours)
 			{
-				if (b.mLive && !b.mStarted && !b.mDestroyed)
+				if (b.mLive && !b.mStarted)
 				{
 					b.mStarted = true;
 					Engine.Call(b, "Start");
@@ -82,16 +67,19 @@ namespace UnityEngine
 			}
 			foreach (Behaviour b in behaviours)
 			{
-				if (b.mLive && b.mStarted && !b.mDestroyed)
+				if (b.mLive && b.mStarted)
 				{
 					Engine.Call(b, "Update");
 				}
 			}
-			Engine.RunInvokes();
 			Engine.ResumeCoroutines(false);
 			Engine.ResumeCoroutines(true);
-			Engine.RunDestroyQueue();
-			Input.sKeysUp.Clear();
+			Object[] destroyed = Engine.sDestroyQueue.ToArray();
+			Engine.sDestroyQueue.Clear();
+			foreach (Object obj in destroyed)
+			{
+				Engine.DestroyNow(obj);
+			}
 
 			if (Engine.sPendingLevel != null)
 			{
@@ -114,58 +102,42 @@ namespace UnityEngine
 
 	internal static class Engine
 	{
-		internal sealed class Invocation
-		{
-			public MonoBehaviour Owner;
-			public string Method;
-			public double Due;
-		}
-
 		internal static readonly List<GameObject> sRoots = new List<GameObject>();
 		internal static readonly List<Behaviour> sBehaviours = new List<Behaviour>();
 		internal static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> sInvokes = new List<Invocation>();
-		internal static readonly List<KeyValuePair<Object, double>> sDestroyQueue = new List<KeyValuePair<Object, double>>();
+		internal static readonly List<Object> sDestroyQueue = new List<Object>();
 		internal static string sPendingLevel;
-		static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> sMethods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		// ---- messages ----
 
-		static MethodInfo FindMethod(Type type, string name)
+		// The instance method of that name (any access, base classes too) taking that many arguments.
+		static MethodInfo FindMethod(Type type, string name, int arguments)
 		{
-			if (!sMethods.TryGetValue((type, name), out MethodInfo found))
+			if (!sMethods.TryGetValue((type, name, arguments), out MethodInfo found))
 			{
 				for (Type t = type; t != null && found == null; t = t.BaseType)
 				{
 					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (m.Name == name && m.GetParameters().Length == 0 && !m.IsGenericMethodDefinition)
+						if (m.Name == name && m.GetParameters().Length == arguments && !m.IsGenericMethodDefinition)
 						{
 							found = m;
 							break;
 						}
 					}
 				}
-				sMethods[(type, name)] = found;
+				sMethods[(type, name, arguments)] = found;
 			}
 			return found;
 		}
 
 		internal static void Call(Behaviour b, string name)
 		{
-			if (!(b is MonoBehaviour mb))
+			MethodInfo m = FindMethod(b.GetType(), name, 0);
+			if (m != null && Invoke(m, b, null) is IEnumerator routine)
 			{
-				return;
-			}
-			MethodInfo m = FindMethod(b.GetType(), name);
-			if (m == null)
-			{
-				return;
-			}
-			object result = Invoke(m, b, null);
-			if (result is IEnumerator routine)
-			{
-				StartCoroutine(mb, routine);
+				StartCoroutine((MonoBehaviour)b, routine);
 			}
 		}
 
@@ -194,7 +166,7 @@ namespace UnityEngine
 
 		// SendMessage: every MonoBehaviour of an active object; a one-argument method takes the value,
 		// a method without parameters is called too.
-		internal static void Send(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
+		internal static void Send(GameObject go, string name, object value, SendMessageOptions options)
 		{
 			bool received = false;
 			if (go.activeInHierarchy)
@@ -205,34 +177,17 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					MethodInfo target = null;
-					object[] args = null;
-					for (Type t = c.GetType(); t != null && target == null; t = t.BaseType)
+					MethodInfo m = FindMethod(c.GetType(), name, 1);
+					object[] args = { value };
+					if (m == null)
 					{
-						foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						{
-							if (m.Name != name || m.IsGenericMethodDefinition)
-							{
-								continue;
-							}
-							ParameterInfo[] ps = m.GetParameters();
-							if (ps.Length == 1 && hasValue && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)))
-							{
-								target = m;
-								args = new object[] { value };
-								break;
-							}
-							if (ps.Length == 0 && target == null)
-							{
-								target = m;
-								args = null;
-							}
-						}
+						m = FindMethod(c.GetType(), name, 0);
+						args = null;
 					}
-					if (target != null)
+					if (m != null)
 					{
 						received = true;
-						Invoke(target, c, args);
+						Invoke(m, c, args);
 					}
 				}
 			}
@@ -264,27 +219,42 @@ namespace UnityEngine
 				b.mAwoken = true;
 				Call(b, "Awake");
 			}
-			if (b.mEnabled && !b.mLive && !b.mDestroyed && b.mGameObject.activeInHierarchy)
+			if (b.mEnabled && !b.mLive && b.mGameObject.activeInHierarchy)
 			{
 				b.mLive = true;
 				Call(b, "OnEnable");
 			}
 		}
 
-		static void Sleep(Behaviour b)
+		// OnDisable; deactivating the object stops the behaviour's coroutines, disabling it does not.
+		static void Sleep(Behaviour b, bool stopCoroutines)
 		{
 			if (b.mLive)
 			{
 				b.mLive = false;
-				if (b is MonoBehaviour mb)
+				if (stopCoroutines)
 				{
-					StopCoroutines(mb, null, null);
+					StopCoroutines(b);
 				}
 				Call(b, "OnDisable");
 			}
 		}
 
-		internal static void Activate(GameObject go)
+		// After SetActive or a new parent: Awake/OnEnable or OnDisable down the hierarchy.
+		internal static void ActiveChanged(GameObject go, bool before)
+		{
+			bool after = go.activeInHierarchy;
+			if (!before && after)
+			{
+				Activate(go);
+			}
+			else if (before && !after)
+			{
+				Deactivate(go);
+			}
+		}
+
+		static void Activate(GameObject go)
 		{
 			foreach (Component c in go.mComponents.ToArray())
 			{
@@ -292,7 +262,7 @@ namespace UnityEngine
 				{
 					return;
 				}
-				if (c is Behaviour b && !c.mDestroyed)
+				if (c is Behaviour b)
 				{
 					Wake(b);
 				}
@@ -306,13 +276,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Deactivate(GameObject go)
+		static void Deactivate(GameObject go)
 		{
 			foreach (Component c in go.mComponents.ToArray())
 			{
 				if (c is Behaviour b)
 				{
-					Sleep(b);
+					Sleep(b, true);
 				}
 			}
 			foreach (Transform child in go.mTransform.mChildren.ToArray())
@@ -323,7 +293,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b)
 		{
-			if ((object)b.mGameObject == null || !b.mGameObject.mInScene || !b.mAwoken)
+			if (!b.mAwoken)
 			{
 				return;
 			}
@@ -333,105 +303,58 @@ namespace UnityEngine
 			}
 			else
 			{
-				if (b.mLive)
-				{
-					// Disabling a behaviour keeps its coroutines running (Unity).
-					b.mLive = false;
-					Call(b, "OnDisable");
-				}
+				Sleep(b, false);
 			}
 		}
 
-		// Scene objects in hierarchy order; only active ones unless includeInactive.
-		internal static IEnumerable<GameObject> SceneObjects(bool includeInactive)
+		// Active scene objects in hierarchy order (roots in creation order, depth first).
+		internal static List<GameObject> SceneObjects()
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject root in sRoots.ToArray())
+			foreach (GameObject root in sRoots)
 			{
-				Walk(root, includeInactive, list);
+				Walk(root, list);
 			}
 			return list;
 		}
 
-		static void Walk(GameObject go, bool includeInactive, List<GameObject> list)
+		static void Walk(GameObject go, List<GameObject> list)
 		{
-			if (go.mDestroyed || (!includeInactive && !go.mActiveSelf))
+			if (go.mActiveSelf)
 			{
-				return;
-			}
-			list.Add(go);
-			foreach (Transform child in go.mTransform.mChildren)
-			{
-				Walk(child.mGameObject, includeInactive, list);
+				list.Add(go);
+				foreach (Transform child in go.mTransform.mChildren)
+				{
+					Walk(child.mGameObject, list);
+				}
 			}
 		}
 
 		// ---- destroy ----
 
-		internal static void QueueDestroy(Object obj, float delay)
-		{
-			sDestroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.sTime + delay));
-		}
-
-		internal static void RunDestroyQueue()
-		{
-			List<KeyValuePair<Object, double>> due = sDestroyQueue.FindAll(kv => kv.Value <= Time.sTime + 1e-4);
-			sDestroyQueue.RemoveAll(kv => kv.Value <= Time.sTime + 1e-4);
-			foreach (KeyValuePair<Object, double> kv in due)
-			{
-				DestroyNow(kv.Key);
-			}
-		}
-
 		internal static void DestroyNow(Object obj)
 		{
-			if (obj.mDestroyed)
+			if (obj is GameObject go && !go.mDestroyed)
 			{
-				return;
-			}
-			if (obj is GameObject go)
-			{
-				Transform t = go.mTransform;
 				if (go.activeInHierarchy)
 				{
 					Deactivate(go);
 				}
+				Transform t = go.mTransform;
 				if ((object)t.mParent != null)
 				{
 					t.mParent.mChildren.Remove(t);
-					t.mParent = null;
 				}
 				sRoots.Remove(go);
 				Dispose(go);
 			}
-			else if (obj is Transform tr)
-			{
-				DestroyNow(tr.mGameObject);
-			}
-			else if (obj is Component c)
-			{
-				if (c is Behaviour b)
-				{
-					Sleep(b);
-					if (b.mAwoken)
-					{
-						Call(b, "OnDestroy");
-					}
-					sBehaviours.Remove(b);
-				}
-				c.mDestroyed = true;
-				c.mGameObject?.mComponents.Remove(c);
-			}
-			else
-			{
-				obj.mDestroyed = true;
-			}
+			obj.mDestroyed = true;
 		}
 
 		static void Dispose(GameObject go)
 		{
 			go.mDestroyed = true;
-			foreach (Component c in go.mComponents.ToArray())
+			foreach (Component c in go.mComponents)
 			{
 				if (c is Behaviour b)
 				{
@@ -440,6 +363,7 @@ namespace UnityEngine
 						Call(b, "OnDestroy");
 					}
 					sBehaviours.Remove(b);
+					StopCoroutines(b);
 				}
 				c.mDestroyed = true;
 			}
@@ -451,13 +375,10 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
+		// Runs at once to the first yield.
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			if (routine == null)
-			{
-				return null;
-			}
-			if ((object)owner.mGameObject == null || !owner.mGameObject.activeInHierarchy)
+			if (!owner.mGameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
@@ -468,11 +389,11 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine which)
+		static void StopCoroutines(Behaviour owner)
 		{
 			foreach (Coroutine c in sCoroutines.ToArray())
 			{
-				if (ReferenceEquals(c.mOwner, owner) && (routine == null || c.mRoutine == routine) && (which == null || c == which))
+				if (ReferenceEquals(c.mOwner, owner))
 				{
 					c.mDone = true;
 					sCoroutines.Remove(c);
@@ -480,78 +401,38 @@ namespace UnityEngine
 			}
 		}
 
-		// Runs the coroutine to its next yield; a finished nested routine resumes its parent at once.
+		// Runs the coroutine to its next yield: null = next frame, WaitForSeconds by Time.time,
+		// WaitForEndOfFrame = end of this frame.
 		static void Step(Coroutine c)
 		{
-			c.mWait = Coroutine.Wait.None;
-			while (!c.mDone)
+			bool more;
+			try
 			{
-				if (c.mStack.Count == 0 || c.mOwner.mDestroyed)
-				{
-					Finish(c);
-					return;
-				}
-				IEnumerator top = c.mStack.Peek();
-				bool more;
-				try
-				{
-					more = top.MoveNext();
-				}
-				catch (Exception e)
-				{
-					Report(e);
-					Finish(c);
-					return;
-				}
-				if (!more)
-				{
-					c.mStack.Pop();
-					continue;
-				}
-				object y = top.Current;
-				if (y is IEnumerator nested)
-				{
-					c.mStack.Push(nested);
-					continue;
-				}
-				if (y is Coroutine other)
-				{
-					if (other.mDone)
-					{
-						continue;
-					}
-					c.mWait = Coroutine.Wait.Other;
-					c.mOther = other;
-					return;
-				}
-				if (y is WaitForSeconds w)
-				{
-					c.mWait = Coroutine.Wait.Seconds;
-					c.mUntil = Time.sTime + w.mSeconds;
-					return;
-				}
-				if (y is WaitForEndOfFrame)
-				{
-					c.mWait = Coroutine.Wait.EndOfFrame;
-					return;
-				}
+				more = c.mRoutine.MoveNext();
+			}
+			catch (Exception e)
+			{
+				Report(e);
+				more = false;
+			}
+			if (!more)
+			{
+				c.mDone = true;
+				sCoroutines.Remove(c);
+			}
+			else if (c.mRoutine.Current is WaitForSeconds w)
+			{
+				c.mWait = Coroutine.Wait.Seconds;
+				c.mUntil = Time.sTime + w.mSeconds;
+			}
+			else if (c.mRoutine.Current is WaitForEndOfFrame)
+			{
+				c.mWait = Coroutine.Wait.EndOfFrame;
+			}
+			else
+			{
 				c.mWait = Coroutine.Wait.NextFrame;
 				c.mFrame = Time.sFrameCount;
-				return;
-			}
-		}
-
-		// A coroutine that waits on this one resumes at once.
-		static void Finish(Coroutine c)
-		{
-			c.mDone = true;
-			sCoroutines.Remove(c);
-			foreach (Coroutine w in sCoroutines.ToArray())
-			{
-				if (!w.mDone && w.mWait == Coroutine.Wait.Other && w.mOther == c)
-				{
-					Step(w);
-				}
 			}
 		}
 
@@ -559,87 +440,23 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in sCoroutines.ToArray())
 			{
-				if (c.mDone)
-				{
-					continue;
-				}
-				if (c.mOwner.mDestroyed)
-				{
-					Finish(c);
-					continue;
-				}
-				bool resume;
-				if (endOfFrame)
-				{
-					resume = c.mWait == Coroutine.Wait.EndOfFrame;
-				}
-				else
-				{
-					resume = (c.mWait == Coroutine.Wait.NextFrame && c.mFrame < Time.sFrameCount)
-						|| (c.mWait == Coroutine.Wait.Seconds && Time.sTime + 1e-4 >= c.mUntil)
-						|| (c.mWait == Coroutine.Wait.Other && c.mOther.mDone);
-				}
-				if (resume)
+				bool resume = endOfFrame ? c.mWait == Coroutine.Wait.EndOfFrame
+					: (c.mWait == Coroutine.Wait.NextFrame && c.mFrame < Time.sFrameCount)
+						|| (c.mWait == Coroutine.Wait.Seconds && Time.sTime + 1e-4 >= c.mUntil);
+				if (resume && !c.mDone)
 				{
 					Step(c);
 				}
 			}
 		}
 
-		// ---- Invoke ----
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
-		{
-			sInvokes.Add(new Invocation { Owner = owner, Method = method, Due = Time.sTime + time });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			sInvokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-		}
-
-		internal static void RunInvokes()
-		{
-			foreach (Invocation i in sInvokes.ToArray())
-			{
-				if (i.Owner.mDestroyed)
-				{
-					sInvokes.Remove(i);
-					continue;
-				}
-				if (i.Due > Time.sTime + 1e-4 || !sInvokes.Contains(i))
-				{
-					continue;
-				}
-				sInvokes.Remove(i);
-				if (i.Owner.mLive)
-				{
-					Call(i.Owner, i.Method);
-				}
-			}
-		}
-
 		// ---- Instantiate ----
-
-		internal static Object Clone(Object original)
-		{
-			if (original is GameObject go)
-			{
-				return CloneHierarchy(go);
-			}
-			if (original is Component c)
-			{
-				GameObject copy = CloneHierarchy(c.mGameObject);
-				return copy.mComponents[c.mGameObject.mComponents.IndexOf(c)];
-			}
-			throw new NotSupportedException("The stand-in instantiates GameObjects and Components only");
-		}
 
 		// Copies the hierarchy (serialized fields; references inside it point to the copies), then
 		// puts it in the scene: Awake/OnEnable run after the whole copy is built.
-		static GameObject CloneHierarchy(GameObject original)
+		internal static GameObject Clone(GameObject original)
 		{
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = CopyObjects(original, null, map);
 			copy.mName = original.mName + "(Clone)";
 			foreach (KeyValuePair<Object, Object> kv in map)
@@ -649,19 +466,12 @@ namespace UnityEngine
 					CopyFields(from, (Component)kv.Value, map);
 				}
 			}
-			Transform src = original.mTransform;
-			copy.mTransform.localPosition = src.localPosition;
-			copy.mTransform.localRotation = src.localRotation;
-			copy.mTransform.localScale = src.localScale;
 			sRoots.Add(copy);
-			Register(copy);
-			if (copy.activeInHierarchy)
-			{
-				Activate(copy);
-			}
+			ActiveChanged(copy, false);
 			return copy;
 		}
 
+		// The copies are in the scene but wake only when Clone activates the root.
 		static GameObject CopyObjects(GameObject original, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject copy = new GameObject(original.mName, false);
@@ -675,43 +485,30 @@ namespace UnityEngine
 			{
 				t.mParent = parent;
 				parent.mChildren.Add(t);
-				t.localPosition = src.localPosition;
-				t.localRotation = src.localRotation;
-				t.localScale = src.localScale;
 			}
+			t.localPosition = src.localPosition;
+			t.localRotation = src.localRotation;
+			t.localScale = src.localScale;
 			foreach (Component c in original.mComponents)
 			{
-				if (c is Transform || c.mDestroyed)
+				if (!(c is Transform))
 				{
-					continue;
+					map[c] = copy.AddComponent(c.GetType());
 				}
-				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-				cc.mGameObject = copy;
-				copy.mComponents.Add(cc);
-				map[c] = cc;
 			}
-			foreach (Transform child in src.mChildren)
-			{
-				CopyObjects(child.mGameObject, t, map);
-			}
-			return copy;
-		}
-
-		// Marks a built hierarchy as part of the scene (it has no lifecycle yet).
-		internal static void Register(GameObject go)
-		{
-			go.mInScene = true;
-			foreach (Component c in go.mComponents)
+			copy.mInScene = true;
+			foreach (Component c in copy.mComponents)
 			{
 				if (c is Behaviour b)
 				{
 					sBehaviours.Add(b);
 				}
 			}
-			foreach (Transform child in go.mTransform.mChildren)
+			foreach (Transform child in src.mChildren)
 			{
-				Register(child.mGameObject);
+				CopyObjects(child.mGameObject, t, map);
 			}
+			return copy;
 		}
 
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
@@ -724,22 +521,13 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (Serialized(f))
+					// Unity copies public and [SerializeField] fields; auto-property backing fields are copied too.
+					if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.Name.EndsWith(">k__BackingField")))
 					{
 						f.SetValue(to, CopyValue(f.GetValue(from), map));
 					}
 				}
 			}
-		}
-
-		// Unity copies public and [SerializeField] fields; auto-property backing fields are copied too.
-		static bool Serialized(FieldInfo f)
-		{
-			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
-			{
-				return false;
-			}
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.Name.EndsWith(">k__BackingField");
 		}
 
 		static object CopyValue(object value, Dictionary<Object, Object> map)

@@ -11,11 +11,6 @@ namespace UnityEngine
 		internal bool mActiveSelf = true;
 		internal bool mInScene;
 		internal bool mDontDestroy;
-		string mTag = "Untagged";
-
-		public GameObject(string name) : this(name, true)
-		{
-		}
 
 		public GameObject(string name, params Type[] components) : this(name, true)
 		{
@@ -44,21 +39,7 @@ namespace UnityEngine
 			get { return mTransform; }
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
-		public string tag
-		{
-			get { return mTag; }
-			set { mTag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return mTag == tag;
-		}
+		public string tag { get; set; } = "Untagged";
 
 		public bool activeSelf
 		{
@@ -80,21 +61,9 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
-			if (mActiveSelf == value || mDestroyed)
-			{
-				return;
-			}
 			bool before = activeInHierarchy;
 			mActiveSelf = value;
-			bool after = activeInHierarchy;
-			if (!before && after)
-			{
-				Engine.Activate(this);
-			}
-			else if (before && !after)
-			{
-				Engine.Deactivate(this);
-			}
+			Engine.ActiveChanged(this, before);
 		}
 
 		public Component AddComponent(Type componentType)
@@ -113,14 +82,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type)
 		{
-			foreach (Component c in mComponents)
-			{
-				if (type.IsInstanceOfType(c) && !c.mDestroyed)
-				{
-					return c;
-				}
-			}
-			return null;
+			return mComponents.Find(c => type.IsInstanceOfType(c));
 		}
 
 		public T GetComponent<T>()
@@ -128,13 +90,14 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
+		// By the simple name of the component's class or a base class.
 		public Component GetComponent(string type)
 		{
 			foreach (Component c in mComponents)
 			{
 				for (Type t = c.GetType(); t != null; t = t.BaseType)
 				{
-					if ((t.Name == type || t.FullName == type) && !c.mDestroyed)
+					if (t.Name == type)
 					{
 						return c;
 					}
@@ -143,45 +106,20 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return mComponents.FindAll(c => type.IsInstanceOfType(c) && !c.mDestroyed).ToArray();
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
-		}
-
+		// This object's or an active child's, depth first.
 		public T GetComponentInChildren<T>()
 		{
-			return (T)(object)GetComponentInChildren(typeof(T));
+			return (T)(object)ComponentInChildren(typeof(T));
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		Component ComponentInChildren(Type type)
 		{
-			List<Component> found = new List<Component>();
-			Collect(this, type, includeInactive, found);
-			return found.ToArray();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
-		}
-
-		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)
-		{
-			if (!includeInactive && go.mInScene && !go.activeInHierarchy)
+			Component found = activeInHierarchy ? GetComponent(type) : null;
+			for (int i = 0; (object)found == null && i < mTransform.mChildren.Count; i++)
 			{
-				return;
+				found = mTransform.mChildren[i].mGameObject.ComponentInChildren(type);
 			}
-			found.AddRange(go.GetComponents(type));
-			foreach (Transform child in go.mTransform.mChildren.ToArray())
-			{
-				Collect(child.mGameObject, type, includeInactive, found);
-			}
+			return found;
 		}
 
 		public Renderer renderer
@@ -189,53 +127,25 @@ namespace UnityEngine
 			get { return GetComponent<Renderer>(); }
 		}
 
-		public void SendMessage(string methodName)
-		{
-			Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
-			Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver);
+			Engine.Send(this, methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			Engine.Send(this, methodName, value, true, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			Engine.Send(this, methodName, null, false, options);
-		}
-
-		// By name, or by path "A/B/C" (an active object named C under B under A; "/A/..." = A is a root).
+		// By name, or by path "A/B/C" (an active object named C under B under A).
 		public static GameObject Find(string name)
 		{
-			if (name == null)
+			string[] parts = name.Split('/');
+			foreach (GameObject go in Engine.SceneObjects())
 			{
-				return null;
-			}
-			string[] parts = name.Trim('/').Split('/');
-			foreach (GameObject go in Engine.SceneObjects(false))
-			{
-				if (go.mName != parts[parts.Length - 1])
-				{
-					continue;
-				}
 				Transform t = go.mTransform;
-				int i = parts.Length - 2;
-				for (; i >= 0; i--)
+				for (int i = parts.Length - 1; (object)t != null && t.mGameObject.mName == parts[i]; i--)
 				{
-					t = t.mParent;
-					if ((object)t == null || t.mGameObject.mName != parts[i])
+					if (i == 0)
 					{
-						break;
+						return go;
 					}
-				}
-				if (i < 0 && (!name.StartsWith("/") || (object)t.mParent == null))
-				{
-					return go;
+					t = t.mParent;
 				}
 			}
 			return null;
@@ -243,21 +153,14 @@ namespace UnityEngine
 
 		public static GameObject FindWithTag(string tag)
 		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.SceneObjects(false))
+			foreach (GameObject go in Engine.SceneObjects())
 			{
-				if (go.mTag == tag)
+				if (go.tag == tag)
 				{
-					found.Add(go);
+					return go;
 				}
 			}
-			return found.ToArray();
+			return null;
 		}
 	}
 }

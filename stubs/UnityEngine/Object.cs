@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine (engine, not rebuilt): Object (Unity null, Destroy, Instantiate, Find), attributes, yield instructions.
+// Stand-in for UnityEngine (engine, not rebuilt): Object (Unity null, Destroy, Instantiate), attributes, yield instructions.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,20 +8,18 @@ namespace UnityEngine
 	{
 		internal bool mDestroyed;
 		internal string mName = "";
-		static int sNextId;
-		readonly int mId = ++sNextId;
 
 		public string name
 		{
 			get
 			{
 				Component c = this as Component;
-				return (object)c != null && (object)c.mGameObject != null ? c.mGameObject.mName : mName;
+				return (object)c != null ? c.mGameObject.mName : mName;
 			}
 			set
 			{
 				Component c = this as Component;
-				if ((object)c != null && (object)c.mGameObject != null)
+				if ((object)c != null)
 				{
 					c.mGameObject.mName = value;
 				}
@@ -35,86 +32,31 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
 			if (obj != null)
 			{
-				Engine.QueueDestroy(obj, t);
+				Engine.sDestroyQueue.Add(obj);
 			}
 		}
 
 		public static void DestroyImmediate(Object obj)
 		{
-			if (obj != null)
-			{
-				Engine.DestroyNow(obj);
-			}
+			Engine.DestroyNow(obj);
 		}
 
+		// Marks the root of the object's hierarchy.
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if ((object)go != null)
+			Transform t = (target as GameObject ?? ((Component)target).mGameObject).mTransform;
+			while ((object)t.mParent != null)
 			{
-				go.transform.root.gameObject.mDontDestroy = true;
+				t = t.mParent;
 			}
+			t.mGameObject.mDontDestroy = true;
 		}
 
 		public static Object Instantiate(Object original)
 		{
-			return Engine.Clone(original);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Engine.Clone(original);
-			Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
-			if ((object)t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return copy;
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		// Active objects of the scene, in hierarchy order (roots in creation order, depth first).
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in Engine.SceneObjects(false))
-			{
-				if (type.IsInstanceOfType(go))
-				{
-					found.Add(go);
-				}
-				foreach (Component c in go.mComponents)
-				{
-					if (type.IsInstanceOfType(c) && !c.mDestroyed)
-					{
-						found.Add(c);
-					}
-				}
-			}
-			return found.ToArray();
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+			return Engine.Clone((GameObject)original);
 		}
 
 		static bool IsNull(Object o)
@@ -142,30 +84,10 @@ namespace UnityEngine
 		{
 			return !IsNull(exists);
 		}
-
-		public override bool Equals(object other)
-		{
-			Object o = other as Object;
-			return (other == null || o != null) && this == o;
-		}
-
-		public override int GetHashCode()
-		{
-			return mId;
-		}
-
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
 	}
 
 	public class UnityException : Exception
 	{
-		public UnityException()
-		{
-		}
-
 		public UnityException(string message) : base(message)
 		{
 		}
@@ -195,11 +117,7 @@ namespace UnityEngine
 		DontRequireReceiver = 1
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float mSeconds;
 
@@ -209,29 +127,26 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 
-	// A running coroutine: a stack of enumerators (nested IEnumerators are run inside it).
-	public sealed class Coroutine : YieldInstruction
+	// A running coroutine and what it waits for.
+	public sealed class Coroutine
 	{
-		internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Other }
+		internal enum Wait { NextFrame, Seconds, EndOfFrame }
 
 		internal readonly MonoBehaviour mOwner;
-		internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal readonly IEnumerator mRoutine;
 		internal Wait mWait;
 		internal int mFrame;
 		internal double mUntil;
-		internal Coroutine mOther;
 		internal bool mDone;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			mOwner = owner;
 			mRoutine = routine;
-			mStack.Push(routine);
 		}
 	}
 }

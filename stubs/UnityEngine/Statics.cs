@@ -13,8 +13,6 @@ namespace UnityEngine
 
 		public static float time { get { return (float)sTime; } }
 		public static float deltaTime { get { return EngineHost.FrameStep; } }
-		// The stand-in's clock is the fixed frame clock, so runs are repeatable.
-		public static float realtimeSinceStartup { get { return (float)sTime; } }
 		public static int frameCount { get { return sFrameCount; } }
 	}
 
@@ -29,24 +27,9 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		internal static string sPersistentDataPath;
-
-		// Setting DRANEVIK_DATA, else a folder in the temp folder (EngineHost.Reset may set it).
-		public static string persistentDataPath
-		{
-			get
-			{
-				if (string.IsNullOrEmpty(sPersistentDataPath))
-				{
-					sPersistentDataPath = Environment.GetEnvironmentVariable("DRANEVIK_DATA") ?? Path.Combine(Path.GetTempPath(), "dranevik");
-					Directory.CreateDirectory(sPersistentDataPath);
-				}
-				return sPersistentDataPath;
-			}
-		}
+		// Set by EngineHost.Reset.
+		public static string persistentDataPath { get; internal set; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate = 30;
 
 		// Scene change: performed at the end of the frame by the host (EngineHost.LevelLoader).
@@ -59,20 +42,14 @@ namespace UnityEngine
 		{
 			EngineHost.QuitRequested = true;
 		}
-
-		public static void OpenURL(string url)
-		{
-			EngineHost.OpenedUrls.Add(url);
-		}
 	}
 
 	public static class Input
 	{
-		internal static readonly HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
-		internal static readonly Gyroscope sGyro = new Gyroscope();
+		public static readonly Gyroscope gyro = new Gyroscope();
 
-		public static bool GetKeyUp(KeyCode key) { return sKeysUp.Contains(key); }
-		public static Gyroscope gyro { get { return sGyro; } }
+		// The host has no keys (no Android back key).
+		public static bool GetKeyUp(KeyCode key) { return false; }
 	}
 
 	public static class SystemInfo
@@ -89,7 +66,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 
 		// Unity's log goes to the device log; here it is standard error, so standard output stays the host's.
 		static void Write(string level, object message)
@@ -104,55 +80,39 @@ namespace UnityEngine
 		sealed class Data
 		{
 			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 		}
 
 		static Data sData;
-		static string sPath;
 
-		internal static void Reset()
+		static string FilePath
 		{
-			sData = null;
-			sPath = null;
+			get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
 		}
 
 		static Data Values
 		{
 			get
 			{
-				string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-				if (sData == null || sPath != path)
+				if (sData == null)
 				{
-					sPath = path;
-					sData = File.Exists(path) ? JsonSerializer.Deserialize<Data>(File.ReadAllText(path)) : new Data();
+					sData = File.Exists(FilePath) ? JsonSerializer.Deserialize<Data>(File.ReadAllText(FilePath)) : new Data();
 				}
 				return sData;
 			}
 		}
 
-		// A key holds one type: setting it removes the other kinds.
-		static Data Remove(string key)
+		internal static void Reset()
 		{
-			Data d = Values;
-			d.Ints.Remove(key);
-			d.Floats.Remove(key);
-			d.Strings.Remove(key);
-			return d;
+			sData = null;
 		}
 
-		public static void SetInt(string key, int value) { Remove(key).Ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key).Floats[key] = value; Save(); }
-		public static void SetString(string key, string value) { Remove(key).Strings[key] = value; Save(); }
+		public static void SetInt(string key, int value) { Values.Ints[key] = value; Save(); }
+		public static void SetString(string key, string value) { Values.Strings[key] = value; Save(); }
 
-		public static int GetInt(string key, int defaultValue = 0)
+		public static int GetInt(string key)
 		{
-			return Values.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Values.Floats.TryGetValue(key, out float v) ? v : defaultValue;
+			return Values.Ints.TryGetValue(key, out int v) ? v : 0;
 		}
 
 		public static string GetString(string key, string defaultValue = "")
@@ -160,32 +120,9 @@ namespace UnityEngine
 			return Values.Strings.TryGetValue(key, out string v) ? v : defaultValue;
 		}
 
-		public static bool HasKey(string key)
-		{
-			Data d = Values;
-			return d.Ints.ContainsKey(key) || d.Floats.ContainsKey(key) || d.Strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Data d = Values;
-			d.Ints.Clear();
-			d.Floats.Clear();
-			d.Strings.Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
-			Data d = Values;
-			Directory.CreateDirectory(Path.GetDirectoryName(sPath));
-			File.WriteAllText(sPath, JsonSerializer.Serialize(d));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 		}
 	}
 
@@ -196,7 +133,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27
 	}
 
@@ -220,7 +156,6 @@ namespace UnityEngine
 
 	public enum TextureWrapMode
 	{
-		Repeat = 0,
 		Clamp = 1
 	}
 }
