@@ -28,6 +28,8 @@ namespace DRANEVIK
 			if (prevState == AppState.eCustomise)
 			{
 				mCustomising.Terminate();
+				// The editor's screen states (Customise_*) end with it.
+				Manager.Instance.uiMan.mUIState = UIManager.eState.eNone;
 			}
 		}
 	}

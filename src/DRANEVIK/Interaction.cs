@@ -452,7 +452,7 @@ namespace DRANEVIK
 				if(!captureAllowed && !releasing)
 				{
 					Microphone.End(Microphone.devices[0]);
-					Dranevik.Instance.GetAnim().TalkEnd();
+					Dranevik.Instance.GetAnim().ListenEnd();
 					captureAllowed = true;
 				}
 				ButtonCB(obj, data);
@@ -612,8 +612,7 @@ namespace DRANEVIK
 			}
 			if (mCaptureButton != null)
 			{
-				// Kept at most half while the button is off during playback.
-				mCaptureButtonSpr.alpha = mCaptureButton.GetComponent<BoxCollider>().enabled ? mAlpha : Mathf.Min(mAlpha, 0.5f);
+				mCaptureButtonSpr.alpha = mAlpha;
 			}
 		}
 

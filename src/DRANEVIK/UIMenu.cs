@@ -21,10 +21,6 @@ namespace DRANEVIK
 		public void Close()
 		{
 			gameObject.SetActive(false);
-			if (Manager.Instance.sessionMan.RequestState == AppState.eHome)
-			{
-				UIManager.Instance.mUIState = UIManager.eState.Home_NoMenus;
-			}
 		}
 
 		public bool IsActive()

@@ -33,7 +33,7 @@ public class EditorTests
 	}
 
 	// Job 19: from the home screen into the editor, a swipe picks the next chin, and Exit goes home
-	// with the slot's saved look holding the new choice.
+	// with the slot's saved look holding the new choice, and the tour's home card shown again.
 	[Fact]
 	public void SwipeThenExitSavesTheNewChoice()
 	{
@@ -52,6 +52,8 @@ public class EditorTests
 		Tap("Icon6_Exit");
 		RunUntil(AtHome);
 		Assert.Null(GameObject.Find("TopBar"));
+		EngineHost.Frames(60);
+		Assert.Contains(Localization.Get("ktut2"), UIScreen.Print());
 
 		int slot = profile.GetActiveSlot();
 		profile.SetDranevikData(new DranevikData(), DranevikData.CreateSlotName(slot));

@@ -127,7 +127,6 @@ public class HomeTests
 		EngineHost.Frames(60);
 		Press("CaptureButton", false);
 		EngineHost.Frames(10);
-		Assert.Equal(0.5f, button.GetComponent<UIWidget>().alpha);
 		Assert.False(button.GetComponent<BoxCollider>().enabled);
 
 		// 0.5 s later the clip (2.3 s held) plays for 2.3 / 1.4 s with the mouth moving.
@@ -140,7 +139,6 @@ public class HomeTests
 		EngineHost.Frames(60);
 		Assert.Equal(0, (int)(mouth.localPosition.x * -100));
 		Assert.True(button.GetComponent<BoxCollider>().enabled);
-		Assert.Equal(1.0f, button.GetComponent<UIWidget>().alpha, 2);
 		Assert.False(File.Exists(Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported", "Dranevik.jpg")));
 	}
 
