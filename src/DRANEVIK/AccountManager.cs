@@ -298,9 +298,9 @@ namespace DRANEVIK
 
 		/// <summary>
 		/// fill sets the values on the stored object (device file, or a new one), which is then
-		/// written to the device and, when possible, to the server. onSaved runs once it is on the
-		/// device. Returns false when the server save failed, or was needed (forceOnline) but not
-		/// possible.
+		/// written to the device and, when possible, to the server. onSaved runs once it is saved:
+		/// on the device, and on the server too when forceOnline. Returns false when the server save
+		/// failed, or was needed (forceOnline) but not possible.
 		/// </summary>
 		public bool SaveObjectData(string username, string bucketName, string dataName, Action<SerialisedData> fill, Action onSaved, bool forceOnline)
 		{
@@ -332,7 +332,7 @@ namespace DRANEVIK
 				ok = (errors == mErrorCount);
 			}
 
-			if (onSaved != null)
+			if (onSaved != null && (ok || !forceOnline))
 			{
 				onSaved();
 			}

@@ -161,7 +161,12 @@ public class CloudTests
 		Assert.Equal("gus", account.CurrentUsername);
 		KiiServer.Unreachable = true;
 
-		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 7, null));
+		bool saved = false;
+		bool forcedSaved = false;
+		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 7, () => saved = true));
+		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 7, () => forcedSaved = true, true));
+		Assert.True(saved);
+		Assert.False(forcedSaved);
 		Assert.False(account.CurrentlyOnline);
 
 		// signed out offline, the stored account still finds its device data
