@@ -12,7 +12,7 @@ static class Program
 		EngineHost.LevelLoader = Scenes.Load;
 		Scenes.BuildFirst();
 		EngineHost.Frames(10);
-		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | frames N | screen | quit");
+		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | back | frames N | screen | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -49,6 +49,11 @@ static class Program
 				case "send":
 					if (!target) { Console.WriteLine("no object " + words[1]); break; }
 					target.SendMessage(words[2], words.Length > 3 ? words[3] : null);
+					EngineHost.Frames(10);
+					break;
+				case "back":
+					// The Android back key, released in the next frame.
+					Input.HostKeyUp = KeyCode.Escape;
 					EngineHost.Frames(10);
 					break;
 				case "frames":

@@ -33,6 +33,7 @@ namespace UnityEngine
 			Time.sTime = 0;
 			Time.sFrameCount = 0;
 			Input.gyro.enabled = false;
+			Input.HostKeyUp = null;
 			Application.persistentDataPath = dataPath;
 			System.IO.Directory.CreateDirectory(dataPath);
 			PlayerPrefs.Reset();
@@ -74,6 +75,7 @@ namespace UnityEngine
 			}
 			Engine.ResumeCoroutines(false);
 			Engine.ResumeCoroutines(true);
+			Input.HostKeyUp = null;
 			Object[] destroyed = Engine.sDestroyQueue.ToArray();
 			Engine.sDestroyQueue.Clear();
 			foreach (Object obj in destroyed)

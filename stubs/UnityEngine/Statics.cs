@@ -48,8 +48,10 @@ namespace UnityEngine
 	{
 		public static readonly Gyroscope gyro = new Gyroscope();
 
-		// The host has no keys (no Android back key).
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		// The key the host released this frame (the Android back key), cleared at the frame's end.
+		public static KeyCode? HostKeyUp;
+
+		public static bool GetKeyUp(KeyCode key) { return HostKeyUp == key; }
 	}
 
 	public static class SystemInfo
