@@ -255,6 +255,7 @@ public class TutorialNotification : NotificationBase {
 		
 		// The URL field holds the name of the button to highlight for this stage.
 		checkTutorialStage = dURL;
+		GreyOutButton(checkTutorialStage);
 		
 		thePic.spriteName = dPic;
 		notificationText.text = dDiscription;

@@ -9,7 +9,7 @@ namespace DRANEVIK
 	/// </summary>
 	public class CustomButton : MonoBehaviour
 	{
-		// The tutorial's hook: told of every button released.
+		// The tutorial's hook: told of a release the tour's highlight allows.
 		public static CustomButtonCB CustButtonTutorialNotificationCB = null;
 
 		public CustomButtonCB CallBack;
@@ -17,8 +17,44 @@ namespace DRANEVIK
 
 		public bool IsEnabled = true;
 		public string Data = string.Empty;
+		// With false, the tour neither greys this button out nor hears of its release.
+		public bool InTour = true;
 
 		private bool mReleaseOnDragOut = true;
+		// False while the tour's highlight names another button.
+		private bool mTourEnabled = true;
+
+		void OnEnable()
+		{
+			TutorialNotification.GreyOutButtonCB += GreyOut;
+		}
+
+		void OnDisable()
+		{
+			TutorialNotification.GreyOutButtonCB -= GreyOut;
+			GreyOut("white");
+		}
+
+		// The tour's highlight: "white" allows every button, "white_<name>" only the named one.
+		static bool TourAllows(string highlight, string buttonName)
+		{
+			return highlight == null || highlight == "white" || highlight == "white_" + buttonName;
+		}
+
+		// TutorialNotification.GreyOutButtonCB: a button the highlight leaves out is greyed out and
+		// takes no press.
+		void GreyOut(string buttonName)
+		{
+			bool allowed = !InTour || TourAllows(buttonName, name);
+			UIWidget widget = GetComponent<UIWidget>();
+			if (widget != null && allowed != mTourEnabled)
+			{
+				float f = allowed ? 2f : 0.5f;
+				Color c = widget.color;
+				widget.color = new Color(c.r * f, c.g * f, c.b * f, c.a);
+			}
+			mTourEnabled = allowed;
+		}
 
 		/// <summary>
 		/// With false, the press stays alive when the finger drags off the button.
@@ -30,7 +66,7 @@ namespace DRANEVIK
 
 		void OnPress(bool isPressed)
 		{
-			if (isPressed && IsEnabled && UIManager.currentlyPressedButton == null)
+			if (isPressed && IsEnabled && mTourEnabled && UIManager.currentlyPressedButton == null)
 			{
 				UIManager.currentlyPressedButton = gameObject;
 				if (CallBack != null)
@@ -45,7 +81,7 @@ namespace DRANEVIK
 				{
 					PressReleasedCallBack(gameObject, Data);
 				}
-				if (CustButtonTutorialNotificationCB != null)
+				if (CustButtonTutorialNotificationCB != null && InTour && TourAllows(TutorialNotification.instance.tutorialHightlightedButton, name))
 				{
 					CustButtonTutorialNotificationCB(gameObject, gameObject.name);
 				}

@@ -70,6 +70,16 @@ namespace DRANEVIK
             }
         }
 
+        void Start()
+        {
+            // A tap on the overlay page (its CustomButton) closes this help.
+            CustomButton close = OverlayObj != null ? OverlayObj.GetComponent<CustomButton>() : null;
+            if (close != null)
+            {
+                close.PressReleasedCallBack = HelpCB;
+            }
+        }
+
         public void CheckEnable()
         {
             if (bDebug)

@@ -313,6 +313,13 @@ namespace DRANEVIK
 			UpdateScreenFlash();
 
 			UpdateDranevikRotation();
+
+			// Once the home screen is up, its help shows itself the first time (once-only topic).
+			if (!mCheckedHelp && mHelpButtonSpr != null && !mUIMan.IsBusy())
+			{
+				mCheckedHelp = true;
+				mHelpButtonSpr.GetComponent<Help>().CheckEnable();
+			}
 		}
 
 		private void InitInteraction()

@@ -52,9 +52,11 @@ public class HomeTests
 	public void HomeScreenLaysOutButtonsRotatesPosesAndRoutes()
 	{
 		EnterHome();
+		// The tour ends, so its highlight greys out no button.
+		TestApp.SwipeAway("TutorialNotification");
 		UIManager uiMan = Manager.Instance.uiMan;
 		string screen = UIScreen.Print();
-		foreach (string sprite in new[] { "MessageButton", "CustomiseButton", "MenuButton", "CaptureButton", "GemButton", "VBuxButton", "HelpButton" })
+		foreach (string sprite in new[] { "MessageButton", "CustomiseButton", "MenuButton", "CaptureButton", "GemButton", "VBuxButton" })
 		{
 			Assert.Contains(sprite, screen);
 		}
@@ -94,6 +96,8 @@ public class HomeTests
 	public void CaptureTapSavesPictureWithNewNameAndViewsIt()
 	{
 		EnterHome();
+		// The tour ends, so its highlight greys out no button.
+		TestApp.SwipeAway("TutorialNotification");
 		string folder = Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported");
 
 		Tap("CaptureButton");
@@ -142,38 +146,32 @@ public class HomeTests
 		Assert.False(File.Exists(Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported", "Dranevik.jpg")));
 	}
 
-	// Job 17: the first help shows the initial overlay, whose close chains to its next page;
-	// later the topic's own overlay, which blocks dragging; once-only topics are saved.
+	// Job 17: the home screen shows the initial overlay by itself the first time; a tap closes
+	// each page, the last one closing the chain; the help button's overlay blocks dragging and
+	// closes on a tap; the once-only topics are saved, so nothing shows after a restart.
 	[Fact]
 	public void HelpShowsInitialChainThenOverlayAndSavesOnceOnlyTopics()
 	{
 		EnterHome();
-		Transform helpRoot = GameObject.Find("Help").transform.parent;
-		GameObject overlay = helpRoot.Find("HelpOverlay").gameObject;
-		GameObject initial = helpRoot.Find("HelpInitial").gameObject;
+		Tap("Page1");
+		EngineHost.Frame();
+		Assert.Null(GameObject.Find("Page1"));
+		Tap("Page2");
+		Assert.DoesNotContain("HelpInitial", UIScreen.Print());
+		Assert.Contains("HelpButton", UIScreen.Print());
 
 		Tap("Help");
-		Assert.True(initial.activeSelf);
-		Assert.False(overlay.activeSelf);
-		initial.GetComponent<Help>().CloseHelp();
-		Assert.False(initial.transform.Find("Page1").gameObject.activeSelf);
-		Assert.True(initial.transform.Find("Page2").gameObject.activeSelf);
-
-		Tap("Help");
-		Assert.True(overlay.activeSelf);
+		Assert.NotNull(GameObject.Find("HelpOverlay"));
 		FingerGestures.HostTouchCount = 1;
 		GameObject.Find("Interaction").GetComponent<GesturesController>().OnDrag(new DragGesture { DeltaMove = new Vector2(-100, 0) });
 		EngineHost.Frames(5);
 		Assert.Equal(0.0f, AvatarYaw(), 1);
-		GameObject.Find("Help").GetComponent<Help>().CloseHelp();
-		Assert.False(overlay.activeSelf);
+		Tap("HelpOverlay");
+		Assert.Null(GameObject.Find("HelpOverlay"));
 
-		Help help = GameObject.Find("Help").GetComponent<Help>();
-		help.CheckEnable();
-		Assert.True(overlay.activeSelf);
-		help.CloseHelp();
-		help.CheckEnable();
-		Assert.False(overlay.activeSelf);
+		TestApp.Restart(mDataDir);
+		EnterHome();
+		Assert.DoesNotContain("HelpInitial", UIScreen.Print());
 		Assert.True(new DranevikSettings().Has(HelpTopics.ShownInteraction.ToString()));
 	}
 

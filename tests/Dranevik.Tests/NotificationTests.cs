@@ -53,15 +53,9 @@ public class NotificationTests
 		EngineHost.Frames(5);
 	}
 
-	// A swipe sideways across most of the screen.
 	static void SwipeAway(string path)
 	{
-		GameObject card = GameObject.Find(path);
-		card.SendMessage("OnPress", true);
-		card.SendMessage("OnDrag", new Vector2(-700, 0));
-		EngineHost.Frame();
-		card.SendMessage("OnPress", false);
-		EngineHost.Frames(5);
+		TestApp.SwipeAway(path);
 	}
 
 	static KiiObject TutorialRecord()
@@ -105,8 +99,9 @@ public class NotificationTests
 	}
 
 	// Job 11: a new player gets the tour's first row on the home screen, a button hit advances
-	// it, back home a "show" stage is shown again and an "advance" stage moves on, and the last
-	// hit saves completion.
+	// it; a stage naming a button greys out the others, so only the named one advances it and the
+	// next card shows; back home a "show" stage is shown again and an "advance" stage moves on,
+	// and the last hit saves completion.
 	[Fact]
 	public void TourAdvancesOnHitsAndBackHomeAndSavesCompletion()
 	{
@@ -117,6 +112,8 @@ public class NotificationTests
 		Tap("FullscreenButton");
 		Assert.Equal(2, NotificationsData.Instance.tutorialStage);
 		Assert.Contains(Localization.Get("ktut2"), UIScreen.Print());
+		Tap("MessageButton");
+		Assert.Equal(2, NotificationsData.Instance.tutorialStage);
 
 		Interaction.TutorialHomeScreenCB();
 		EngineHost.Frames(5);
@@ -127,6 +124,9 @@ public class NotificationTests
 		EngineHost.Frames(5);
 		Assert.Equal(14, NotificationsData.Instance.tutorialStage);
 		Assert.Contains(Localization.Get("ktut14"), UIScreen.Print());
+		Tap("MessageButton");
+		Assert.Equal(15, NotificationsData.Instance.tutorialStage);
+		Assert.Contains(Localization.Get("ktut15"), UIScreen.Print());
 
 		NotificationsData.Instance.tutorialStage = 16;
 		Tap("FullscreenButton");

@@ -306,6 +306,8 @@ public class ProfileTests
 	public void WallpaperSelectingASlotWithAModelWritesLwpBin()
 	{
 		EnterHome();
+		// The tour ends, so its highlight greys out no button.
+		TestApp.SwipeAway("TutorialNotification");
 		Profile.CreateDranevikData(2, Sex.Female, true);
 		string models = OfflineSerialisedData.rootDirectory + ExternalData.GetCurrentUsername() + "/__Models/";
 		Directory.CreateDirectory(models);

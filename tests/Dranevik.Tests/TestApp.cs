@@ -42,4 +42,15 @@ static class TestApp
 		}
 		EngineHost.LevelLoader = Scenes.Load;
 	}
+
+	// A swipe sideways across most of the screen.
+	public static void SwipeAway(string path)
+	{
+		GameObject card = GameObject.Find(path);
+		card.SendMessage("OnPress", true);
+		card.SendMessage("OnDrag", new Vector2(-700, 0));
+		EngineHost.Frame();
+		card.SendMessage("OnPress", false);
+		EngineHost.Frames(5);
+	}
 }
