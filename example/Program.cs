@@ -2,6 +2,7 @@
 // SceneManager loads, runs frames and takes the user's input as lines on standard input.
 using System;
 using System.IO;
+using KiiCorp.Cloud.Storage;
 using UnityEngine;
 
 static class Program
@@ -10,6 +11,17 @@ static class Program
 	{
 		EngineHost.Reset(Environment.GetEnvironmentVariable("DRANEVIK_DATA") ?? Path.Combine(Path.GetTempPath(), "dranevik"));
 		EngineHost.LevelLoader = Scenes.Load;
+		// The app's data that is set up on the server, not by the app: the daily gift's size.
+		KiiBucket giftInfo = Kii.Bucket("VME_Gem_Gift_Info_DEV");
+		giftInfo.Query(null, (found, e) =>
+		{
+			if (e == null && found.Count == 0)
+			{
+				KiiObject info = giftInfo.NewKiiObject();
+				info["DefaultReward"] = 10;
+				info.Save((obj, e2) => { });
+			}
+		});
 		Scenes.BuildFirst();
 		EngineHost.Frames(10);
 		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | back | frames N | screen | quit");

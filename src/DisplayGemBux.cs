@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The gems counter of the HUD. AnimateAddGems counts the label up; Show puts the profile's gems
-/// in it.
+/// in it, at the start and when the daily gift has added gems.
 /// </summary>
 public class DisplayGemBux : MonoBehaviour
 {
@@ -20,6 +20,17 @@ public class DisplayGemBux : MonoBehaviour
 	void Awake()
 	{
 		mInstance = this;
+		GemGift.gemsUpdatedEvent += Show;
+	}
+
+	void Start()
+	{
+		Show();
+	}
+
+	void OnDestroy()
+	{
+		GemGift.gemsUpdatedEvent -= Show;
 	}
 
 	/// <summary>

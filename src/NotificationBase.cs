@@ -129,10 +129,24 @@ public abstract class NotificationBase : MonoBehaviour
 			mReleased = true;
 
 			// A tap on the tour's "continue" card (type 13) takes the player back to where the
-			// tour was left.
-			if (noteType == NotificationType.Tutorial && !SwipedAway())
+			// tour was left; on the daily gems (15) it opens the profile menu, where the gift is;
+			// on a companion app's gems (100 + the app) it cashes them in.
+			int type;
+			int.TryParse(dType, out type);
+			if (!SwipedAway())
 			{
-				BackHomeTutorialCheck();
+				if (noteType == NotificationType.Tutorial)
+				{
+					BackHomeTutorialCheck();
+				}
+				else if (type == 15)
+				{
+					Interaction.ButNotif(false);
+				}
+				else if (type >= 100)
+				{
+					GemRewardsHandler.Instance.CashInGems(type - 100);
+				}
 			}
 		}
 		mPressed = isPressed;

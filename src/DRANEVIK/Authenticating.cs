@@ -90,6 +90,8 @@ namespace DRANEVIK
 				profile.SetDranevikData(DranevikDefs.Instance.LoadDranevikData("Dranevik_Male1.json", Sex.Male), DranevikData.CreateSlotName(1));
 				profile.GetProfileData().activeSlot = 1;
 				profile.Save(true, false);
+				// Loaded back as a stored profile is, so its listeners (the level display) hear it.
+				ProfileData.Load(DranevikProfile.PROFILE_BUCKET_NAME);
 			}
 
 			SingletonComponent<LoadingManager>.Instance.State = LoadingState.Settings;

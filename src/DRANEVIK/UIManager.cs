@@ -89,7 +89,9 @@ namespace DRANEVIK
 			CustomMenu2 = CreateMenu("CustomMenu2");
 			CustomMenu3 = CreateMenu("CustomMenu3");
 			LeftMenu = CreateMenu("LeftMenu");
-			RightMenu = CreateMenu("RightMenu");
+			// The profile screen: the level display wakes now (and hides itself), so it hears the
+			// profile load; the gift's layout is inactive until the menu opens.
+			RightMenu = CreateMenu("RightMenu", "ProfileLevel", "GemGift");
 
 			GameObject env = new GameObject("EnvName");
 			env.transform.parent = transform;
@@ -97,7 +99,10 @@ namespace DRANEVIK
 			env.SetActive(false);
 		}
 
-		private UIMenu CreateMenu(string menuName)
+		/// <summary>
+		/// A menu with its title, its close button and its items (layouts in Resources).
+		/// </summary>
+		private UIMenu CreateMenu(string menuName, params string[] items)
 		{
 			GameObject go = new GameObject(menuName);
 			go.transform.parent = transform;
@@ -106,6 +111,18 @@ namespace DRANEVIK
 			GameObject title = new GameObject("Title");
 			title.transform.parent = go.transform;
 			menu.title = title.AddComponent<UILabel>();
+
+			GameObject close = new GameObject("CloseButton");
+			close.transform.parent = go.transform;
+			close.AddComponent<UISprite>().spriteName = "CloseButton";
+			close.AddComponent<CustomButton>().PressReleasedCallBack = (obj, data) => menu.Close();
+
+			foreach (string item in items)
+			{
+				GameObject itemObj = Instantiate(Resources.Load(item)) as GameObject;
+				itemObj.name = item;
+				itemObj.transform.parent = go.transform;
+			}
 
 			go.SetActive(false);
 			return menu;

@@ -47,7 +47,7 @@ public class HomeTests
 
 	// Job 14: the buttons are laid out, a drag turns Dranevik and he eases back, a tap on him
 	// poses (a second tap within 0.3 s is ignored), and the buttons route to the menus, the
-	// profile and the editor.
+	// profile and the editor; a menu's close button and the back key close it.
 	[Fact]
 	public void HomeScreenLaysOutButtonsRotatesPosesAndRoutes()
 	{
@@ -81,8 +81,14 @@ public class HomeTests
 		Tap("LeftMenuButton");
 		Assert.True(uiMan.LeftMenu.IsActive());
 		Assert.Equal("Home", uiMan.LeftMenu.title.text);
+		Tap("LeftMenu/CloseButton");
+		Assert.False(uiMan.LeftMenu.IsActive());
+		Assert.Equal(UIManager.eState.Home_NoMenus, uiMan.mUIState);
 		Tap("GemButton");
 		Assert.True(uiMan.RightMenu.IsActive());
+		Input.HostKeyUp = KeyCode.Escape;
+		EngineHost.Frame();
+		Assert.False(uiMan.RightMenu.IsActive());
 		Tap("CustomiseButton");
 		Assert.Equal(AppState.eCustomise, Manager.Instance.sessionMan.RequestState);
 		Assert.Equal((int)CustomiseScene.eSelect, Manager.Instance.sessionMan.SubScene);

@@ -3,8 +3,8 @@ using KiiCorp.Cloud.Storage;
 using UnityEngine;
 using Xunit;
 
-// The home screen's notifications (NotificationsData, StandardNotifications) and the guided
-// tutorial (TutorialNotification).
+// The home screen's notifications (NotificationsData, StandardNotifications), the gem rewards
+// cashed in from them, and the guided tutorial (TutorialNotification).
 public class NotificationTests
 {
 	readonly string mDataDir;
@@ -71,8 +71,9 @@ public class NotificationTests
 	}
 
 	// Job 10: once the tour is swiped away, the daily-gems notice and the app's notices fill the
-	// three slots in importance order; a swiped-away notice is remembered and stays hidden on the
-	// next start; the video-gems notice is saved and comes back.
+	// three slots in importance order; a tap on the daily gems opens the profile menu; a
+	// swiped-away notice is remembered and stays hidden on the next start; the video-gems notice
+	// is saved and comes back.
 	[Fact]
 	public void NoticesInImportanceOrderDismissedOneStaysHidden()
 	{
@@ -86,6 +87,8 @@ public class NotificationTests
 		string gems = Localization.Get("kDailyGemsNotification");
 		Assert.True(screen.IndexOf(gems) < screen.IndexOf("First notice") && screen.IndexOf("First notice") < screen.IndexOf("Second notice"), screen);
 		Assert.DoesNotContain("Third notice", screen);
+		Tap("Not1/StandardNotification");
+		Assert.True(Manager.Instance.uiMan.RightMenu.IsActive());
 
 		SwipeAway("NotifGrid/Not2/StandardNotification");
 		Assert.DoesNotContain("First notice", UIScreen.Print());
@@ -102,6 +105,32 @@ public class NotificationTests
 		Assert.Contains(videoGems, screen);
 		Assert.Contains("Second notice", screen);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Job 9: two apps' rewards show as notices once the tour is swiped away; a tap on the first
+	// cashes it in, the second, asked for while the first holds the lock, waits and runs after it,
+	// and the HUD shows the gems.
+	[Fact]
+	public void GemRewardsCashInOneAppWhileASecondRequestWaits()
+	{
+		EnterHome();
+		SingletonComponent<AccountManager>.Instance.SaveObjectData(ExternalData.GetCurrentUsername(), "VME_Profile", "VME_OBJ_GEM_REWARD",
+			d => { d.Set("CreatorGems", 5); d.Set("VideoGems", 7); }, null, true);
+		GemRewardsHandler rewards = GemRewardsHandler.Instance;
+		rewards.Load();
+		Assert.Equal("You earned 5 gems in Creator, 7 gems in Video, tap to collect them!", rewards.GetDisplayString());
+		int gems = Dranevik.Instance.GetProfile().GetProfileData().gems;
+		SwipeAway("TutorialNotification");
+		Assert.Equal("5 gems from Creator", GameObject.Find("Not2/StandardNotification/Label").GetComponent<UILabel>().text);
+
+		bool asked = false;
+		GemRewardsHandler.dataLoadedEvent += () => { if (!asked) { asked = true; rewards.CashInGems(2); } };
+		Tap("Not2/StandardNotification");
+
+		Assert.Equal(gems + 12, Dranevik.Instance.GetProfile().GetProfileData().gems);
+		Assert.Equal(0, rewards.GetDisplayReward());
+		Assert.False(rewards.Locked);
+		Assert.Equal((gems + 12).ToString(), GameObject.Find("GemButton/Gems").GetComponent<UILabel>().text);
 	}
 
 	// Job 11: a new player gets the tour's first row on the home screen, a button hit advances

@@ -151,32 +151,39 @@ public class ProfileTests
 		Assert.Equal(AppState.eHome, Manager.Instance.sessionMan.RequestState);
 	}
 
-	// Job 8: the gift loads, is available, is claimed once (gems added), then not available;
-	// offline it shows "not signed in".
+	// The daily gift's size, as the server holds it.
+	static void SaveGiftInfo()
+	{
+		KiiObject info = Kii.Bucket("VME_Gem_Gift_Info_DEV").NewKiiObject();
+		info["DefaultReward"] = 10;
+		info.Save((obj, e) => { });
+	}
+
+	// Job 8: the HUD's gem button opens the profile menu, whose gift loads and is available; it
+	// is claimed once (gems added, the HUD shows them), then not available; offline the menu
+	// shows "not signed in".
 	[Fact]
 	public void GemGiftIsClaimedOnceAndOfflineShowsNotSignedIn()
 	{
 		EnterHome();
-		KiiObject info = Kii.Bucket("VME_Gem_Gift_Info_DEV").NewKiiObject();
-		info["DefaultReward"] = 10;
-		info.Save((obj, e) => { });
+		SaveGiftInfo();
 		int gems = Profile.GetProfileData().gems;
 
-		GameObject gift = UnityEngine.Object.Instantiate(Resources.Load("GemGift")) as GameObject;
-		gift.GetComponent<GemGift>().Init();
-		UILabel foot = gift.transform.FindChild("FootLabel").GetComponent<UILabel>();
+		Tap(GameObject.Find("GemButton"));
+		UILabel foot = GameObject.Find("GiftItem/FootLabel").GetComponent<UILabel>();
 		Assert.Equal("Available", foot.text);
-		Assert.Equal("10", gift.transform.FindChild("HeaderLabel").GetComponent<UILabel>().text);
+		Assert.Equal("10", GameObject.Find("GiftItem/HeaderLabel").GetComponent<UILabel>().text);
 
-		Tap(gift.transform.FindChild("Icon").gameObject);
+		Tap(GameObject.Find("GiftItem/Icon"));
 		Assert.Equal("Come back tomorrow", foot.text);
 		Assert.Equal(gems + 10, Profile.GetProfileData().gems);
 		Assert.False(Profile.GiftAvailable());
+		Assert.Equal((gems + 10).ToString(), GameObject.Find("GemButton/Gems").GetComponent<UILabel>().text);
 
 		KiiUser.LogOut();
-		GameObject offline = UnityEngine.Object.Instantiate(Resources.Load("GemGift")) as GameObject;
-		offline.GetComponent<GemGift>().Init();
-		Assert.Equal("Not signed in", offline.transform.FindChild("FootLabel").GetComponent<UILabel>().text);
+		Tap(GameObject.Find("RightMenu/CloseButton"));
+		Tap(GameObject.Find("GemButton"));
+		Assert.Equal("Not signed in", foot.text);
 	}
 
 	// A claim that the stored profile says was already made today (e.g. on another device) shows
@@ -185,53 +192,17 @@ public class ProfileTests
 	public void GemGiftClaimedElsewhereShowsOnceADayPopUp()
 	{
 		EnterHome();
-		KiiObject info = Kii.Bucket("VME_Gem_Gift_Info_DEV").NewKiiObject();
-		info["DefaultReward"] = 10;
-		info.Save((obj, e) => { });
+		SaveGiftInfo();
 		ExternalData.SaveObjectData(DranevikProfile.PROFILE_BUCKET_NAME, ProfileData.DATA_NAME, obj => { obj["prof_last_gem_gift"] = GemGift.TodaysDate(); }, null, true);
 		int gems = Profile.GetProfileData().gems;
 
-		GameObject gift = UnityEngine.Object.Instantiate(Resources.Load("GemGift")) as GameObject;
-		gift.GetComponent<GemGift>().Init();
-		Tap(gift.transform.FindChild("Icon").gameObject);
+		Tap(GameObject.Find("GemButton"));
+		Tap(GameObject.Find("GiftItem/Icon"));
 		EngineHost.Frames(2);
 
 		Assert.Contains("You have already collected today's free gems.", UIScreen.Print());
-		Assert.Equal("Come back tomorrow", gift.transform.FindChild("FootLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Come back tomorrow", GameObject.Find("GiftItem/FootLabel").GetComponent<UILabel>().text);
 		Assert.Equal(gems, Profile.GetProfileData().gems);
-	}
-
-	// Job 9: two apps' rewards; the second cash-in, asked for while the first holds the lock,
-	// waits and runs after it.
-	[Fact]
-	public void GemRewardsCashInOneAppWhileASecondRequestWaits()
-	{
-		EnterHome();
-		SingletonComponent<AccountManager>.Instance.SaveObjectData(ExternalData.GetCurrentUsername(), "VME_Profile", "VME_OBJ_GEM_REWARD",
-			d => { d.Set("CreatorGems", 5); d.Set("VideoGems", 7); }, null, true);
-		GemRewardsHandler rewards = GemRewardsHandler.Instance;
-		rewards.Load();
-		Assert.Equal("You earned 5 gems in Creator, 7 gems in Video, tap to collect them!", rewards.GetDisplayString());
-		GameObject hud = new GameObject("Gems");
-		hud.AddComponent<DisplayGemBux>().gemsLabel = hud.AddComponent<UILabel>();
-		int gems = Profile.GetProfileData().gems;
-
-		bool asked = false;
-		Action second = () => { if (!asked) { asked = true; rewards.CashInGems(2); } };
-		GemRewardsHandler.dataLoadedEvent += second;
-		try
-		{
-			rewards.CashInGems(1);
-		}
-		finally
-		{
-			GemRewardsHandler.dataLoadedEvent -= second;
-		}
-
-		Assert.Equal(gems + 12, Profile.GetProfileData().gems);
-		Assert.Equal(0, rewards.GetDisplayReward());
-		Assert.False(rewards.Locked);
-		Assert.Equal((gems + 12).ToString(), hud.GetComponent<UILabel>().text);
 	}
 
 	// A cash-in with nobody listening for the reward data still unlocks and saves the zeroed count.
@@ -243,8 +214,6 @@ public class ProfileTests
 			d => { d.Set("CreatorGems", 5); }, null, true);
 		GemRewardsHandler rewards = GemRewardsHandler.Instance;
 		rewards.Load();
-		GameObject hud = new GameObject("Gems");
-		hud.AddComponent<DisplayGemBux>().gemsLabel = hud.AddComponent<UILabel>();
 
 		rewards.CashInGems(1);
 
@@ -253,36 +222,23 @@ public class ProfileTests
 		Assert.Equal(0, rewards.GetReward(1));
 	}
 
-	// Job 12: the list and level labels load with the profile; an achievement got is saved and
-	// read back.
+	// Job 12: the profile menu (the HUD's gem button) shows the level labels and the achievement
+	// list loaded with the profile; an achievement got shows the hand-in button and is saved.
 	[Fact]
 	public void AchievementGotIsSavedAndReadBack()
 	{
 		EnterHome();
-		GameObject screen = new GameObject("ProfileLevel");
-		ProfileLevelDisplay display = screen.AddComponent<ProfileLevelDisplay>();
-		display.levelLabel = new GameObject("Level").AddComponent<UILabel>();
-		display.xpLabel = new GameObject("Xp").AddComponent<UILabel>();
-		display.gemRewardLabel = new GameObject("GemReward").AddComponent<UILabel>();
-		display.xpSlider = new GameObject("XpSlider").AddComponent<UISlider>();
-		display.grid = new GameObject("Grid").AddComponent<UIGrid>();
-		display.handinButton = new GameObject("HandIn");
-		display.achievementItemPrefab = Resources.Load("AchievementItem") as GameObject;
-		ProfileLevelDisplay.Achievement first = new ProfileLevelDisplay.Achievement();
-		first.kName = "kFirstPose";
-		first.xpReward = 20;
-		display.achievements = new ProfileLevelDisplay.Achievement[] { first };
+		Tap(GameObject.Find("GemButton"));
+		string screen = UIScreen.Print();
+		Assert.Contains("Level 1", screen);
+		Assert.Contains("0 / 100 XP", screen);
+		Assert.Contains("First pose", screen);
+		Assert.Contains("20 XP", screen);
+		Assert.Contains("Incomplete", screen);
 
-		ProfileData.Load(DranevikProfile.PROFILE_BUCKET_NAME);
-		Assert.Equal("Level 1", display.levelLabel.text);
-		Assert.Equal("0 / 100 XP", display.xpLabel.text);
-		Transform item = display.grid.transform.GetChild(0);
-		Assert.Equal("Incomplete", item.GetChild(3).GetComponent<UILabel>().text);
-		Assert.Equal("20 XP", item.GetChild(4).GetComponent<UILabel>().text);
-
-		display.GotAchievement("kFirstPose");
-		Assert.Equal("Completed", item.GetChild(3).GetComponent<UILabel>().text);
-		Assert.True(display.handinButton.activeSelf);
+		ProfileLevelDisplay.Instance.GotAchievement("kFirstPose");
+		Assert.Contains("Completed", UIScreen.Print());
+		Assert.True(GameObject.Find("ProfileLevel/HandInButton").activeSelf);
 
 		string stored = null;
 		ExternalData.LoadObjectData(DranevikProfile.PROFILE_BUCKET_NAME, ProfileLevelDisplay.DATA_NAME, obj => { stored = obj.GetString("kFirstPose"); }, null, false, true);
