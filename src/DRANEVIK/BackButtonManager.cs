@@ -61,8 +61,10 @@ namespace DRANEVIK
 			{
 				mHelp = help;
 			}
-			else if (mHelp == help)
+			else
 			{
+				// One help is open at a time: any help closing (e.g. a page of the welcome chain,
+				// opened by the help button) ends it.
 				mHelp = null;
 			}
 		}

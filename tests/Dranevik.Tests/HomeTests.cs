@@ -52,8 +52,10 @@ public class HomeTests
 	public void HomeScreenLaysOutButtonsRotatesPosesAndRoutes()
 	{
 		EnterHome();
-		// The tour ends, so its highlight greys out no button.
+		// The tour ends, so its highlight greys out no button; the welcome help is closed.
 		TestApp.SwipeAway("TutorialNotification");
+		Tap("Page1");
+		Tap("Page2");
 		UIManager uiMan = Manager.Instance.uiMan;
 		string screen = UIScreen.Print();
 		foreach (string sprite in new[] { "MessageButton", "CustomiseButton", "MenuButton", "CaptureButton", "GemButton", "VBuxButton" })

@@ -167,6 +167,8 @@ public class ProfileTests
 	{
 		EnterHome();
 		SaveGiftInfo();
+		// The tour ends, so its highlight greys out no button.
+		TestApp.SwipeAway("TutorialNotification");
 		int gems = Profile.GetProfileData().gems;
 
 		Tap(GameObject.Find("GemButton"));
@@ -193,6 +195,8 @@ public class ProfileTests
 	{
 		EnterHome();
 		SaveGiftInfo();
+		// The tour ends, so its highlight greys out no button.
+		TestApp.SwipeAway("TutorialNotification");
 		ExternalData.SaveObjectData(DranevikProfile.PROFILE_BUCKET_NAME, ProfileData.DATA_NAME, obj => { obj["prof_last_gem_gift"] = GemGift.TodaysDate(); }, null, true);
 		int gems = Profile.GetProfileData().gems;
 
