@@ -1,4 +1,5 @@
-// The live wallpaper scene: the slot list (WallpaperSelectionDisplay) with its inspector fields.
+// The live wallpaper scene: its scene object, the exporter, and the slot list
+// (WallpaperSelectionDisplay) with its inspector fields.
 using UnityEngine;
 using DRANEVIK;
 
@@ -6,7 +7,7 @@ public static partial class Scenes
 {
 	public static void BuildWallpaper()
 	{
-		new GameObject("Wallpaper", typeof(Scene));
+		new GameObject("Wallpaper", typeof(LiveWallpaperExporter));
 
 		GameObject root = new GameObject("WallpaperSelection", typeof(UIPanel));
 		WallpaperSelectionDisplay display = root.AddComponent<WallpaperSelectionDisplay>();

@@ -335,6 +335,7 @@ public class WallpaperSelectionDisplay : MonoBehaviour
 		// Registers the same exit for the back button before the screen is destroyed.
 		BackButtonManager.Instance.CustomFunction(() => { this.ExitCB(null, null); });
 		Destroy(gameObject);
+		Manager.Instance.sessionMan.RequestState = AppState.eHome;
 	}
 
 	void LoadLWPCB(GameObject obj, string data)

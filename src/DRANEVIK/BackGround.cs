@@ -14,12 +14,20 @@ namespace DRANEVIK
 		[SerializeField]
 		private Camera bgCamera;
 
+		private Texture mCachedTexture;
+
 		/// <summary>
-		/// Keeps the shown background for after editing; the background here is always blank, so
-		/// there is nothing to keep.
+		/// Keeps the shown background, so that RestoreBG can put it back when editing is left
+		/// without saving.
 		/// </summary>
 		public void CacheBG()
 		{
+			mCachedTexture = bgTexture.mainTexture;
+		}
+
+		public void RestoreBG()
+		{
+			bgTexture.mainTexture = mCachedTexture;
 		}
 
 		public UITexture GetUITexture()

@@ -30,20 +30,23 @@ namespace DRANEVIK
 		{
 			TopBar = 0,
 			BotBar,
-			FullScreenButton
+			FullScreenButton,
+			WardrobeBar,
+			SlotEntry
 		}
 
 		/// <summary>
-		/// Saves what the editor changed: the active slot's look and, when it changed, the
-		/// wallpaper in the profile.
+		/// Saves what the editor changed: the active slot's look, exported again as its live
+		/// wallpaper model, and, when the wallpaper or the active slot changed, the profile.
 		/// </summary>
 		private class SavingAndExporting
 		{
-			public void Save(DranevikData data, int slot, bool wallpaperChanged)
+			public void Save(DranevikData data, int slot, bool profileChanged)
 			{
 				data.Save(DranevikProfile.PROFILE_BUCKET_SLOTS, DranevikData.CreateSlotName(slot));
+				LiveWallpaperExporter.WriteModel(data, slot);
 
-				if (wallpaperChanged)
+				if (profileChanged)
 				{
 					ProfileData.Save(DranevikProfile.PROFILE_BUCKET_NAME, false);
 				}
@@ -163,13 +166,18 @@ namespace DRANEVIK
 
 		/// <summary>
 		/// The option count of a screen: from its style enum for the avatar's sex, from its
-		/// colour list, or from its asset list; 0 for screens without options.
+		/// colour list, or from its asset list (the sexes, the wardrobe's body parts, the
+		/// backgrounds); 0 for screens without options.
 		/// </summary>
 		private int OptionCount(eCustomiseSequences seq)
 		{
 			bool female = mSexChosen == Sex.Female;
 			switch (seq)
 			{
+				case eCustomiseSequences.Sex:
+					return 2;
+				case eCustomiseSequences.Wardrobe:
+					return WardobeBarIcons.Length;
 				case eCustomiseSequences.Chin:
 					return StyleCount(typeof(JawStyle));
 				case eCustomiseSequences.Nose:
@@ -207,7 +215,8 @@ namespace DRANEVIK
 
 		/// <summary>
 		/// Builds every screen once, hidden, from ScreenPrefabs (indexed by eCustomiseSequences),
-		/// with its title key.
+		/// with its title key and its Next button (shown during a sequence); the wardrobe screen
+		/// gets the wardrobe bar, one button per body part.
 		/// </summary>
 		private IEnumerator CreateAll()
 		{
@@ -224,6 +233,16 @@ namespace DRANEVIK
 				screen.transform.parent = mUIParent;
 				screen.SetActive(false);
 				mScreens[i] = screen;
+				SetButton(screen.transform.Find("Next"));
+			}
+
+			mWardrobeBar = CreateFromPrefab(eCusPrefab.WardrobeBar);
+			mWardrobeBar.transform.parent = mScreens[(int)eCustomiseSequences.Wardrobe].transform;
+			for (int i = 0; i < WardobeBarIcons.Length; ++i)
+			{
+				CustomButton icon = mWardrobeBar.transform.Find(WardobeBarIcons[i]).GetComponent<CustomButton>();
+				icon.PressReleasedCallBack = WardrobeBarCB;
+				icon.Data = i.ToString();
 			}
 
 			mAllCreated = true;
@@ -241,6 +260,11 @@ namespace DRANEVIK
 			if (mActiveObj != null)
 			{
 				mActiveObj.SetActive(!mFullScreen);
+				mActiveObj.transform.Find("Next").gameObject.SetActive(mSeq != null);
+			}
+			if (mSequenceNo == eCustomiseSequences.Slots)
+			{
+				ListSlots();
 			}
 
 			mTitleText.text = Localization.Get(cusTitles[(int)mSequenceNo]);
@@ -257,7 +281,8 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// The screen's label shows the choice as "n / count" (the randomiser shows its state).
+		/// The screen's label shows the choice as "n / count", or by its name (the sex, the body
+		/// part, the background); the randomiser shows its state.
 		/// </summary>
 		private void UpdateOptionLabel()
 		{
@@ -267,13 +292,23 @@ namespace DRANEVIK
 			}
 			UILabel label = mActiveObj.transform.Find("Label").GetComponent<UILabel>();
 			int seq = (int)mSequenceNo;
-			if (mSequenceNo == eCustomiseSequences.Randomise)
+			switch (mSequenceNo)
 			{
-				label.text = Localization.Get(mRandSeq == eRandSequence.Done ? "kCusRandomDone" : "kCusRandomising");
-			}
-			else
-			{
-				label.text = mMaxSelection[seq] > 0 ? string.Format("{0} / {1}", mSelection[seq] + 1, mMaxSelection[seq]) : string.Empty;
+				case eCustomiseSequences.Randomise:
+					label.text = Localization.Get(mRandSeq == eRandSequence.Done ? "kCusRandomDone" : "kCusRandomising");
+					break;
+				case eCustomiseSequences.Sex:
+					label.text = mSexChosen.ToString();
+					break;
+				case eCustomiseSequences.Wardrobe:
+					label.text = WardobeBarIcons[mSelection[seq]].Substring("Icon1_".Length);
+					break;
+				case eCustomiseSequences.BackGround:
+					label.text = BGInfo[mSelection[seq]].label;
+					break;
+				default:
+					label.text = mMaxSelection[seq] > 0 ? string.Format("{0} / {1}", mSelection[seq] + 1, mMaxSelection[seq]) : string.Empty;
+					break;
 			}
 		}
 
@@ -305,7 +340,9 @@ namespace DRANEVIK
 
 		/// <summary>
 		/// Sets the screen's choice (kept within its options) and writes it into the avatar's
-		/// data; the background choice goes to the profile's wallpaper.
+		/// data; the background choice goes to the profile's wallpaper and is shown behind the
+		/// avatar. The sex choice (male, then female) sets the avatar's sex and so the options of
+		/// the face screens.
 		/// </summary>
 		private void Select(eCustomiseSequences seq, int choice)
 		{
@@ -325,10 +362,16 @@ namespace DRANEVIK
 			if (seq == eCustomiseSequences.BackGround)
 			{
 				Dranevik.Instance.GetProfile().GetProfileData().wallpaper = choice;
+				BackGround.Instance.GetUITexture().mainTexture = BGInfo[choice].texture;
 			}
 			else
 			{
 				CurrentData().selection[i] = choice;
+			}
+			if (seq == eCustomiseSequences.Sex)
+			{
+				CurrentData().sex = (Sex)(choice + 1);
+				UpdateSelection(i);
 			}
 
 			if (seq == mSequenceNo)
@@ -443,6 +486,17 @@ namespace DRANEVIK
 				case "FullScreenButton":
 					ToggleFullScreen();
 					break;
+				case "Next":
+					// The sequence goes on screen by screen; after its last screen the avatar is saved.
+					if (++mSeqIndex < mSeq.Length)
+					{
+						mRequestSequence = mSeq[mSeqIndex];
+					}
+					else
+					{
+						SaveAndExit();
+					}
+					break;
 				default:
 					// A category button of the bottom bar: its Data names the screen.
 					mRequestSequence = (eCustomiseSequences)Enum.Parse(typeof(eCustomiseSequences), data);
@@ -462,15 +516,113 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Saves the slot's look (and the wallpaper when it changed), hides the editor and asks
-		/// for the home state.
+		/// A tap on a wardrobe bar icon selects its body part.
+		/// </summary>
+		private void WardrobeBarCB(GameObject obj, string data)
+		{
+			Select(eCustomiseSequences.Wardrobe, int.Parse(data));
+		}
+
+		/// <summary>
+		/// The Slots screen lists the profile's slots: a used one by its avatar's name, an empty
+		/// one with emptySlotTexture; the active one is ticked.
+		/// </summary>
+		private void ListSlots()
+		{
+			Transform screenT = mScreens[(int)eCustomiseSequences.Slots].transform;
+			DranevikProfile profile = Dranevik.Instance.GetProfile();
+			for (int slot = 1; slot <= profile.GetProfileData().numSlots; ++slot)
+			{
+				Transform entryT = screenT.Find("Slot" + slot);
+				if (entryT == null)
+				{
+					entryT = CreateFromPrefab(eCusPrefab.SlotEntry).transform;
+					entryT.name = "Slot" + slot;
+					entryT.parent = screenT;
+					CustomButton button = entryT.GetComponent<CustomButton>();
+					button.PressReleasedCallBack = SlotCB;
+					button.Data = slot.ToString();
+				}
+
+				DranevikData data = profile.GetDranevikData(slot);
+				entryT.Find("Icon").GetComponent<UITexture>().mainTexture = data == null ? emptySlotTexture : null;
+				entryT.Find("Name").GetComponent<UILabel>().text = data == null ? string.Empty : data.dranevikName != string.Empty ? data.dranevikName : DranevikData.GetDefaultName(data.sex, slot);
+				entryT.Find("Tick").gameObject.SetActive(slot == profile.GetActiveSlot());
+			}
+		}
+
+		/// <summary>
+		/// Picking a used slot makes it the active one and loads its avatar; picking an empty one
+		/// starts a new avatar there through the creation sequence. Exit saves either.
+		/// </summary>
+		private void SlotCB(GameObject obj, string data)
+		{
+			int slot = int.Parse(data);
+			DranevikProfile profile = Dranevik.Instance.GetProfile();
+			if (slot == profile.GetActiveSlot())
+			{
+				return;
+			}
+
+			if (profile.GetDranevikData(slot) != null)
+			{
+				ChangeSlot(slot);
+				return;
+			}
+
+			mNewSlot = slot;
+			profile.CreateDranevikData(mNewSlot, Sex.Male, true);
+			profile.GetProfileData().activeSlot = mNewSlot;
+			mSeq = CreationSequence;
+			mSeqIndex = 0;
+			UpdateSelection((int)mSeq[0]);
+		}
+
+		/// <summary>
+		/// As the wallpaper list switches slots: the profile is rebuilt around Dranevik's
+		/// Shutdown with its settings and inventory, the slots are loaded, and the avatar of the
+		/// new active slot is built.
+		/// </summary>
+		private void ChangeSlot(int slot)
+		{
+			DranevikProfile profile = Dranevik.Instance.GetProfile();
+			ProfileData pd = new ProfileData(profile.GetProfileData());
+			List<string> inventory = profile.GetInventory().Get();
+
+			Dranevik.Instance.Shutdown();
+			DranevikProfile newProfile = Dranevik.Instance.GetProfile();
+			newProfile.SetSettingsData(profile.GetSettingsData());
+			newProfile.SetInventoryData(profile.GetInventoryData());
+			newProfile.GetInventory().Set(inventory);
+			pd.activeSlot = slot;
+			newProfile.SetProfileData(pd);
+
+			DranevikData.dataLoadedEvent += SlotLoaded;
+			for (int i = 1; i < pd.usedSlots.Length; ++i)
+			{
+				DranevikData.Load(DranevikProfile.PROFILE_BUCKET_SLOTS, pd.usedSlots[i] - '0');
+			}
+		}
+
+		private void SlotLoaded()
+		{
+			DranevikData.dataLoadedEvent -= SlotLoaded;
+			Dranevik.Instance.Init(CurrentData().sex);
+			UpdateSelection((int)eCustomiseSequences.Slots);
+			ListSlots();
+		}
+
+		/// <summary>
+		/// Saves the slot's look (and the profile when the wallpaper or the active slot changed),
+		/// hides the editor and asks for the home state.
 		/// </summary>
 		private void SaveAndExit()
 		{
 			DranevikProfile profile = Dranevik.Instance.GetProfile();
+			ProfileData pd = profile.GetProfileData();
 
 			savingAndExporting = new SavingAndExporting();
-			savingAndExporting.Save(profile.GetDranevikData(false), profile.GetActiveSlot(), profile.GetProfileData().wallpaper != mPrevBackground);
+			savingAndExporting.Save(profile.GetDranevikData(false), profile.GetActiveSlot(), pd.wallpaper != mPrevBackground || pd.activeSlot != mProfileDataPrev.activeSlot);
 
 			HideUI();
 			mActive = false;

@@ -527,6 +527,7 @@ namespace DRANEVIK
 			// be restored if editing is cancelled.
 			mPrevVemeeData = new DranevikData(Dranevik.Instance.GetProfile().GetDranevikData(false));
 			mPrevBackground = Dranevik.Instance.GetProfile().GetProfileData().wallpaper;
+			mProfileDataPrev = new ProfileData(Dranevik.Instance.GetProfile().GetProfileData());
 		}
 
 		public static event HideNotificationsDel HideNotificationsCB;
@@ -751,6 +752,13 @@ namespace DRANEVIK
 		/// </summary>
 		public void Terminate()
 		{
+			// Still active: left without Exit, so the background goes back to the one before.
+			if (mActive)
+			{
+				Dranevik.Instance.GetProfile().GetProfileData().wallpaper = mPrevBackground;
+				BackGround.Instance.RestoreBG();
+			}
+
 			StopCustomisingHair();
 
 			CameraController.instance.SetUICamera(BackGround.Instance.GetCamera);

@@ -79,12 +79,17 @@ namespace DRANEVIK
 
 		public void Save(string bucket, string slotName)
 		{
-			ExternalData.SaveObjectData(bucket, slotName, obj =>
-			{
-				obj["slot_sex"] = (int)sex;
-				obj["slot_name"] = dranevikName;
-				obj["slot_selection"] = string.Join(",", selection);
-			}, null, false);
+			ExternalData.SaveObjectData(bucket, slotName, Write, null, false);
+		}
+
+		/// <summary>
+		/// The look as the slot's object stores it (also the live wallpaper's model).
+		/// </summary>
+		public void Write(SerialisedData obj)
+		{
+			obj["slot_sex"] = (int)sex;
+			obj["slot_name"] = dranevikName;
+			obj["slot_selection"] = string.Join(",", selection);
 		}
 	}
 }

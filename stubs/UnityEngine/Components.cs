@@ -209,9 +209,19 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 
-		// Shader values draw nothing in the stand-in.
+		// Shader values are kept (they draw nothing in the stand-in); an unset one reads as zero.
+		Dictionary<string, Vector4> mVectors = new Dictionary<string, Vector4>();
+
 		public void SetVector(string propertyName, Vector4 vector)
 		{
+			mVectors[propertyName] = vector;
+		}
+
+		public Vector4 GetVector(string propertyName)
+		{
+			Vector4 vector;
+			mVectors.TryGetValue(propertyName, out vector);
+			return vector;
 		}
 	}
 

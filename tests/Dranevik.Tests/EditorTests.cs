@@ -32,8 +32,42 @@ public class EditorTests
 		return Manager.Instance && Manager.Instance.sessionMan.RequestState == AppState.eHome && GameObject.Find("CustomiseButton") != null;
 	}
 
+	static void Swipe(FingerGestures.SwipeDirection direction)
+	{
+		GameObject.Find("Customisation").SendMessage("OnSwipe", direction);
+	}
+
+	// From the first scene into the editor (on the chin screen).
+	static DranevikProfile EnterEditor(Action<DranevikProfile> atHome = null)
+	{
+		Scenes.BuildFirst();
+		RunUntil(AtHome);
+		if (atHome != null)
+		{
+			atHome(Dranevik.Instance.GetProfile());
+		}
+		Tap("CustomiseButton");
+		RunUntil(() => GameObject.Find("ChinScreen") != null);
+		return Dranevik.Instance.GetProfile();
+	}
+
+	static void Show(string icon, string screen)
+	{
+		Tap(icon);
+		RunUntil(() => GameObject.Find(screen) != null);
+	}
+
+	static ProfileData StoredProfile()
+	{
+		ProfileData stored = new ProfileData();
+		ProfileData.Load(stored, ok => { });
+		return stored;
+	}
+
 	// Job 19: from the home screen into the editor, a swipe picks the next chin, and Exit goes home
 	// with the slot's saved look holding the new choice, and the tour's home card shown again.
+	// Back in the editor, the next background shows behind the avatar, the wardrobe bar's Feet
+	// selects the feet, and Exit saves the background as the profile's wallpaper.
 	[Fact]
 	public void SwipeThenExitSavesTheNewChoice()
 	{
@@ -59,6 +93,73 @@ public class EditorTests
 		profile.SetDranevikData(new DranevikData(), DranevikData.CreateSlotName(slot));
 		DranevikData.Load(DranevikProfile.PROFILE_BUCKET_SLOTS, slot);
 		RunUntil(() => profile.GetDranevikData(false).selection[(int)eCustomiseSequences.Chin] == chin + 1);
+
+		Show("CustomiseButton", "ChinScreen");
+		Show("Icon3_Background", "BackGroundScreen");
+		Swipe(FingerGestures.SwipeDirection.Left);
+		Assert.Equal("Park", GameObject.Find("BackGroundScreen/Label").GetComponent<UILabel>().text);
+		Assert.Equal("BG_Park", BackGround.Instance.GetUITexture().mainTexture.name);
+
+		Show("Icon2_Wardrobe", "Icon5_Feet");
+		Tap("Icon5_Feet");
+		Assert.Equal("Feet", GameObject.Find("WardrobeScreen/Label").GetComponent<UILabel>().text);
+
+		Tap("Icon6_Exit");
+		RunUntil(AtHome);
+		Assert.Equal(1, StoredProfile().wallpaper);
+	}
+
+	// Leaving the editor without Exit (a launch to export the wallpaper) puts the background back.
+	[Fact]
+	public void LeavingWithoutExitRestoresTheBackground()
+	{
+		DranevikProfile profile = EnterEditor();
+		Show("Icon3_Background", "BackGroundScreen");
+		Swipe(FingerGestures.SwipeDirection.Left);
+
+		AndroidDevice.LaunchParameters["Username"] = ExternalData.GetCurrentUsername();
+		AndroidDevice.LaunchParameters["Slot"] = "1";
+		AndroidDevice.LaunchParameters["Command"] = "ExportModel";
+		GameObject.Find("MessageReceiver").SendMessage("NewActivityLaunched", "penis");
+		RunUntil(() => GameObject.Find("WallpaperSelection") != null);
+
+		Assert.Equal(0, profile.GetProfileData().wallpaper);
+		Assert.Null(BackGround.Instance.GetUITexture().mainTexture);
+	}
+
+	// The Slots screen lists the profile's three slots; picking the used slot 2 loads its avatar,
+	// picking the empty slot 3 starts a new avatar through the creation sequence (Start, then
+	// the sex), and Exit saves it as the active slot.
+	[Fact]
+	public void SlotsSwitchOrStartANewAvatarSavedOnExit()
+	{
+		DranevikProfile profile = EnterEditor(atHome =>
+		{
+			atHome.GetProfileData().numSlots = 3;
+			atHome.CreateDranevikData(2, Sex.Female, true);
+			atHome.GetDranevikData(2).Save(DranevikProfile.PROFILE_BUCKET_SLOTS, DranevikData.CreateSlotName(2));
+		});
+		Show("Icon5_Slots", "Slot3");
+		Assert.Equal("Female 2", GameObject.Find("Slot2/Name").GetComponent<UILabel>().text);
+		Assert.Equal("EmptySlot", GameObject.Find("Slot3/Icon").GetComponent<UITexture>().mainTexture.name);
+
+		Tap("Slot2");
+		profile = Dranevik.Instance.GetProfile();
+		Assert.Equal(2, profile.GetActiveSlot());
+		Assert.Equal(Sex.Female, profile.GetDranevikData(false).sex);
+		Assert.NotNull(GameObject.Find("Slot2/Tick"));
+
+		Tap("Slot3");
+		RunUntil(() => GameObject.Find("StartScreen/Next") != null);
+		Tap("StartScreen/Next");
+		RunUntil(() => GameObject.Find("SexScreen") != null);
+		Swipe(FingerGestures.SwipeDirection.Left);
+		Assert.Equal(Sex.Female, profile.GetDranevikData(3).sex);
+
+		Tap("Icon6_Exit");
+		RunUntil(AtHome);
+		Assert.Equal(3, StoredProfile().activeSlot);
+		Assert.Equal("X123", StoredProfile().usedSlots);
 	}
 
 	// Job 23: the small widgets: toggle, pressed sprite, slot slide, face frame offset, item tags,
@@ -99,12 +200,12 @@ public class EditorTests
 		Assert.Equal(-100, slotGO.GetComponent<UISprite>().leftAnchor.absolute);
 		Assert.True(slide.button1.activeSelf);
 
-		FaceAnimCTRL face = new GameObject("Face").AddComponent<FaceAnimCTRL>();
-		face.LeftEyeBrow_Anim_CTRL = new GameObject("BrowCtrl").transform;
+		FaceAnimCTRL face = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Dranevik"))).GetComponentInChildren<FaceAnimCTRL>();
 		face.LeftEyeBrow_Anim_CTRL.localPosition = new Vector3(-0.03f, 0, 0);
-		face.EyebrowLeft_Obj = new GameObject("Brow", typeof(Renderer));
+		face.RightEye_Anim_CTRL.localPosition = new Vector3(-0.025f, 0, 0);
 		EngineHost.Frame();
 		Assert.Equal(0.375f, face.EyebrowLeft_Obj.renderer.material.mainTextureOffset.x);
+		Assert.Equal(0.25f, face.EyeRight_Obj.renderer.material.GetVector("_FrameOffset").x);
 
 		ItemMetaData item = new GameObject("Item").AddComponent<ItemMetaData>();
 		item.AddTag("Colour_Red");

@@ -121,7 +121,8 @@ public class HomeTests
 	{
 		EnterHome();
 		GameObject button = GameObject.Find("CaptureButton");
-		Transform mouth = Dranevik.Instance.GetComponentInChildren<FaceAnimCTRL>().Mouth_Anim_CTRL;
+		FaceAnimCTRL face = Dranevik.Instance.GetComponentInChildren<FaceAnimCTRL>();
+		Transform mouth = face.Mouth_Anim_CTRL;
 
 		Press("CaptureButton", true);
 		EngineHost.Frames(60);
@@ -134,6 +135,7 @@ public class HomeTests
 		Assert.Equal("Microphone", SingletonComponent<AudioManager>.Instance.LastClip.name);
 		Assert.Equal(1.4f, SingletonComponent<AudioManager>.Instance.LastPitch);
 		Assert.NotEqual(0, (int)(mouth.localPosition.x * -100));
+		Assert.NotEqual(0f, face.Mouth_Obj.renderer.material.GetVector("_FrameOffset").x);
 		Assert.False(button.GetComponent<BoxCollider>().enabled);
 
 		EngineHost.Frames(60);

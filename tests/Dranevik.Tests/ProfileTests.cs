@@ -300,28 +300,52 @@ public class ProfileTests
 		Assert.Null(LevelPercent.CheckLevelUpCB);
 	}
 
+	// The app launched to export the active slot, as the video app does: the slot list shows.
+	static Transform LaunchExport()
+	{
+		AndroidDevice.LaunchParameters["Username"] = ExternalData.GetCurrentUsername();
+		AndroidDevice.LaunchParameters["Slot"] = "1";
+		AndroidDevice.LaunchParameters["Command"] = "ExportModel";
+		GameObject.Find("MessageReceiver").SendMessage("NewActivityLaunched", "penis");
+		EngineHost.Frames(30);
+		return GameObject.Find("WallpaperSelection/List").transform;
+	}
+
 	// Job 20: the slot list; selecting a slot whose exported model exists copies it to LWP.bin
-	// and ticks the entry; the LWP button launches the wallpaper app.
+	// and ticks the entry; the LWP button launches the wallpaper app; the back key goes home.
+	// Selecting the active slot exports its avatar to its model file and LWP.bin, then goes back
+	// to the video app that asked.
 	[Fact]
-	public void WallpaperSelectingASlotWithAModelWritesLwpBin()
+	public void WallpaperSelectingASlotWritesLwpBin()
 	{
 		EnterHome();
 		Profile.CreateDranevikData(2, Sex.Female, true);
-		string models = OfflineSerialisedData.rootDirectory + ExternalData.GetCurrentUsername() + "/__Models/";
-		Directory.CreateDirectory(models);
-		File.WriteAllBytes(models + "Model2.bin", new byte[] { 1, 2, 3 });
+		string lwp = CallNative.GetFilesDir() + "/LWP.bin";
+		Directory.CreateDirectory(Path.GetDirectoryName(OfflineSerialisedData.modelFilename(2)));
+		File.WriteAllBytes(OfflineSerialisedData.modelFilename(2), new byte[] { 1, 2, 3 });
 
-		Scenes.BuildWallpaper();
-		GameObject list = GameObject.Find("WallpaperSelection/List");
-		Assert.Equal(2, list.transform.childCount);
-		Assert.Equal("Female 2", list.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text);
+		Transform list = LaunchExport();
+		Assert.Equal(2, list.childCount);
+		Assert.Equal("Female 2", list.GetChild(1).GetChild(1).GetComponent<UILabel>().text);
 
-		Tap(list.transform.GetChild(1).gameObject);
-		Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(CallNative.GetFilesDir() + "/LWP.bin"));
-		Assert.True(list.transform.GetChild(1).GetChild(2).gameObject.activeSelf);
+		Tap(list.GetChild(1).gameObject);
+		Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(lwp));
+		Assert.True(list.GetChild(1).GetChild(2).gameObject.activeSelf);
 		Assert.Equal(1, Profile.GetActiveSlot());
 
 		Tap(GameObject.Find("WallpaperSelection/LWPButton"));
 		Assert.Contains("com.DRANEVIK.LWP", AndroidDevice.LaunchedApps);
+
+		Input.HostKeyUp = KeyCode.Escape;
+		EngineHost.Frames(30);
+		Assert.Equal(AppState.eHome, Manager.Instance.sessionMan.RequestState);
+		Assert.NotNull(GameObject.Find("CaptureButton"));
+
+		Tap(LaunchExport().GetChild(0).gameObject);
+		EngineHost.Frames(30);
+		Assert.Equal(File.ReadAllBytes(OfflineSerialisedData.modelFilename(1)), File.ReadAllBytes(lwp));
+		Assert.False(WallpaperSelectionDisplay.ExportToLiveWallpaper);
+		Assert.False(Manager.Instance.uiMan.IsBusy());
+		Assert.Contains("com.DRANEVIK.VMV", AndroidDevice.LaunchedApps);
 	}
 }
