@@ -154,6 +154,8 @@ public class TutorialNotification : NotificationBase {
 			NotificationsData.Instance.DarkBackCircleSprite.alpha = 0f;
 			
 			thisScrollObject.GetComponent<UIPanel>().enabled= false;
+			// The tour is over: no button stays greyed out.
+			GreyOutButton("white");
 		
 			if (TutorialCompletedCB != null)
 			{
