@@ -2,9 +2,10 @@
 // SceneManager loads, runs frames and takes the user's input as lines on standard input.
 using System;
 using System.IO;
+using DRANEVIK;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static int Main()
 	{
@@ -12,9 +13,15 @@ static class Program
 		EngineHost.LevelLoader = Scenes.Load;
 		Scenes.BuildFirst();
 		EngineHost.Frames(10);
-		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | back | frames N | screen | quit");
+		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | grant PERMISSION | back | frames N | screen | quit");
+		return Run(Console.In);
+	}
+
+	// The user's input, a command a line, until quit or the end of the input.
+	public static int Run(TextReader input)
+	{
 		string line;
-		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		while (!EngineHost.QuitRequested && (line = input.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
@@ -29,20 +36,26 @@ static class Program
 				case "release":
 				case "drag":
 					if (!target) { Console.WriteLine("no object " + words[1]); break; }
+					// A finger is on the screen from press to release. NGUI presses and drags a widget
+					// (OnDrag with the moved pixels); FingerGestures' drag recognizer hands its
+					// DragGesture to its receiver.
+					bool gestures = target.GetComponent<GesturesController>() != null;
 					if (words[0] != "release")
 					{
-						target.SendMessage("OnPress", true);
+						FingerGestures.HostTouchCount = 1;
+						if (!gestures) { target.SendMessage("OnPress", true); }
 						EngineHost.Frame();
 					}
 					if (words[0] == "drag")
 					{
-						// NGUI's drag message: the finger moved by DX, DY while pressed.
-						target.SendMessage("OnDrag", new Vector2(float.Parse(words[2]), words.Length > 3 ? float.Parse(words[3]) : 0));
+						Vector2 delta = new Vector2(float.Parse(words[2]), words.Length > 3 ? float.Parse(words[3]) : 0);
+						target.SendMessage("OnDrag", gestures ? (object)new DragGesture { DeltaMove = delta } : delta);
 						EngineHost.Frame();
 					}
 					if (words[0] != "press")
 					{
-						target.SendMessage("OnPress", false);
+						FingerGestures.HostTouchCount = 0;
+						if (!gestures) { target.SendMessage("OnPress", false); }
 					}
 					EngineHost.Frames(10);
 					break;
@@ -50,6 +63,10 @@ static class Program
 					if (!target) { Console.WriteLine("no object " + words[1]); break; }
 					target.SendMessage(words[2], words.Length > 3 ? words[3] : null);
 					EngineHost.Frames(10);
+					break;
+				case "grant":
+					// The user allows the permission in the device's settings.
+					AndroidDevice.DeniedPermissions.Remove(Enum.Parse<CallNative.Permission>(words[1]));
 					break;
 				case "back":
 					// The Android back key, released in the next frame.

@@ -300,10 +300,13 @@ namespace DRANEVIK
 		/// fill sets the values on the stored object (device file, or a new one), which is then
 		/// written to the device and, when possible, to the server. onSaved runs once it is saved:
 		/// on the device, and on the server too when forceOnline. Returns false when the server save
-		/// failed, or was needed (forceOnline) but not possible.
+		/// failed, or was needed (forceOnline) but not possible; a forced save then leaves the device
+		/// file as it was.
 		/// </summary>
 		public bool SaveObjectData(string username, string bucketName, string dataName, Action<SerialisedData> fill, Action onSaved, bool forceOnline)
 		{
+			string file = OfflineSerialisedData.GetFilename(username, bucketName, dataName);
+			string kept = File.Exists(file) ? File.ReadAllText(file) : null;
 			OfflineSerialisedData data = ReadDevice(username, bucketName, dataName);
 			if (data == null)
 			{
@@ -312,7 +315,19 @@ namespace DRANEVIK
 
 			fill(data);
 
-			return Save(data, CanGoOnline(username), forceOnline, onSaved);
+			if (Save(data, CanGoOnline(username), forceOnline, onSaved))
+			{
+				return true;
+			}
+			if (forceOnline && kept == null)
+			{
+				File.Delete(file);
+			}
+			else if (forceOnline)
+			{
+				File.WriteAllText(file, kept);
+			}
+			return false;
 		}
 
 		public bool SaveObject(SerialisedData obj, Action onSaved)

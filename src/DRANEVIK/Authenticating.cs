@@ -7,7 +7,8 @@ namespace DRANEVIK
 	/// <summary>
 	/// The authentication scene. On eAuthenticate it signs in with the stored account, or on the
 	/// first start as a new guest user, loads the profile (Profile, Settings, Avatar) and requests
-	/// eHome. A stored account whose sign-in fails goes on offline.
+	/// eHome. A stored account whose sign-in fails goes on offline; a first start that signs nobody
+	/// in shows the no-internet pop-up, whose OK tries again.
 	/// </summary>
 	public class Authenticating : Scene
 	{
@@ -40,6 +41,12 @@ namespace DRANEVIK
 			{
 				ExternalData.pseudoUserRegisteredEvent += GuestRegistered;
 				ExternalData.RegisterAsPseudoUser();
+				if (KiiUser.CurrentUser == null)
+				{
+					ExternalData.pseudoUserRegisteredEvent -= GuestRegistered;
+					SingletonComponent<UIManager>.Instance.CreateOneButtonPopUp(Localization.Get("kError"), Localization.Get("kInternetRequired"),
+						Localization.Get("kOK"), TryAgain, null, null);
+				}
 			}
 			else
 			{
@@ -53,6 +60,12 @@ namespace DRANEVIK
 					LoadProfile();
 				});
 			}
+		}
+
+		void TryAgain(GameObject obj, string data)
+		{
+			SingletonComponent<UIManager>.Instance.PopOff();
+			StartCoroutine(SignIn());
 		}
 
 		void GuestRegistered()

@@ -439,7 +439,7 @@ namespace DRANEVIK
                 // finishedCallback is not called.
                 if (successCallback(data))
                 {
-                    ExternalData.SaveObjectData(DranevikProfile.PROFILE_BUCKET_NAME, DATA_NAME, obj2 =>
+                    if (!ExternalData.SaveObjectData(DranevikProfile.PROFILE_BUCKET_NAME, DATA_NAME, obj2 =>
                     {
                         // Update our data
                         SetProfileData(obj2, data, false, false);
@@ -453,7 +453,10 @@ namespace DRANEVIK
                         if (null != dataLoadedEvent)
                             dataLoadedEvent();
                     },
-                    true);
+                    true))
+                    {
+                        failureCallback();
+                    }
                 }
                 else
                 {

@@ -1,14 +1,20 @@
-// Stand-in for the Kii cloud SDK (the game's server, in-process): the server's state and the host's hooks.
+// Stand-in for the Kii cloud SDK (the game's server, in-process): the server's state, kept in a file, and the host's hooks.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using JsonOrg;
+using UnityEngine;
 
 namespace KiiCorp.Cloud.Storage
 {
 	/// <summary>
 	/// The in-process server: buckets of objects (app, user and group scope), users, server code
 	/// endpoints and published object bodies. Setting DRANEVIK_CLOUD_UNREACHABLE=1 (read on Reset) or Unreachable makes every
-	/// call fail with a NetworkException.
+	/// call fail with a NetworkException. Users, buckets, published bodies and the id counter are kept
+	/// in KiiServer.json in the data folder: read on Reset, written after each call that went through.
 	/// </summary>
 	public static class KiiServer
 	{
@@ -50,19 +56,64 @@ namespace KiiCorp.Cloud.Storage
 		/// </summary>
 		public static string LastVerificationCode;
 
+		// What the file keeps.
+		private class State
+		{
+			public Dictionary<string, Dictionary<string, ObjectRecord>> buckets = new Dictionary<string, Dictionary<string, ObjectRecord>>();
+			public List<UserRecord> users = new List<UserRecord>();
+			public Dictionary<string, Tuple<byte[], DateTime>> published = new Dictionary<string, Tuple<byte[], DateTime>>();
+			public int nextId;
+		}
+
+		// A field value is written as its kind and its text ("i:5"), so it comes back with its type.
+		private class ValueConverter : JsonConverter<object>
+		{
+			public override object Read(ref Utf8JsonReader reader, Type type, JsonSerializerOptions options)
+			{
+				string text = reader.GetString();
+				string value = text.Substring(2);
+				switch (text[0])
+				{
+					case 'i': return int.Parse(value, CultureInfo.InvariantCulture);
+					case 'l': return long.Parse(value, CultureInfo.InvariantCulture);
+					case 'd': return double.Parse(value, CultureInfo.InvariantCulture);
+					case 'b': return value == "true";
+					case 'j': return Json.Parse(value);
+					default: return value;
+				}
+			}
+
+			public override void Write(Utf8JsonWriter writer, object value, JsonSerializerOptions options)
+			{
+				char kind = value is int ? 'i' : value is long ? 'l' : value is double ? 'd' : value is bool ? 'b' : value is JsonObject || value is JsonArray ? 'j' : 's';
+				writer.WriteStringValue(kind + ":" + Json.AsString(value));
+			}
+		}
+
+		private static readonly JsonSerializerOptions FileOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new ValueConverter() } };
+
+		private static string FilePath
+		{
+			get { return Path.Combine(Application.persistentDataPath, "KiiServer.json"); }
+		}
+
 		static KiiServer()
 		{
 			Reset();
 		}
 
+		/// <summary>
+		/// The server as its file in the data folder keeps it, with nobody signed in.
+		/// </summary>
 		public static void Reset()
 		{
-			buckets = new Dictionary<string, Dictionary<string, ObjectRecord>>();
-			users = new List<UserRecord>();
+			State state = File.Exists(FilePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(FilePath), FileOptions) : new State();
+			buckets = state.buckets;
+			users = state.users;
 			current = null;
 			serverCode = new Dictionary<string, Func<JsonObject, JsonObject>>();
-			published = new Dictionary<string, Tuple<byte[], DateTime>>();
-			nextId = 0;
+			published = state.published;
+			nextId = state.nextId;
 			LastVerificationCode = null;
 			Unreachable = Environment.GetEnvironmentVariable("DRANEVIK_CLOUD_UNREACHABLE") == "1";
 		}
@@ -113,6 +164,8 @@ namespace KiiCorp.Cloud.Storage
 			{
 				Connect();
 				work();
+				State state = new State { buckets = buckets, users = users, published = published, nextId = nextId };
+				File.WriteAllText(FilePath, JsonSerializer.Serialize(state, FileOptions));
 				return null;
 			}
 			catch (Exception e)

@@ -164,12 +164,12 @@ public class CloudTests
 		bool saved = false;
 		bool forcedSaved = false;
 		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 7, () => saved = true));
-		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 7, () => forcedSaved = true, true));
+		Assert.False(ExternalData.SaveObjectData("VME_Profile", "VME_OBJ_GEMS", obj => obj["gems"] = 8, () => forcedSaved = true, true));
 		Assert.True(saved);
 		Assert.False(forcedSaved);
 		Assert.False(account.CurrentlyOnline);
 
-		// signed out offline, the stored account still finds its device data
+		// signed out offline, the stored account still finds its device data, left by the forced save
 		KiiUser.LogOut();
 		int gems = 0;
 		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_GEMS", obj => gems = obj.GetInt("gems"), null, false, true);

@@ -1,3 +1,4 @@
+using System.IO;
 using DRANEVIK;
 using UnityEngine;
 using Xunit;
@@ -17,7 +18,7 @@ public class CoreTests
 	}
 
 	// Job 1: storage denied -> the two-button pop-up; OK asks again (denied again -> the pop-up
-	// again), and once granted the session requests eAuthenticate.
+	// again); once the user grants it on the device, OK gets it, the pop-up goes and home shows.
 	[Fact]
 	public void StartWithStorageDeniedShowsPopUpAndOkAsksAgainUntilGranted()
 	{
@@ -37,10 +38,10 @@ public class CoreTests
 		Assert.Contains(Localization.Get("kStorage"), UIScreen.Print());
 		Assert.Equal(AppState.eNoState, Manager.Instance.sessionMan.RequestState);
 
-		AndroidDevice.DeniedPermissions.Clear();
-		Tap("Box/TwoButtons/Button1");
-		Assert.Equal(AppState.eAuthenticate, Manager.Instance.sessionMan.RequestState);
-		Assert.Equal(SceneType.Authentication, Manager.Instance.sceneMan.Scene);
+		Program.Run(new StringReader("grant WriteStorage\ntap Box/TwoButtons/Button1\nframes 120\n"));
+		Assert.DoesNotContain(Localization.Get("kStorage"), UIScreen.Print());
+		Assert.Contains("CaptureButton", UIScreen.Print());
+		Assert.Equal(AppState.eHome, Manager.Instance.sessionMan.RequestState);
 	}
 
 	[Fact]

@@ -60,11 +60,9 @@ public class HomeTests
 		}
 		Assert.Equal(new Vector3(-uiMan.panelWidth / 2 + 116, uiMan.panelHeight / 2 - 90, 0), GameObject.Find("LeftMenuButton").transform.localPosition);
 
-		FingerGestures.HostTouchCount = 1;
-		GameObject.Find("Interaction").GetComponent<GesturesController>().OnDrag(new DragGesture { DeltaMove = new Vector2(-100, 0) });
-		EngineHost.Frames(5);
-		Assert.Equal(60.0f, AvatarYaw(), 1);
-		FingerGestures.HostTouchCount = 0;
+		// Turned by the drag, and easing back since the finger lifted.
+		Program.Run(new StringReader("drag Interaction -100\n"));
+		Assert.InRange(AvatarYaw(), 0.5f, 60.0f);
 		EngineHost.Frames(60);
 		Assert.Equal(0.0f, AvatarYaw(), 1);
 

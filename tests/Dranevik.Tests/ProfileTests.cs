@@ -55,11 +55,20 @@ public class ProfileTests
 	}
 
 	// Job 1 (second half): on the first start a new guest signs in, the default profile (male,
-	// slot 1) is loaded, then the app goes home.
+	// slot 1) is loaded, then the app goes home. With the cloud unreachable nobody is signed in:
+	// the no-internet pop-up, whose OK tries again.
 	[Fact]
 	public void FirstStartSignsInANewGuestLoadsTheProfileAndGoesHome()
 	{
+		KiiServer.Unreachable = true;
 		EnterHome();
+		Assert.Contains(Localization.Get("kInternetRequired"), UIScreen.Print());
+		Assert.Equal(LoadingState.Authenticating, SingletonComponent<LoadingManager>.Instance.State);
+
+		KiiServer.Unreachable = false;
+		Tap(GameObject.Find("Box/OneButton/Button1"));
+		EngineHost.Frames(60);
+		Assert.DoesNotContain(Localization.Get("kInternetRequired"), UIScreen.Print());
 
 		Assert.Equal(AppState.eHome, Manager.Instance.sessionMan.RequestState);
 		Assert.Equal(SceneType.Interaction, Manager.Instance.sceneMan.Scene);
@@ -82,6 +91,7 @@ public class ProfileTests
 		Restart();
 		Assert.Equal(user, KiiUser.CurrentUser.Username);
 		Assert.False(Authenticating.OfflineMode);
+		Assert.Single(KiiUser.CurrentUser.Bucket("VME_Profile").Query(new KiiQuery(KiiClause.Equals("prof_gems", 1234))));
 
 		KiiServer.Unreachable = true;
 		Restart();
@@ -234,7 +244,8 @@ public class ProfileTests
 		Assert.Equal((gems + 12).ToString(), hud.GetComponent<UILabel>().text);
 	}
 
-	// A cash-in with nobody listening for the reward data still unlocks and saves the zeroed count.
+	// A cash-in with the cloud unreachable fails: unlocked, the reward kept, the profile on the
+	// device as it was. One with nobody listening for the reward data unlocks and saves the zeroed count.
 	[Fact]
 	public void GemRewardsCashInWithoutListenersUnlocksAndSaves()
 	{
@@ -245,7 +256,18 @@ public class ProfileTests
 		rewards.Load();
 		GameObject hud = new GameObject("Gems");
 		hud.AddComponent<DisplayGemBux>().gemsLabel = hud.AddComponent<UILabel>();
+		string file = OfflineSerialisedData.GetFilename(ExternalData.GetCurrentUsername(), DranevikProfile.PROFILE_BUCKET_NAME, ProfileData.DATA_NAME);
+		string device = File.ReadAllText(file);
+		int gems = Profile.GetProfileData().gems;
 
+		KiiServer.Unreachable = true;
+		rewards.CashInGems(1);
+		Assert.False(rewards.Locked);
+		Assert.Equal(5, rewards.GetReward(1));
+		Assert.Equal(gems, Profile.GetProfileData().gems);
+		Assert.Equal(device, File.ReadAllText(file));
+
+		KiiServer.Unreachable = false;
 		rewards.CashInGems(1);
 
 		Assert.False(rewards.Locked);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using KiiCorp.Cloud.Storage;
 using UnityEngine;
 using Xunit;
 
@@ -14,19 +15,23 @@ static class TestApp
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "dranevik-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
-		KiiCorp.Cloud.Storage.KiiServer.Reset();
 		AndroidDevice.Reset();
 		FB.Reset();
 		SIS.DBManager.Reset();
 		Restart(dir);
+		// An empty cloud from the new folder, reachable as the settings say.
+		KiiServer.Reset();
 		return dir;
 	}
 
-	// The app closed and started again on the same device: its data folder and the cloud stay.
+	// The app closed and started again on the same device: its data folder and the cloud (read back
+	// from its file, reachable or not as it was) stay.
 	public static void Restart(string dir)
 	{
-		KiiCorp.Cloud.Storage.KiiUser.LogOut();
 		EngineHost.Reset(dir);
+		bool unreachable = KiiServer.Unreachable;
+		KiiServer.Reset();
+		KiiServer.Unreachable = unreachable;
 		// The device folder is cached once per process: point it at this test's folder.
 		typeof(OfflineSerialisedData).GetField("mRootDirectory", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		// The game's static events and hooks outlive the scene objects of an earlier start.
