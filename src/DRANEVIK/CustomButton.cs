@@ -77,13 +77,14 @@ namespace DRANEVIK
 			else if (!isPressed && UIManager.currentlyPressedButton == gameObject)
 			{
 				UIManager.currentlyPressedButton = null;
-				if (PressReleasedCallBack != null)
-				{
-					PressReleasedCallBack(gameObject, Data);
-				}
+				// The tour hears of the hit first, while its card is still up (the button may hide it).
 				if (CustButtonTutorialNotificationCB != null && InTour && TourAllows(TutorialNotification.instance.tutorialHightlightedButton, name))
 				{
 					CustButtonTutorialNotificationCB(gameObject, gameObject.name);
+				}
+				if (PressReleasedCallBack != null)
+				{
+					PressReleasedCallBack(gameObject, Data);
 				}
 			}
 		}

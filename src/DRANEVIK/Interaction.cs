@@ -1046,6 +1046,11 @@ namespace DRANEVIK
 			SetSpriteAlphas();
 			// Unlike the check at the start of DoScreenshot, there is no null check here.
 			mNotificationsPrefab.SetActive(true);
+			// The tour's card went with the panel: it shows again.
+			if (NotificationsData.tutorials_ON)
+			{
+				TutorialNotification.instance.GetTutNotification(NotificationsData.Instance.tutorialStage);
+			}
 		}
 
 		private void SetExportFile()

@@ -127,8 +127,8 @@ public class NotificationTests
 		Assert.Equal((gems + 12).ToString(), GameObject.Find("GemButton/Gems").GetComponent<UILabel>().text);
 	}
 
-	// Job 11: a new player gets the tour's first row on the home screen, a button hit advances
-	// it; a stage naming a button greys out the others, so only the named one advances it and the
+	// Job 11: a new player gets the tour's first row on the home screen, a button hit (a capture)
+	// advances it; a stage naming a button greys out the others, so only the named one advances it and the
 	// next card shows; back home a "show" stage is shown again and an "advance" stage moves on,
 	// and the last hit saves completion.
 	[Fact]
@@ -138,7 +138,9 @@ public class NotificationTests
 		Assert.Contains(Localization.Get("ktut1"), UIScreen.Print());
 		Assert.False((bool)TutorialRecord()["completed"]);
 
-		Tap("FullscreenButton");
+		// The capture hides the notifications while it shoots; the next card shows after it.
+		Tap("CaptureButton");
+		EngineHost.Frames(30);
 		Assert.Equal(2, NotificationsData.Instance.tutorialStage);
 		Assert.Contains(Localization.Get("ktut2"), UIScreen.Print());
 		Tap("MessageButton");
