@@ -12,6 +12,8 @@ public static class Program
 	{
 		EngineHost.Reset(Environment.GetEnvironmentVariable("DRANEVIK_DATA") ?? Path.Combine(Path.GetTempPath(), "dranevik"));
 		EngineHost.LevelLoader = Scenes.Load;
+		Scenes.BuildFirst();
+		EngineHost.Frames(10);
 		// The app's data that is set up on the server, not by the app: the daily gift's size.
 		KiiBucket giftInfo = Kii.Bucket("VME_Gem_Gift_Info_DEV");
 		giftInfo.Query(null, (found, e) =>
@@ -23,8 +25,6 @@ public static class Program
 				info.Save((obj, e2) => { });
 			}
 		});
-		Scenes.BuildFirst();
-		EngineHost.Frames(10);
 		Console.WriteLine("commands: tap|press|release OBJECT | drag OBJECT DX [DY] | send OBJECT MESSAGE [ARG] | grant PERMISSION | back | frames N | screen | quit");
 		return Run(Console.In);
 	}

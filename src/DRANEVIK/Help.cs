@@ -249,6 +249,13 @@ namespace DRANEVIK
         {
             SingletonComponent<BackButtonManager>.Instance.HelpDialogue(this, false);
 
+            // While the initial chain is up, closing (the back key) closes its page.
+            if (InitialObj != null && InitialObj.activeSelf)
+            {
+                InitialObj.GetComponent<Help>().CloseHelp();
+                return;
+            }
+
             if (bUseOverlay && OverlayObj != null)
 			{
 				// For the initial topic, closing the first overlay chains to the next one instead
@@ -257,6 +264,8 @@ namespace DRANEVIK
 				{
 					OverlayObj.SetActive(false);
 					NextOverlayObj.SetActive(true);
+					// The back key closes the next page too.
+					SingletonComponent<BackButtonManager>.Instance.HelpDialogue(NextOverlayObj.GetComponent<Help>(), true);
 				} 
 				else 
 				{

@@ -7,8 +7,8 @@ namespace DRANEVIK
 	/// <summary>
 	/// The live wallpaper scene (state eWallpaper) and its exporter. Entered with
 	/// WallpaperSelectionDisplay.ExportToLiveWallpaper set, it writes the active slot's avatar to
-	/// its model file and hands that to the live wallpaper as LWP.bin, then goes back to the app
-	/// that asked for the export (ApplicationParametersManager) or home.
+	/// its model file and hands that to the live wallpaper as LWP.bin, launches the app that asked
+	/// for the export (ApplicationParametersManager) and goes home.
 	/// </summary>
 	public class LiveWallpaperExporter : Scene
 	{
@@ -47,14 +47,13 @@ namespace DRANEVIK
 			UIManager.Instance.Busy = false;
 			UIManager.Instance.mUIState = UIManager.eState.eNone;
 
+			// The app that asked is launched once; this app waits at home for the user's return.
 			if (ApplicationParametersManager.GoBackToVideoApp)
 			{
+				ApplicationParametersManager.GoBackToVideoApp = false;
 				CallNative.LaunchApp(ApplicationParametersManager.GoBackToAppTarget);
 			}
-			else
-			{
-				Manager.Instance.sessionMan.RequestState = AppState.eHome;
-			}
+			Manager.Instance.sessionMan.RequestState = AppState.eHome;
 		}
 	}
 }

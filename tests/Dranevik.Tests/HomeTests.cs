@@ -154,17 +154,19 @@ public class HomeTests
 		Assert.False(File.Exists(Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported", "Dranevik.jpg")));
 	}
 
-	// Job 17: the home screen shows the initial overlay by itself the first time; a tap closes
-	// each page, the last one closing the chain; the help button's overlay blocks dragging and
+	// Job 17: the home screen shows the initial overlay by itself the first time; the back key
+	// (like a tap) closes each page, the last one closing the chain; the help button's overlay blocks dragging and
 	// closes on a tap; the once-only topics are saved, so nothing shows after a restart.
 	[Fact]
 	public void HelpShowsInitialChainThenOverlayAndSavesOnceOnlyTopics()
 	{
 		EnterHome();
-		Tap("Page1");
+		Input.HostKeyUp = KeyCode.Escape;
 		EngineHost.Frame();
 		Assert.Null(GameObject.Find("Page1"));
-		Tap("Page2");
+		Assert.NotNull(GameObject.Find("Page2"));
+		Input.HostKeyUp = KeyCode.Escape;
+		EngineHost.Frame();
 		Assert.DoesNotContain("HelpInitial", UIScreen.Print());
 		Assert.Contains("HelpButton", UIScreen.Print());
 

@@ -295,8 +295,8 @@ public class ProfileTests
 
 	// Job 20: the slot list; selecting a slot whose exported model exists copies it to LWP.bin
 	// and ticks the entry; the LWP button launches the wallpaper app; the back key goes home.
-	// Selecting the active slot exports its avatar to its model file and LWP.bin, then goes back
-	// to the video app that asked.
+	// Selecting the active slot exports its avatar to its model file and LWP.bin, launches the
+	// video app that asked and goes home.
 	[Fact]
 	public void WallpaperSelectingASlotWritesLwpBin()
 	{
@@ -331,5 +331,6 @@ public class ProfileTests
 		Assert.False(WallpaperSelectionDisplay.ExportToLiveWallpaper);
 		Assert.False(Manager.Instance.uiMan.IsBusy());
 		Assert.Contains("com.DRANEVIK.VMV", AndroidDevice.LaunchedApps);
+		Assert.NotNull(GameObject.Find("CaptureButton"));
 	}
 }
