@@ -306,7 +306,7 @@ namespace DRANEVIK
 		public bool SaveObjectData(string username, string bucketName, string dataName, Action<SerialisedData> fill, Action onSaved, bool forceOnline)
 		{
 			string file = OfflineSerialisedData.GetFilename(username, bucketName, dataName);
-			string kept = File.Exists(file) ? File.ReadAllText(file) : null;
+			string kept = forceOnline && File.Exists(file) ? File.ReadAllText(file) : null;
 			OfflineSerialisedData data = ReadDevice(username, bucketName, dataName);
 			if (data == null)
 			{
