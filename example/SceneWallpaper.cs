@@ -33,6 +33,9 @@ public static partial class Scenes
 	{
 		GameObject go = WallpaperChild(parent, name);
 		go.AddComponent<UISprite>().spriteName = name;
-		return go.AddComponent<CustomButton>();
+		CustomButton button = go.AddComponent<CustomButton>();
+		// Out of the tour, as the entries are.
+		button.InTour = false;
+		return button;
 	}
 }

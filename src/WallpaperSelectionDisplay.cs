@@ -130,6 +130,8 @@ public class WallpaperSelectionDisplay : MonoBehaviour
 				CustomButton cb = go.GetComponent<CustomButton>();
 				cb.PressReleasedCallBack = SelectionCB;
 				cb.Data = i.ToString();
+				// The tour names no control on this screen: it neither greys the entries nor hears of them.
+				cb.InTour = false;
 			}
 		}
 		

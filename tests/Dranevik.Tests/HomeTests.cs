@@ -97,13 +97,13 @@ public class HomeTests
 	}
 
 	// Job 15: a tap on the capture button flashes, saves a picture under the pictures folder and
-	// shows the export pop-up; View opens the image; the next capture gets a new name.
+	// shows the export pop-up; Close closes it; View opens the image; the next capture gets a new
+	// name. The first is taken at the tour's first card: it is the tour's hit, and the next stage
+	// names another button, which greys out no pop-up button.
 	[Fact]
 	public void CaptureTapSavesPictureWithNewNameAndViewsIt()
 	{
 		EnterHome();
-		// The tour ends, so its highlight greys out no button.
-		TestApp.SwipeAway("TutorialNotification");
 		string folder = Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported");
 
 		Tap("CaptureButton");
@@ -113,7 +113,18 @@ public class HomeTests
 		Assert.True(File.Exists(Path.Combine(folder, "Dranevik.jpg")));
 		Assert.Contains(folder + "/Dranevik.jpg", AndroidDevice.RefreshedGallery);
 		Assert.Contains(Localization.Get("kDranevikExportTitle"), UIScreen.Print());
+		Assert.Equal(2, NotificationsData.Instance.tutorialStage);
+		Tap("Box/TwoButtons/Button1");
+		EngineHost.Frames(5);
+		Assert.DoesNotContain(Localization.Get("kDranevikExportTitle"), UIScreen.Print());
+		Assert.Empty(AndroidDevice.ViewedImages);
 
+		// Another first start, the tour swiped away at its first card.
+		folder = Path.Combine(TestApp.Reset(), "sdcard", "Pictures", "DranevikExported");
+		EnterHome();
+		TestApp.SwipeAway("TutorialNotification");
+		Tap("CaptureButton");
+		EngineHost.Frames(20);
 		Tap("Box/TwoButtons/Button2");
 		EngineHost.Frames(60);
 		Assert.Equal(new[] { "file://" + folder + "/Dranevik.jpg" }, AndroidDevice.ViewedImages.ToArray());

@@ -296,13 +296,11 @@ public class ProfileTests
 	// Job 20: the slot list; selecting a slot whose exported model exists copies it to LWP.bin
 	// and ticks the entry; the LWP button launches the wallpaper app; the back key goes home.
 	// Selecting the active slot exports its avatar to its model file and LWP.bin, launches the
-	// video app that asked and goes home.
+	// video app that asked and goes home. The tour's first card stays up: this screen is out of the tour.
 	[Fact]
 	public void WallpaperSelectingASlotWritesLwpBin()
 	{
 		EnterHome();
-		// The tour ends, so its highlight greys out no button.
-		TestApp.SwipeAway("TutorialNotification");
 		Profile.CreateDranevikData(2, Sex.Female, true);
 		string lwp = CallNative.GetFilesDir() + "/LWP.bin";
 		Directory.CreateDirectory(Path.GetDirectoryName(OfflineSerialisedData.modelFilename(2)));
@@ -319,6 +317,7 @@ public class ProfileTests
 
 		Tap(GameObject.Find("WallpaperSelection/LWPButton"));
 		Assert.Contains("com.DRANEVIK.LWP", AndroidDevice.LaunchedApps);
+		Assert.Equal(1, NotificationsData.Instance.tutorialStage);
 
 		Input.HostKeyUp = KeyCode.Escape;
 		EngineHost.Frames(30);
