@@ -315,19 +315,19 @@ namespace DRANEVIK
 
 			fill(data);
 
-			if (Save(data, CanGoOnline(username), forceOnline, onSaved))
+			bool saved = Save(data, CanGoOnline(username), forceOnline, onSaved);
+			if (!saved && forceOnline)
 			{
-				return true;
+				if (kept == null)
+				{
+					File.Delete(file);
+				}
+				else
+				{
+					File.WriteAllText(file, kept);
+				}
 			}
-			if (forceOnline && kept == null)
-			{
-				File.Delete(file);
-			}
-			else if (forceOnline)
-			{
-				File.WriteAllText(file, kept);
-			}
-			return false;
+			return saved;
 		}
 
 		public bool SaveObject(SerialisedData obj, Action onSaved)
