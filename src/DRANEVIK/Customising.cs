@@ -913,6 +913,10 @@ namespace DRANEVIK
 
 			mVeemeeeButtonRotation = false;
 			mDranevikDesiredRotationY = 0;
+			if (mRotateSlider != null)
+			{
+				mRotateSlider.value = 0.5f;
+			}
 		}
 	}
 

@@ -27,6 +27,11 @@ namespace DRANEVIK
 			MessageReceiver.gotTelP = CallNative.HasPermission(CallNative.Permission.READ_PHONE_STATE);
 		}
 
+		void OnDestroy()
+		{
+			MessageReceiver.storagePermissionDel -= GotoFirstScene;
+		}
+
 		void Update () 
 		{
 			// Requests storage only once Manager and its sessionMan exist, since GotoFirstScene

@@ -23,7 +23,7 @@ namespace DRANEVIK
         bool gyoBool = false;
         bool first;
 
-        Quaternion rotFix;
+        Quaternion rotFix = Quaternion.identity;
 
         public GameObject dummyParent;
         public GameObject dummyObject;
@@ -37,12 +37,14 @@ namespace DRANEVIK
             string tempString;
 
             WebCamDevice[] devices = WebCamTexture.devices;
-            // Takes the second camera, so a device needs at least two cameras or this index
-            // throws.
-            tempString = devices[1].name;
-            wct = new WebCamTexture(tempString, 400, 300, 12);
-            camMaterial.mainTexture = wct;
-            wct.Play();
+            // Takes the second camera, or the only one; a device with no camera has no feed.
+            if (devices.Length > 0)
+            {
+                tempString = devices[devices.Length > 1 ? 1 : 0].name;
+                wct = new WebCamTexture(tempString, 400, 300, 12);
+                camMaterial.mainTexture = wct;
+                wct.Play();
+            }
             mGyroMan.Activate(true);
 
             first = true;
@@ -50,7 +52,7 @@ namespace DRANEVIK
             if (Screen.orientation == ScreenOrientation.LandscapeLeft)
             {
                 // The parent's base rotation and rotFix depend on orientation at start; other
-                // orientations keep the defaults.
+                // orientations keep the defaults (rotFix no turn).
                 dummyParent.transform.eulerAngles = new Vector3(90, 90, 0);
             }
             else if (Screen.orientation == ScreenOrientation.Portrait)
@@ -120,6 +122,18 @@ namespace DRANEVIK
                     // follow stiffens the longer the app runs.
                     cubeTrans.rotation = Quaternion.Slerp(oldRot, newRot, Time.time * 0.0025f);
                 }
+            }
+        }
+
+        void OnDestroy()
+        {
+            if (wct != null)
+            {
+                wct.Stop();
+            }
+            if (mGyroMan != null)
+            {
+                mGyroMan.Activate(false);
             }
         }
 

@@ -187,6 +187,11 @@ namespace DRANEVIK
 			}
 		}
 
+		void OnDestroy()
+		{
+			MessageReceiver.recordPermissionDel -= RecordPermissionCheck;
+		}
+
 		void RequestBanner()
 		{
 			if(bannerView == null && bannerAdvertEnabled == true)
@@ -408,8 +413,10 @@ namespace DRANEVIK
 		{
 			capturePressTime = Time.time;
 			// Stored before the request so RecordPermissionCheck can tell a fresh grant from an
-			// existing one. The handler stays subscribed until a fresh grant removes it.
+			// existing one. The handler is subscribed once, until a fresh grant or OnDestroy
+			// removes it.
 			hadPermissionBeforeStarting = MessageReceiver.gotRecordP;
+			MessageReceiver.recordPermissionDel -= RecordPermissionCheck;
 			MessageReceiver.recordPermissionDel += RecordPermissionCheck;
 			CallNative.RequestPermission(CallNative.Permission.Microphone);
 			
@@ -1032,6 +1039,7 @@ namespace DRANEVIK
 			// Stop gettin any input from user
 			Manager.Instance.uiMan.Busy = true;
 			ExportTextureToFile(exportFileName, tex);
+			Destroy(tex);
 
 			// Wait for screenshot to finish
 			yield return new WaitForEndOfFrame();
@@ -1126,6 +1134,7 @@ namespace DRANEVIK
 			catch (Exception e)
 			{
 				VLog.error("ExportTextureToFile Error: {0}", e);
+				Manager.Instance.uiMan.CreateOneButtonPopUp(Localization.Get("kError"), e.Message, Localization.Get("kOK"), new CustomButtonCB(FinishExportCB), null, null);
 			}
 		}
 

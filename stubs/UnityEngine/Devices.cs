@@ -85,9 +85,11 @@ namespace UnityEngine
 		public string name { get { return mName; } }
 	}
 
-	// The device's cameras: a back and a front camera; the feed is blank.
+	// The device's cameras: a back and a front camera (the host may set fewer); the feed is blank.
 	public class WebCamTexture : Texture
 	{
+		public static int HostCameraCount = 2;
+
 		bool mPlaying;
 
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
@@ -98,17 +100,20 @@ namespace UnityEngine
 		{
 			get
 			{
-				return new WebCamDevice[]
+				WebCamDevice[] devices = new WebCamDevice[HostCameraCount];
+				for (int i = 0; i < devices.Length; i++)
 				{
-					new WebCamDevice { mName = "Camera 0" },
-					new WebCamDevice { mName = "Camera 1" }
-				};
+					devices[i].mName = "Camera " + i;
+				}
+				return devices;
 			}
 		}
 
 		public bool isPlaying { get { return mPlaying; } }
 
 		public void Play() { mPlaying = true; }
+
+		public void Stop() { mPlaying = false; }
 	}
 
 	public class Gyroscope

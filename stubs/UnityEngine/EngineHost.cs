@@ -33,6 +33,8 @@ namespace UnityEngine
 			Time.sTime = 0;
 			Time.sFrameCount = 0;
 			Input.gyro.enabled = false;
+			WebCamTexture.HostCameraCount = 2;
+			Screen.orientation = ScreenOrientation.Portrait;
 			Input.HostKeyUp = null;
 			Application.persistentDataPath = dataPath;
 			System.IO.Directory.CreateDirectory(dataPath);

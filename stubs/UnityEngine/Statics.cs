@@ -147,7 +147,8 @@ namespace UnityEngine
 	public enum ScreenOrientation
 	{
 		Portrait = 1,
-		LandscapeLeft = 3
+		LandscapeLeft = 3,
+		LandscapeRight = 4
 	}
 
 	public enum TextureFormat

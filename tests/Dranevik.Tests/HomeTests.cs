@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using DRANEVIK;
@@ -141,6 +142,8 @@ public class HomeTests
 	public void CaptureHoldRecordsThenTalksWithMouthAndButtonComesBack()
 	{
 		EnterHome();
+		// The tour ends, so the button stays in force after a hold.
+		TestApp.SwipeAway("TutorialNotification");
 		GameObject button = GameObject.Find("CaptureButton");
 		FaceAnimCTRL face = Dranevik.Instance.GetComponentInChildren<FaceAnimCTRL>();
 		Transform mouth = face.Mouth_Anim_CTRL;
@@ -163,6 +166,13 @@ public class HomeTests
 		Assert.Equal(0, (int)(mouth.localPosition.x * -100));
 		Assert.True(button.GetComponent<BoxCollider>().enabled);
 		Assert.False(File.Exists(Path.Combine(mDataDir, "sdcard", "Pictures", "DranevikExported", "Dranevik.jpg")));
+
+		// A second hold leaves one permission handler, not one a press.
+		Press("CaptureButton", true);
+		EngineHost.Frames(60);
+		Press("CaptureButton", false);
+		Delegate handlers = (Delegate)typeof(MessageReceiver).GetField("recordPermissionDel", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.Single(handlers.GetInvocationList());
 	}
 
 	// Job 17: the home screen shows the initial overlay by itself the first time; the back key
@@ -196,12 +206,8 @@ public class HomeTests
 		Assert.True(new DranevikSettings().Has(HelpTopics.ShownInteraction.ToString()));
 	}
 
-	// Job 24: the HUD shows the back camera feed, follows the gyro, and a snapshot writes a PNG
-	// (the same file each time) and moves the button along.
-	[Fact]
-	public void HudShowsCameraFollowsGyroAndSnapsPng()
+	static HudManager NewHud()
 	{
-		Scenes.BuildFirst();
 		GameObject go = new GameObject("Hud");
 		go.SetActive(false);
 		HudManager hud = go.AddComponent<HudManager>();
@@ -216,6 +222,17 @@ public class HomeTests
 		hud.label1 = new GameObject("Label").AddComponent<UILabel>();
 		go.SetActive(true);
 		EngineHost.Frames(3);
+		return hud;
+	}
+
+	// Job 24: the HUD shows the back camera feed, follows the gyro, and a snapshot writes a PNG
+	// (the same file each time) and moves the button along. A device with one camera, held in
+	// landscape right, shows that camera and keeps the gyro's turn.
+	[Fact]
+	public void HudShowsCameraFollowsGyroAndSnapsPng()
+	{
+		EnterHome();
+		HudManager hud = NewHud();
 
 		Assert.True(((WebCamTexture)hud.camMaterial.mainTexture).isPlaying);
 		Assert.True(Input.gyro.enabled);
@@ -226,6 +243,12 @@ public class HomeTests
 		byte[] png = File.ReadAllBytes(Path.Combine(mDataDir, "dranevik.png"));
 		Assert.Equal(0x89, png[0]);
 		Assert.Equal(80.0f, hud.buttonTrans.localPosition.x);
+
+		WebCamTexture.HostCameraCount = 1;
+		Screen.orientation = ScreenOrientation.LandscapeRight;
+		HudManager one = NewHud();
+		Assert.True(((WebCamTexture)one.camMaterial.mainTexture).isPlaying);
+		Assert.Equal(1.0f, one.dummyObject.transform.localRotation.w, 3);
 	}
 
 	// Job 25: the banner stays off, so the bottom row keeps its place (130 up, not 300).
