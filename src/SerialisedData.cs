@@ -200,7 +200,7 @@ public class KiiSerialisedData : SerialisedData
 		
 		if (offlineData != null)
 		{
-			offlineData.Save(null);
+			offlineData.SaveOffline();
 		}
 		else
 		{
@@ -353,8 +353,8 @@ public class OfflineSerialisedData : global::SerialisedData
 	}
 
 	/// <summary>
-	/// Each value is taken as a string where possible, then as a boolean; if both fail it is read
-	/// as a string again.
+	/// Each value is taken as a string where possible, then as a boolean; if both fail its value is
+	/// kept as it is.
 	/// </summary>
 	public void Append(KiiObject obj)
 	{
@@ -374,7 +374,7 @@ public class OfflineSerialisedData : global::SerialisedData
 				}
 				catch (IllegalKiiBaseObjectFormatException exc2)
 				{
-					mData[key] = obj.GetString(key);
+					mData[key] = obj[key];
 				}
 			}
 		}

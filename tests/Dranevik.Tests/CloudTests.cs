@@ -151,6 +151,12 @@ public class CloudTests
 		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_LEVEL", loaded, failed, true);
 
 		Assert.Equal(new[] { "failed", "failed", "OfflineSerialisedData 3", "KiiSerialisedData 3" }, seen);
+
+		// The server's copy saved again also writes the device file.
+		ExternalData.LoadObjectData("VME_Profile", "VME_OBJ_LEVEL", obj => { obj["level"] = "4"; obj.Save((o, e) => { }); }, null, false, true);
+		OfflineSerialisedData device = new OfflineSerialisedData("fay", "VME_Profile", "VME_OBJ_LEVEL");
+		Assert.True(device.Load());
+		Assert.Equal("4", device.GetString("level"));
 	}
 
 	[Fact]
