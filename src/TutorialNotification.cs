@@ -300,7 +300,7 @@ public class TutorialNotification : NotificationBase {
 	{
 		// Past the last stage there is no metadata row, so this check must come before the
 		// indexing below.
-		if (tutorialStage >= totalNumberOfTutorialStages)
+		if (NotificationsData.Instance.tutorialStage >= totalNumberOfTutorialStages)
 		{
 			return false;
 		}

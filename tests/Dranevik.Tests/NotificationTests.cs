@@ -159,8 +159,16 @@ public class NotificationTests
 		Assert.Equal(15, NotificationsData.Instance.tutorialStage);
 		Assert.Contains(Localization.Get("ktut15"), UIScreen.Print());
 
+		// The last card waits for the doors, and the last hit ends the tour as they open.
 		NotificationsData.Instance.tutorialStage = 16;
-		Tap("FullscreenButton");
+		Manager.Instance.uiMan.CloseDranevikDoors(true);
+		TutorialNotification.instance.GetTutNotification(16);
+		GameObject button = GameObject.Find("FullscreenButton");
+		button.SendMessage("OnPress", true);
+		EngineHost.Frame();
+		Manager.Instance.uiMan.OpenDoors(true);
+		button.SendMessage("OnPress", false);
+		EngineHost.Frames(5);
 		Assert.True((bool)TutorialRecord()["completed"]);
 		Assert.DoesNotContain(Localization.Get("ktut16"), UIScreen.Print());
 		Assert.Empty(EngineHost.Exceptions);
