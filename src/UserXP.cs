@@ -214,7 +214,7 @@ public class UserXP : MonoBehaviour
 		//Thats why we need to add 1 to the severlevelArrayCount 
 		
 	 	//Check to see if have enough XP to level up
-	 	if (serverXP >= levelingAmount[severLevelArrayCount+1])
+	 	if (severLevelArrayCount + 1 < levelingAmount.Length && serverXP >= levelingAmount[severLevelArrayCount+1])
 		{
 			
 			//Add one to the levels we have locally
@@ -247,7 +247,8 @@ public class UserXP : MonoBehaviour
 	private void UpdateXPLevelUI(bool newXp)
 	{
 		
-		int amountOfXP = levelingAmount[severLevelArrayCount + 1];
+		// At level ten, the highest, there is no next threshold: the last one is shown.
+		int amountOfXP = levelingAmount[System.Math.Min(severLevelArrayCount + 1, levelingAmount.Length - 1)];
 		
 		if (DisplayLevelPercent != null)
 		{
