@@ -401,10 +401,6 @@ public class NotificationsData : MonoBehaviour
 		obj["stage"] = 1;
 		
 		obj.Save( delegate(KiiObject savedObj, System.Exception e){ 
-			// The URI is kept so that SetTutorialCompletedOnServer and
-			// SetTutorialGemsCollectedOnServer can update this object later.
-			tutorialObjUri = savedObj.Uri;
-			
 			if (e != null)
 			{
 				// Handle for failure
@@ -413,6 +409,10 @@ public class NotificationsData : MonoBehaviour
 			
 			else
 			{
+				// The URI is kept so that SetTutorialCompletedOnServer and
+				// SetTutorialGemsCollectedOnServer can update this object later.
+				tutorialObjUri = savedObj.Uri;
+				
 				if(TutorialNotification.instance != null)
 				{
 					TutorialNotification.instance.PrepNotificationsForTutorial(tutorialStage);
@@ -709,7 +709,7 @@ public class NotificationsData : MonoBehaviour
 			
 			// Treats a language field that is present but empty as missing and shows English
 			// instead.
-			if (theReplacement.text == string.Empty)
+			if (theReplacement.text == string.Empty && p.Has("english"))
 				theReplacement.text = (string) p["english"];
 			
 			
