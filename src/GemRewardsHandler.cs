@@ -172,6 +172,12 @@ public class GemRewardsHandler : DRANEVIK.SingletonComponent<GemRewardsHandler>
 					Save();
 					DisplayGemBux.Instance.Show();
 					
+					// Requests for apps with nothing left (e.g. the one just cashed) are dropped.
+					while(cashInGemsQueue != null && cashInGemsQueue.Count > 0 && GetReward(cashInGemsQueue.Peek()) <= 0)
+					{
+						cashInGemsQueue.Pop();
+					}
+					
 					if(cashInGemsQueue != null && cashInGemsQueue.Count > 0)
 					{
 						// Unlock before recursing, or CashInGems would push the request back onto
@@ -313,11 +319,11 @@ public class GemRewardsHandler : DRANEVIK.SingletonComponent<GemRewardsHandler>
             // Apps are listed as Creator, Video, Tennis, Temple Tumble, Dranevik, which is not the
             // index order used by GetReward.
             bool hadFirst = false;
-            string rewards = "You earned ";
+            string rewards = "You earned";
 
             if(creatorGems != 0)
             {
-                rewards += creatorGems + " gems in Creator";
+                rewards += " " + creatorGems + " gems in Creator";
                 hadFirst = true;
             }
             if(videoGems != 0)
