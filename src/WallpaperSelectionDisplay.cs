@@ -72,7 +72,7 @@ public class WallpaperSelectionDisplay : MonoBehaviour
 				
 				// The first entry sits 10 below the root anchor and is 120 tall; later ones stack
 				// 120 tall directly beneath.
-				if(i == 1)
+				if(count == 1)
 				{
 					s.topAnchor.relative = 0.0f;
 					s.topAnchor.absolute = - 10;
