@@ -122,6 +122,12 @@ public class ProfileLevelDisplay : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
+	void OnDestroy()
+	{
+		DRANEVIK.ProfileData.dataLoadedEvent -= XpGainedEvent;
+		DranevikProfile.xpGainedEvent -= XpGainedEvent;
+	}
+
 	[ContextMenu("GetWhichAchievement")]
 	public void sdfkajsdf()
 	{
