@@ -125,7 +125,11 @@ public class TutorialNotification : NotificationBase {
 	
 	void OnDestroy()
 	{
-		
+		// A duplicate destroyed in Awake leaves the surviving instance's panel and hooks alone.
+		if (instance != this)
+		{
+			return;
+		}
 		
 		if (NotificationsData.Instance.NotTut != null)
 		{
