@@ -125,7 +125,11 @@ public class TutorialNotification : NotificationBase {
 	
 	void OnDestroy()
 	{
-		
+		// A duplicate destroyed in Awake leaves the surviving instance's panel and hooks alone.
+		if (instance != this)
+		{
+			return;
+		}
 		
 		if (NotificationsData.Instance.NotTut != null)
 		{
@@ -300,7 +304,7 @@ public class TutorialNotification : NotificationBase {
 	{
 		// Past the last stage there is no metadata row, so this check must come before the
 		// indexing below.
-		if (tutorialStage >= totalNumberOfTutorialStages)
+		if (NotificationsData.Instance.tutorialStage >= totalNumberOfTutorialStages)
 		{
 			return false;
 		}
