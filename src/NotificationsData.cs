@@ -985,7 +985,7 @@ public class NotificationsData : MonoBehaviour
 		
 			vidGem["name"] = "videoGems";
 			
-			vidGem["importance"] = "1";
+			vidGem["importance"] = 1;
 			
 			vidGem["type"] = "16";
 			
