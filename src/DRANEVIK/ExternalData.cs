@@ -49,6 +49,7 @@ namespace DRANEVIK
 		public static event Action<string> userPhoneCodeFailedEvent;
 
 		public static event Action pseudoUserRegisteredEvent;
+		public static event Action pseudoUserRegisterFailedEvent;
 		public static event Action pseudoUserLoggedInEvent;
 
 		public static event Action passwordChangedEvent;
@@ -658,6 +659,11 @@ namespace DRANEVIK
 			KiiUser.RegisterAsPseudoUser (fields, delegate (KiiUser pseudoUser, Exception e) {
 				if (e != null) {
 					VLog.error("Can't Register Pseudo User: {0}", e.ToString());
+
+					if (pseudoUserRegisterFailedEvent != null)
+					{
+						pseudoUserRegisterFailedEvent ();
+					}
 					return;
 				}
 
@@ -669,8 +675,8 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// The pseudo logged-in event fires as soon as the token login starts, before its result is
-		/// known, and it fires even if that login fails.
+		/// The pseudo logged-in event fires once the token login has succeeded; a failed login
+		/// raises userLogInFailedWithTokenEvent instead.
 		/// </summary>
 		public static void LogInPseudoUserWithToken ()
 		{
@@ -683,14 +689,19 @@ namespace DRANEVIK
 			KiiUser.LoginWithToken (token, delegate(KiiUser user, System.Exception e) {
 				if (e != null) {
 					VLog.error("Can't Login Pseudo User: {0}", e.ToString());
+
+					if (userLogInFailedWithTokenEvent != null)
+					{
+						userLogInFailedWithTokenEvent ();
+					}
 					return;
 				}
-			});
 
-			if (pseudoUserLoggedInEvent != null)
-			{
-				pseudoUserLoggedInEvent ();
-			}
+				if (pseudoUserLoggedInEvent != null)
+				{
+					pseudoUserLoggedInEvent ();
+				}
+			});
 		}
 
 		public static bool IsPseudoUser()

@@ -23,10 +23,16 @@ public class CloudTests
 		Action registerFailed = () => seen.Add("register failed");
 		Action<string> loggedIn = name => seen.Add("logged in " + name);
 		Action<AccountManager.FailureReason> logInFailed = reason => seen.Add("log in failed " + reason);
+		Action guestFailed = () => seen.Add("guest failed");
+		Action guestIn = () => seen.Add("guest logged in");
+		Action tokenFailed = () => seen.Add("token log in failed");
 		ExternalData.userRegisteredEvent += registered;
 		ExternalData.userRegisterFailedEvent += registerFailed;
 		ExternalData.userLoggedInEvent += loggedIn;
 		ExternalData.userLogInFailedEvent += logInFailed;
+		ExternalData.pseudoUserRegisterFailedEvent += guestFailed;
+		ExternalData.pseudoUserLoggedInEvent += guestIn;
+		ExternalData.userLogInFailedWithTokenEvent += tokenFailed;
 		try
 		{
 			ExternalData.Register("alice", "secret1", "", null, null);
@@ -44,6 +50,14 @@ public class CloudTests
 
 			Assert.Equal(new[] { "registered alice", "log in failed InvalidCredentials", "logged in alice" }, seen);
 			Assert.Equal("alice", SingletonComponent<AccountManager>.Instance.AutoLogin());
+
+			// a guest sign-up and a token log-in that cannot reach the server report their failure
+			KiiServer.Unreachable = true;
+			ExternalData.RegisterAsPseudoUser();
+			ExternalData.LogInPseudoUserWithToken();
+			KiiServer.Unreachable = false;
+			ExternalData.LogInPseudoUserWithToken();
+			Assert.Equal(new[] { "guest failed", "token log in failed", "guest logged in" }, seen.GetRange(3, seen.Count - 3));
 		}
 		finally
 		{
@@ -51,6 +65,9 @@ public class CloudTests
 			ExternalData.userRegisterFailedEvent -= registerFailed;
 			ExternalData.userLoggedInEvent -= loggedIn;
 			ExternalData.userLogInFailedEvent -= logInFailed;
+			ExternalData.pseudoUserRegisterFailedEvent -= guestFailed;
+			ExternalData.pseudoUserLoggedInEvent -= guestIn;
+			ExternalData.userLogInFailedWithTokenEvent -= tokenFailed;
 		}
 	}
 
