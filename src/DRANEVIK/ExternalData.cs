@@ -1023,15 +1023,14 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Attaches the user's server code to the account before calling the endpoint. The add runs
-		/// asynchronously and is not awaited, so the endpoint may execute before the update reaches
-		/// the server.
+		/// Attaches the user's server code to the account before calling the endpoint. The endpoint
+		/// runs once the add has answered, so the server sees the code.
 		/// </summary>
 		public static void RunServerExtension(string endpoint, Dictionary<string, string> requestParams)
 		{
-			AddUserServerCode ();
-
-			KiiRunServerExtension (endpoint, requestParams);
+			AddUserServerCode (delegate() {
+				KiiRunServerExtension (endpoint, requestParams);
+			});
 		}
 
 		/// <summary>
@@ -1309,7 +1308,7 @@ namespace DRANEVIK
 		}
 
 		//Server Code
-		private static void AddUserServerCode()
+		private static void AddUserServerCode(Action doneCB)
 		{
 			if (DataSecurity.Instance.ServerCode != null && DataSecurity.Instance.ServerCode != string.Empty) 
 			{
@@ -1331,8 +1330,7 @@ namespace DRANEVIK
 					//function to make an online call
 					SingletonComponent<AccountManager>.Instance.UseOfflineCache (false);
 
-					// When the update fails, the added event still fires after the failed event,
-					// because there is no return after the error branch.
+					// doneCB runs once the update has answered, whether it failed or not.
 					KiiUser.CurrentUser.Update (null, userFields, delegate(KiiUser user, Exception e) {
 						if (e != null)
 						{
@@ -1343,16 +1341,23 @@ namespace DRANEVIK
 								userServerCodeAddFailedEvent ();
 							}
 						}
-
-						if (bDebug) { VLog.log ("Added User Server Code"); }
-
-						if (userServerCodeAddedEvent != null)
+						else
 						{
-							userServerCodeAddedEvent ();
+							if (bDebug) { VLog.log ("Added User Server Code"); }
+
+							if (userServerCodeAddedEvent != null)
+							{
+								userServerCodeAddedEvent ();
+							}
 						}
+
+						doneCB ();
 					});
+					return;
 				}
 			}
+
+			doneCB ();
 		}
 
 		/// <summary>
@@ -1387,14 +1392,14 @@ namespace DRANEVIK
 							userServerCodeRemoveFailedEvent ();
 						}
 					}
-					
-					// As with adding, the removed event also fires after a failed update, because
-					// the error branch does not return.
-					if (bDebug) { VLog.log ("Removed User Server Code"); }
-					
-					if (userServerCodeRemovedEvent != null)
+					else
 					{
-						userServerCodeRemovedEvent ();
+						if (bDebug) { VLog.log ("Removed User Server Code"); }
+						
+						if (userServerCodeRemovedEvent != null)
+						{
+							userServerCodeRemovedEvent ();
+						}
 					}
 
 					SingletonComponent<AccountManager>.Instance.UseOfflineCache (true);
