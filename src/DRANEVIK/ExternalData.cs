@@ -1410,12 +1410,12 @@ namespace DRANEVIK
 		/// <summary>
 		/// Uploads a postcard image in three async steps (create object, upload body, publish with
 		/// expiry), chained through static events so each step starts only after the previous
-		/// callback succeeds. Any failing step returns silently, so pfDel is never called and the
-		/// handlers added here stay subscribed.
+		/// callback succeeds. A failing step ends the share: pfDel gets a null URL and the handlers
+		/// added here are removed.
 		/// </summary>
 		public static void PostcardShareBody(byte[] imageData, fbPostFeedDelagate pfDel)
 		{
-			// These handlers are removed only after a successful publish. Calling this again
+			// These handlers are removed once the share publishes or fails. Calling this again
 			// before that adds them a second time, and each later step then fires once per
 			// subscription.
 			postcardShareUploadBodyEvent += OnPostcardUploadBody;
@@ -1429,6 +1429,7 @@ namespace DRANEVIK
 			{
 				if (e != null)
 				{
+					OnPostcardShareFailed (pfDel);
 					return;
 				}
 
@@ -1450,6 +1451,7 @@ namespace DRANEVIK
 			postcardObj.UploadBody("image/jpeg", imageDataStream, delegate(KiiObject uploadedObj, Exception e){
 				if (e != null)
 				{
+					OnPostcardShareFailed (pfDel);
 					return;
 				}
 
@@ -1470,6 +1472,7 @@ namespace DRANEVIK
 			postcardObj.PublishBodyExpiresIn(expirationInSeconds, delegate(KiiObject publishedObj, String url, Exception e) {
 				if (e != null)
 				{
+					OnPostcardShareFailed (pfDel);
 					return;
 				}
 
@@ -1480,6 +1483,15 @@ namespace DRANEVIK
 				postcardShareUploadBodyEvent -= OnPostcardUploadBody;
 				postcardSharePublishBodyEvent -= OnPostcardPublishBody;
 			}); 
+		}
+
+		// A failed step removes the share's handlers and tells the caller with a null URL.
+		private static void OnPostcardShareFailed(fbPostFeedDelagate pfDel)
+		{
+			postcardShareUploadBodyEvent -= OnPostcardUploadBody;
+			postcardSharePublishBodyEvent -= OnPostcardPublishBody;
+
+			pfDel (null);
 		}
 	}
 }

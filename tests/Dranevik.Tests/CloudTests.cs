@@ -110,17 +110,23 @@ public class CloudTests
 		}
 	}
 
-	// Job 3's postcard share: the image is saved, uploaded and published at a URL that serves it.
+	// Job 3's postcard share: the image is saved, uploaded and published at a URL that serves it;
+	// a share that fails answers once with no URL, and the next one publishes once.
 	[Fact]
 	public void PostcardIsPublishedAtAUrlThatServesTheImage()
 	{
 		KiiUser.BuilderWithName("dave").Build().Register("secret1", (u, e) => { });
 		byte[] image = { 1, 2, 3, 4 };
-		string url = null;
+		List<string> urls = new List<string>();
 
-		ExternalData.PostcardShareBody(image, link => url = link);
+		KiiServer.Unreachable = true;
+		ExternalData.PostcardShareBody(image, urls.Add);
+		KiiServer.Unreachable = false;
+		ExternalData.PostcardShareBody(image, urls.Add);
 
-		Assert.Equal(image, KiiServer.Download(url));
+		Assert.Equal(2, urls.Count);
+		Assert.Null(urls[0]);
+		Assert.Equal(image, KiiServer.Download(urls[1]));
 	}
 
 	[Fact]
