@@ -466,8 +466,9 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Needs a non-empty email, and a non-empty phone when bUsePhone is set. Invalid input only
-		/// logs and returns, with no failure event. After registering, the user is updated with
+		/// Needs a non-empty email, and a non-empty phone when bUsePhone is set; without them it only
+		/// logs and returns, with no failure event. A user that cannot be built (e.g. an invalid
+		/// username) raises userRegisterFailedEvent. After registering, the user is updated with
 		/// identity data, environment LIVE and an optional country. That update is not awaited
 		/// before userRegisteredEvent fires.
 		/// </summary>
@@ -519,8 +520,13 @@ namespace DRANEVIK
 			try{
 				user = builder.Build();
 			}catch (Exception e){
-				// A build failure is logged only when debugging is on, and it raises no event.
+				// A build failure is logged only when debugging is on.
 				if (bDebug) { VLog.log("REGISTER {0}", e.ToString()); }
+
+				if (userRegisterFailedEvent != null)
+				{
+					userRegisterFailedEvent ();
+				}
 				return;
 			}
 
