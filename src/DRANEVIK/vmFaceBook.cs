@@ -73,10 +73,9 @@ public class vmFaceBook  {
 	// Get the current users profile image
 	public void GetProfileImage(fbImageDelegateCB imageCB = null) {
 		if (IsLoggedIn()) {
-			// Only one image callback is stored, so a second request made before the first answers
-			// replaces it, and both results then go to the newer callback.
-			mGetImageCB = imageCB;
-			FB.API(GetPictureURL("me", 128, 128, null), Facebook.HttpMethod.GET, GetProfileImageCallback);
+			// Each answer takes its own request's callback, so a second request made before the
+			// first answers does not take the first one's result.
+			FB.API(GetPictureURL("me", 128, 128, null), Facebook.HttpMethod.GET, result => { mGetImageCB = imageCB; GetProfileImageCallback(result); });
 		}
 	}
 	// Callback for profile image
@@ -93,8 +92,7 @@ public class vmFaceBook  {
 	// Get friends profile image
 	public void GetFriendProfileImage(string friendId, fbImageDelegateCB imageCB = null) {
 		if (IsLoggedIn()) {
-			mGetImageCB = imageCB;
-			FB.API(GetPictureURL(friendId, 128, 128, null), Facebook.HttpMethod.GET, GetProfileImageCallback);
+			FB.API(GetPictureURL(friendId, 128, 128, null), Facebook.HttpMethod.GET, result => { mGetImageCB = imageCB; GetProfileImageCallback(result); });
 		}
 	}
 	// Get the list of friends for this user
@@ -126,8 +124,11 @@ public class vmFaceBook  {
 	public Dictionary<string, string> RandomFriend() {
 
 		Dictionary<string, string> retDict = new Dictionary<string, string>();
-		// Throws when the friend list is empty, because Range(0, 0) returns 0 and index 0 is out
-		// of range. The upper bound is exclusive for ints, so every index stays inside the list.
+		// With no friends (none yet, or none loaded) the dictionary comes back empty. The upper
+		// bound is exclusive for ints, so every index stays inside the list.
+		if (mFriends.Count == 0) {
+			return retDict;
+		}
 		Dictionary<string,object>	item = (Dictionary<string, object>) mFriends[UnityEngine.Random.Range(0, mFriends.Count)];
 		retDict["id"] = (string)item["id"];
 		retDict["first_name"] = (string)item["first_name"];
@@ -167,7 +168,7 @@ public class vmFaceBook  {
 
 		// Posting runs as a chain: the upload id is used to fetch the photo's "source" URL, and
 		// that URL is then put into a feed post.
-		if (responseObject.TryGetValue("id", out objectId)) {
+		if (responseObject != null && responseObject.TryGetValue("id", out objectId)) {
 			FB.API ("/"+objectId, Facebook.HttpMethod.GET ,PhotoIDCallBack);
 		}
 	}
@@ -197,17 +198,17 @@ public class vmFaceBook  {
 	// Callback for post feed
 	private void PostFeedCB(FBResult result) {
 		mLastError = result.Error;
-		// The success flag is set only when a callback was supplied, before the callback runs,
-		// so a callback that reads SucsessfulfbPost sees this post's result.
+		// The success flag is set for every post, before the callback runs, so a callback that
+		// reads SucsessfulfbPost sees this post's result. A cancelled post has no body to read.
+		var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
+		object test;
+		if (responseObject != null && responseObject.TryGetValue("id", out test)) {
+			FBManager.SucsessfulfbPost = true;
+		}
+		else {
+			FBManager.SucsessfulfbPost = false;
+		}
 		if (mPostFeedCB != null) {
-			var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
-			object test;
-			if (responseObject.TryGetValue("id", out test)) {
-				FBManager.SucsessfulfbPost = true;
-			}
-			else {
-				FBManager.SucsessfulfbPost = false;
-			}
 			mPostFeedCB();
 		}
 	}

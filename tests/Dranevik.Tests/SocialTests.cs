@@ -11,8 +11,8 @@ public class SocialTests
 		TestApp.Reset();
 	}
 
-	// Job 21: log in, friends, a random one of them, its picture, and a feed post whose callback
-	// already sees the post's success.
+	// Job 21: log in, friends (none before they load), a random one of them, its picture, and a
+	// feed post whose callback already sees the post's success, as does a post with no callback.
 	[Fact]
 	public void FriendsComeFromTheGraphAndAPostSucceeds()
 	{
@@ -22,6 +22,7 @@ public class SocialTests
 		bool loggedIn = false;
 		fb.Login(() => loggedIn = true);
 		Assert.True(loggedIn && fb.IsLoggedIn());
+		Assert.Empty(fb.RandomFriend());
 
 		fb.GetFriendList();
 		Assert.Equal(vmFaceBook.fbFriendState.HaveFriends, fb.GetFriendState);
@@ -39,6 +40,9 @@ public class SocialTests
 		fb.PostFeed("https://postcards.example/app", "Postcard", " ", "postcards.example", "pic.png", () => postedSeen = FBManager.SucsessfulfbPost);
 		Assert.True(postedSeen);
 		Assert.Single(FB.Posts);
+		FBManager.SucsessfulfbPost = false;
+		fb.PostFeed("https://postcards.example/app", "Postcard", " ", "postcards.example", "pic.png");
+		Assert.True(FBManager.SucsessfulfbPost);
 	}
 
 	[Fact]
