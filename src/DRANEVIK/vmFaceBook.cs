@@ -49,11 +49,13 @@ public class vmFaceBook  {
 	}
 	// Log into facebook
 	public void Login(fbDelegateCB loginCB = null) {
-		// When already logged in, the new callback is neither stored nor invoked.
+		// When already logged in, the callback is invoked at once.
 		if (!FB.IsLoggedIn) {
 
 			mLoginCB = loginCB;
 			FB.Login("email,publish_actions", LoginCallback);
+		} else if (loginCB != null) {
+			loginCB();
 		}
 	}
 	// Called with results of login
@@ -141,9 +143,10 @@ public class vmFaceBook  {
 		var responseObject = Json.Deserialize(response) as Dictionary<string, object>;
 		object test;
 		if (responseObject.TryGetValue("friends", out test)) {
-			// When the response has no "friends" key, the previous list is kept, yet the caller
-			// has already been set to HaveFriends.
 			mFriends = (List<object>) ((Dictionary<string, object>)test)["data"];
+		} else {
+			// No "friends" key: no friends use the app, so the list is emptied.
+			mFriends = new List<object>();
 		}
 	}
 	// Get Picture URL
@@ -176,12 +179,11 @@ public class vmFaceBook  {
 	{
 		var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
 		object objectPicURLID;
-		if (responseObject.TryGetValue("source", out objectPicURLID)) {
+		if (responseObject != null && responseObject.TryGetValue("source", out objectPicURLID)) {
 			string picURL = objectPicURLID.ToString();
 			PostFeed("https://postcards.example/app","Dranevik App Postcard"," ","postcards.example",picURL);
 		}
-		// The error is recorded only after the response body has been parsed, so a failed call
-		// that returns no JSON can throw before this line runs.
+		// A failed call that returns no JSON parses to null, so the error is still recorded.
 		mLastError = result.Error;
 	}
 	#endregion
