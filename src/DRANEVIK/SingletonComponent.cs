@@ -18,8 +18,7 @@ namespace DRANEVIK
 
 		protected virtual void Awake()
 		{
-			// UserManager derives from SingletonComponent<SceneManager> without being one, so
-			// only a real T takes the slot.
+			// Only a real T takes the slot.
 			T me = this as T;
 			if (me != null)
 			{

@@ -5,7 +5,7 @@ using KiiCorp.Cloud.Storage;
 
 namespace DRANEVIK
 {
-	public class UserManager : SingletonComponent<SceneManager>
+	public class UserManager : SingletonComponent<UserManager>
 	{
 		List<User> users;
 

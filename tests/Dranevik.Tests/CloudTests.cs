@@ -238,6 +238,8 @@ public class CloudTests
 		Assert.Null(UserManager.FindByUri(new Uri("kiicloud://users/9")));
 		Assert.Equal(new[] { "alice", "carol" }, UserManager.SearchByKeyword("al").ConvertAll(u => u.GetUsername()));
 		Assert.Equal(3, UserManager.SearchByKeyword("*").Count);
+		UserManager directory = new GameObject("Users").AddComponent<UserManager>();
+		Assert.Same(directory, UserManager.Instance);
 
 		Channel channel = new Channel(Kii.Group("friends"));
 		Message message = new Message(channel);
