@@ -49,6 +49,7 @@ namespace DRANEVIK
 		public static event Action<string> userPhoneCodeFailedEvent;
 
 		public static event Action pseudoUserRegisteredEvent;
+		public static event Action pseudoUserRegisterFailedEvent;
 		public static event Action pseudoUserLoggedInEvent;
 
 		public static event Action passwordChangedEvent;
@@ -465,8 +466,9 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Needs a non-empty email, and a non-empty phone when bUsePhone is set. Invalid input only
-		/// logs and returns, with no failure event. After registering, the user is updated with
+		/// Needs a non-empty email, and a non-empty phone when bUsePhone is set; without them it only
+		/// logs and returns, with no failure event. A user that cannot be built (e.g. an invalid
+		/// username) raises userRegisterFailedEvent. After registering, the user is updated with
 		/// identity data, environment LIVE and an optional country. That update is not awaited
 		/// before userRegisteredEvent fires.
 		/// </summary>
@@ -518,8 +520,13 @@ namespace DRANEVIK
 			try{
 				user = builder.Build();
 			}catch (Exception e){
-				// A build failure is logged only when debugging is on, and it raises no event.
+				// A build failure is logged only when debugging is on.
 				if (bDebug) { VLog.log("REGISTER {0}", e.ToString()); }
+
+				if (userRegisterFailedEvent != null)
+				{
+					userRegisterFailedEvent ();
+				}
 				return;
 			}
 
@@ -658,6 +665,11 @@ namespace DRANEVIK
 			KiiUser.RegisterAsPseudoUser (fields, delegate (KiiUser pseudoUser, Exception e) {
 				if (e != null) {
 					VLog.error("Can't Register Pseudo User: {0}", e.ToString());
+
+					if (pseudoUserRegisterFailedEvent != null)
+					{
+						pseudoUserRegisterFailedEvent ();
+					}
 					return;
 				}
 
@@ -669,8 +681,8 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// The pseudo logged-in event fires as soon as the token login starts, before its result is
-		/// known, and it fires even if that login fails.
+		/// The pseudo logged-in event fires once the token login has succeeded; a failed login
+		/// raises userLogInFailedWithTokenEvent instead.
 		/// </summary>
 		public static void LogInPseudoUserWithToken ()
 		{
@@ -683,14 +695,19 @@ namespace DRANEVIK
 			KiiUser.LoginWithToken (token, delegate(KiiUser user, System.Exception e) {
 				if (e != null) {
 					VLog.error("Can't Login Pseudo User: {0}", e.ToString());
+
+					if (userLogInFailedWithTokenEvent != null)
+					{
+						userLogInFailedWithTokenEvent ();
+					}
 					return;
 				}
-			});
 
-			if (pseudoUserLoggedInEvent != null)
-			{
-				pseudoUserLoggedInEvent ();
-			}
+				if (pseudoUserLoggedInEvent != null)
+				{
+					pseudoUserLoggedInEvent ();
+				}
+			});
 		}
 
 		public static bool IsPseudoUser()
@@ -1012,15 +1029,14 @@ namespace DRANEVIK
 		}
 
 		/// <summary>
-		/// Attaches the user's server code to the account before calling the endpoint. The add runs
-		/// asynchronously and is not awaited, so the endpoint may execute before the update reaches
-		/// the server.
+		/// Attaches the user's server code to the account before calling the endpoint. The endpoint
+		/// runs once the add has answered, so the server sees the code.
 		/// </summary>
 		public static void RunServerExtension(string endpoint, Dictionary<string, string> requestParams)
 		{
-			AddUserServerCode ();
-
-			KiiRunServerExtension (endpoint, requestParams);
+			AddUserServerCode (delegate() {
+				KiiRunServerExtension (endpoint, requestParams);
+			});
 		}
 
 		/// <summary>
@@ -1298,7 +1314,7 @@ namespace DRANEVIK
 		}
 
 		//Server Code
-		private static void AddUserServerCode()
+		private static void AddUserServerCode(Action doneCB)
 		{
 			if (DataSecurity.Instance.ServerCode != null && DataSecurity.Instance.ServerCode != string.Empty) 
 			{
@@ -1320,8 +1336,7 @@ namespace DRANEVIK
 					//function to make an online call
 					SingletonComponent<AccountManager>.Instance.UseOfflineCache (false);
 
-					// When the update fails, the added event still fires after the failed event,
-					// because there is no return after the error branch.
+					// doneCB runs once the update has answered, whether it failed or not.
 					KiiUser.CurrentUser.Update (null, userFields, delegate(KiiUser user, Exception e) {
 						if (e != null)
 						{
@@ -1332,16 +1347,23 @@ namespace DRANEVIK
 								userServerCodeAddFailedEvent ();
 							}
 						}
-
-						if (bDebug) { VLog.log ("Added User Server Code"); }
-
-						if (userServerCodeAddedEvent != null)
+						else
 						{
-							userServerCodeAddedEvent ();
+							if (bDebug) { VLog.log ("Added User Server Code"); }
+
+							if (userServerCodeAddedEvent != null)
+							{
+								userServerCodeAddedEvent ();
+							}
 						}
+
+						doneCB ();
 					});
+					return;
 				}
 			}
+
+			doneCB ();
 		}
 
 		/// <summary>
@@ -1376,14 +1398,14 @@ namespace DRANEVIK
 							userServerCodeRemoveFailedEvent ();
 						}
 					}
-					
-					// As with adding, the removed event also fires after a failed update, because
-					// the error branch does not return.
-					if (bDebug) { VLog.log ("Removed User Server Code"); }
-					
-					if (userServerCodeRemovedEvent != null)
+					else
 					{
-						userServerCodeRemovedEvent ();
+						if (bDebug) { VLog.log ("Removed User Server Code"); }
+						
+						if (userServerCodeRemovedEvent != null)
+						{
+							userServerCodeRemovedEvent ();
+						}
 					}
 
 					SingletonComponent<AccountManager>.Instance.UseOfflineCache (true);
@@ -1394,12 +1416,12 @@ namespace DRANEVIK
 		/// <summary>
 		/// Uploads a postcard image in three async steps (create object, upload body, publish with
 		/// expiry), chained through static events so each step starts only after the previous
-		/// callback succeeds. Any failing step returns silently, so pfDel is never called and the
-		/// handlers added here stay subscribed.
+		/// callback succeeds. A failing step ends the share: pfDel gets a null URL and the handlers
+		/// added here are removed.
 		/// </summary>
 		public static void PostcardShareBody(byte[] imageData, fbPostFeedDelagate pfDel)
 		{
-			// These handlers are removed only after a successful publish. Calling this again
+			// These handlers are removed once the share publishes or fails. Calling this again
 			// before that adds them a second time, and each later step then fires once per
 			// subscription.
 			postcardShareUploadBodyEvent += OnPostcardUploadBody;
@@ -1413,6 +1435,7 @@ namespace DRANEVIK
 			{
 				if (e != null)
 				{
+					OnPostcardShareFailed (pfDel);
 					return;
 				}
 
@@ -1434,6 +1457,7 @@ namespace DRANEVIK
 			postcardObj.UploadBody("image/jpeg", imageDataStream, delegate(KiiObject uploadedObj, Exception e){
 				if (e != null)
 				{
+					OnPostcardShareFailed (pfDel);
 					return;
 				}
 
@@ -1454,6 +1478,7 @@ namespace DRANEVIK
 			postcardObj.PublishBodyExpiresIn(expirationInSeconds, delegate(KiiObject publishedObj, String url, Exception e) {
 				if (e != null)
 				{
+					OnPostcardShareFailed (pfDel);
 					return;
 				}
 
@@ -1464,6 +1489,15 @@ namespace DRANEVIK
 				postcardShareUploadBodyEvent -= OnPostcardUploadBody;
 				postcardSharePublishBodyEvent -= OnPostcardPublishBody;
 			}); 
+		}
+
+		// A failed step removes the share's handlers and tells the caller with a null URL.
+		private static void OnPostcardShareFailed(fbPostFeedDelagate pfDel)
+		{
+			postcardShareUploadBodyEvent -= OnPostcardUploadBody;
+			postcardSharePublishBodyEvent -= OnPostcardPublishBody;
+
+			pfDel (null);
 		}
 	}
 }

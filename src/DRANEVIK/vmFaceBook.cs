@@ -49,11 +49,13 @@ public class vmFaceBook  {
 	}
 	// Log into facebook
 	public void Login(fbDelegateCB loginCB = null) {
-		// When already logged in, the new callback is neither stored nor invoked.
+		// When already logged in, the callback is invoked at once.
 		if (!FB.IsLoggedIn) {
 
 			mLoginCB = loginCB;
 			FB.Login("email,publish_actions", LoginCallback);
+		} else if (loginCB != null) {
+			loginCB();
 		}
 	}
 	// Called with results of login
@@ -73,10 +75,9 @@ public class vmFaceBook  {
 	// Get the current users profile image
 	public void GetProfileImage(fbImageDelegateCB imageCB = null) {
 		if (IsLoggedIn()) {
-			// Only one image callback is stored, so a second request made before the first answers
-			// replaces it, and both results then go to the newer callback.
-			mGetImageCB = imageCB;
-			FB.API(GetPictureURL("me", 128, 128, null), Facebook.HttpMethod.GET, GetProfileImageCallback);
+			// Each answer takes its own request's callback, so a second request made before the
+			// first answers does not take the first one's result.
+			FB.API(GetPictureURL("me", 128, 128, null), Facebook.HttpMethod.GET, result => { mGetImageCB = imageCB; GetProfileImageCallback(result); });
 		}
 	}
 	// Callback for profile image
@@ -93,8 +94,7 @@ public class vmFaceBook  {
 	// Get friends profile image
 	public void GetFriendProfileImage(string friendId, fbImageDelegateCB imageCB = null) {
 		if (IsLoggedIn()) {
-			mGetImageCB = imageCB;
-			FB.API(GetPictureURL(friendId, 128, 128, null), Facebook.HttpMethod.GET, GetProfileImageCallback);
+			FB.API(GetPictureURL(friendId, 128, 128, null), Facebook.HttpMethod.GET, result => { mGetImageCB = imageCB; GetProfileImageCallback(result); });
 		}
 	}
 	// Get the list of friends for this user
@@ -126,8 +126,11 @@ public class vmFaceBook  {
 	public Dictionary<string, string> RandomFriend() {
 
 		Dictionary<string, string> retDict = new Dictionary<string, string>();
-		// Throws when the friend list is empty, because Range(0, 0) returns 0 and index 0 is out
-		// of range. The upper bound is exclusive for ints, so every index stays inside the list.
+		// With no friends (none yet, or none loaded) the dictionary comes back empty. The upper
+		// bound is exclusive for ints, so every index stays inside the list.
+		if (mFriends.Count == 0) {
+			return retDict;
+		}
 		Dictionary<string,object>	item = (Dictionary<string, object>) mFriends[UnityEngine.Random.Range(0, mFriends.Count)];
 		retDict["id"] = (string)item["id"];
 		retDict["first_name"] = (string)item["first_name"];
@@ -140,9 +143,10 @@ public class vmFaceBook  {
 		var responseObject = Json.Deserialize(response) as Dictionary<string, object>;
 		object test;
 		if (responseObject.TryGetValue("friends", out test)) {
-			// When the response has no "friends" key, the previous list is kept, yet the caller
-			// has already been set to HaveFriends.
 			mFriends = (List<object>) ((Dictionary<string, object>)test)["data"];
+		} else {
+			// No "friends" key: no friends use the app, so the list is emptied.
+			mFriends = new List<object>();
 		}
 	}
 	// Get Picture URL
@@ -167,7 +171,7 @@ public class vmFaceBook  {
 
 		// Posting runs as a chain: the upload id is used to fetch the photo's "source" URL, and
 		// that URL is then put into a feed post.
-		if (responseObject.TryGetValue("id", out objectId)) {
+		if (responseObject != null && responseObject.TryGetValue("id", out objectId)) {
 			FB.API ("/"+objectId, Facebook.HttpMethod.GET ,PhotoIDCallBack);
 		}
 	}
@@ -175,12 +179,11 @@ public class vmFaceBook  {
 	{
 		var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
 		object objectPicURLID;
-		if (responseObject.TryGetValue("source", out objectPicURLID)) {
+		if (responseObject != null && responseObject.TryGetValue("source", out objectPicURLID)) {
 			string picURL = objectPicURLID.ToString();
 			PostFeed("https://postcards.example/app","Dranevik App Postcard"," ","postcards.example",picURL);
 		}
-		// The error is recorded only after the response body has been parsed, so a failed call
-		// that returns no JSON can throw before this line runs.
+		// A failed call that returns no JSON parses to null, so the error is still recorded.
 		mLastError = result.Error;
 	}
 	#endregion
@@ -197,17 +200,17 @@ public class vmFaceBook  {
 	// Callback for post feed
 	private void PostFeedCB(FBResult result) {
 		mLastError = result.Error;
-		// The success flag is set only when a callback was supplied, before the callback runs,
-		// so a callback that reads SucsessfulfbPost sees this post's result.
+		// The success flag is set for every post, before the callback runs, so a callback that
+		// reads SucsessfulfbPost sees this post's result. A cancelled post has no body to read.
+		var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
+		object test;
+		if (responseObject != null && responseObject.TryGetValue("id", out test)) {
+			FBManager.SucsessfulfbPost = true;
+		}
+		else {
+			FBManager.SucsessfulfbPost = false;
+		}
 		if (mPostFeedCB != null) {
-			var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
-			object test;
-			if (responseObject.TryGetValue("id", out test)) {
-				FBManager.SucsessfulfbPost = true;
-			}
-			else {
-				FBManager.SucsessfulfbPost = false;
-			}
 			mPostFeedCB();
 		}
 	}

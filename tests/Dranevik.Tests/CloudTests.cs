@@ -23,10 +23,16 @@ public class CloudTests
 		Action registerFailed = () => seen.Add("register failed");
 		Action<string> loggedIn = name => seen.Add("logged in " + name);
 		Action<AccountManager.FailureReason> logInFailed = reason => seen.Add("log in failed " + reason);
+		Action guestFailed = () => seen.Add("guest failed");
+		Action guestIn = () => seen.Add("guest logged in");
+		Action tokenFailed = () => seen.Add("token log in failed");
 		ExternalData.userRegisteredEvent += registered;
 		ExternalData.userRegisterFailedEvent += registerFailed;
 		ExternalData.userLoggedInEvent += loggedIn;
 		ExternalData.userLogInFailedEvent += logInFailed;
+		ExternalData.pseudoUserRegisterFailedEvent += guestFailed;
+		ExternalData.pseudoUserLoggedInEvent += guestIn;
+		ExternalData.userLogInFailedWithTokenEvent += tokenFailed;
 		try
 		{
 			ExternalData.Register("alice", "secret1", "", null, null);
@@ -44,6 +50,14 @@ public class CloudTests
 
 			Assert.Equal(new[] { "registered alice", "log in failed InvalidCredentials", "logged in alice" }, seen);
 			Assert.Equal("alice", SingletonComponent<AccountManager>.Instance.AutoLogin());
+
+			// a guest sign-up and a token log-in that cannot reach the server report their failure
+			KiiServer.Unreachable = true;
+			ExternalData.RegisterAsPseudoUser();
+			ExternalData.LogInPseudoUserWithToken();
+			KiiServer.Unreachable = false;
+			ExternalData.LogInPseudoUserWithToken();
+			Assert.Equal(new[] { "guest failed", "token log in failed", "guest logged in" }, seen.GetRange(3, seen.Count - 3));
 		}
 		finally
 		{
@@ -51,6 +65,9 @@ public class CloudTests
 			ExternalData.userRegisterFailedEvent -= registerFailed;
 			ExternalData.userLoggedInEvent -= loggedIn;
 			ExternalData.userLogInFailedEvent -= logInFailed;
+			ExternalData.pseudoUserRegisterFailedEvent -= guestFailed;
+			ExternalData.pseudoUserLoggedInEvent -= guestIn;
+			ExternalData.userLogInFailedWithTokenEvent -= tokenFailed;
 		}
 	}
 
@@ -93,17 +110,23 @@ public class CloudTests
 		}
 	}
 
-	// Job 3's postcard share: the image is saved, uploaded and published at a URL that serves it.
+	// Job 3's postcard share: the image is saved, uploaded and published at a URL that serves it;
+	// a share that fails answers once with no URL, and the next one publishes once.
 	[Fact]
 	public void PostcardIsPublishedAtAUrlThatServesTheImage()
 	{
 		KiiUser.BuilderWithName("dave").Build().Register("secret1", (u, e) => { });
 		byte[] image = { 1, 2, 3, 4 };
-		string url = null;
+		List<string> urls = new List<string>();
 
-		ExternalData.PostcardShareBody(image, link => url = link);
+		KiiServer.Unreachable = true;
+		ExternalData.PostcardShareBody(image, urls.Add);
+		KiiServer.Unreachable = false;
+		ExternalData.PostcardShareBody(image, urls.Add);
 
-		Assert.Equal(image, KiiServer.Download(url));
+		Assert.Equal(2, urls.Count);
+		Assert.Null(urls[0]);
+		Assert.Equal(image, KiiServer.Download(urls[1]));
 	}
 
 	[Fact]
@@ -221,6 +244,8 @@ public class CloudTests
 		Assert.Null(UserManager.FindByUri(new Uri("kiicloud://users/9")));
 		Assert.Equal(new[] { "alice", "carol" }, UserManager.SearchByKeyword("al").ConvertAll(u => u.GetUsername()));
 		Assert.Equal(3, UserManager.SearchByKeyword("*").Count);
+		UserManager directory = new GameObject("Users").AddComponent<UserManager>();
+		Assert.Same(directory, UserManager.Instance);
 
 		Channel channel = new Channel(Kii.Group("friends"));
 		Message message = new Message(channel);
