@@ -40,13 +40,8 @@ namespace DRANEVIK
 			if (account == null)
 			{
 				ExternalData.pseudoUserRegisteredEvent += GuestRegistered;
+				ExternalData.pseudoUserRegisterFailedEvent += GuestRegisterFailed;
 				ExternalData.RegisterAsPseudoUser();
-				if (KiiUser.CurrentUser == null)
-				{
-					ExternalData.pseudoUserRegisteredEvent -= GuestRegistered;
-					SingletonComponent<UIManager>.Instance.CreateOneButtonPopUp(Localization.Get("kError"), Localization.Get("kInternetRequired"),
-						Localization.Get("kOK"), TryAgain, null, null);
-				}
 			}
 			else
 			{
@@ -68,9 +63,18 @@ namespace DRANEVIK
 			StartCoroutine(SignIn());
 		}
 
+		void GuestRegisterFailed()
+		{
+			ExternalData.pseudoUserRegisteredEvent -= GuestRegistered;
+			ExternalData.pseudoUserRegisterFailedEvent -= GuestRegisterFailed;
+			SingletonComponent<UIManager>.Instance.CreateOneButtonPopUp(Localization.Get("kError"), Localization.Get("kInternetRequired"),
+				Localization.Get("kOK"), TryAgain, null, null);
+		}
+
 		void GuestRegistered()
 		{
 			ExternalData.pseudoUserRegisteredEvent -= GuestRegistered;
+			ExternalData.pseudoUserRegisterFailedEvent -= GuestRegisterFailed;
 
 			// Stores the account (name and token) for the next start.
 			offlineMode = false;
