@@ -149,7 +149,7 @@ public class ApplicationParametersManager
 		
 		// Subscribed before loading so the export starts once the new slot's equipped assets are
 		// ready.
-		DRANEVIK.Dranevik.finishedLoadingEquippedAssetsEvent += MyEvent;
+		DRANEVIK.Dranevik.finishedLoadingEquippedAssetsEvent += EquippedEvent;
 
 		for(int i = 1; i != pd.usedSlots.Length; ++i)
 		{
@@ -159,9 +159,9 @@ public class ApplicationParametersManager
 
 	}
 
-	private void MyEvent()
+	private void EquippedEvent()
 	{
-		Dranevik.finishedLoadingEquippedAssetsEvent -= MyEvent;
+		Dranevik.finishedLoadingEquippedAssetsEvent -= EquippedEvent;
 		GoBackToVideoApp = true;
 		UIManager.Instance.SetUnbusy();
 		Manager.Instance.sessionMan.RequestState = AppState.eWallpaper;

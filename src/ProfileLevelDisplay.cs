@@ -129,7 +129,7 @@ public class ProfileLevelDisplay : MonoBehaviour
 	}
 
 	[ContextMenu("GetWhichAchievement")]
-	public void sdfkajsdf()
+	public void GetWhichAchievement()
 	{
 		GotAchievement(achievements[this.which].kName);
 	}

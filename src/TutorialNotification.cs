@@ -579,13 +579,13 @@ public class TutorialNotification : NotificationBase {
 		
 		// The highlight waits for the doors to open, while the next notification is requested
 		// straight away.
-		StartCoroutine(GGreyOutButton());
+		StartCoroutine(DelayedGreyOutButton());
 		CheckTutorialStageBeforeGettingNextOne(NotificationsData.Instance.tutorialStage,false);
 		
 	}
 	
 	
-	IEnumerator GGreyOutButton()
+	IEnumerator DelayedGreyOutButton()
     {
 		yield return new WaitForEndOfFrame();
 		
