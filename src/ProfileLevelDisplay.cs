@@ -406,8 +406,6 @@ public class ProfileLevelDisplay : MonoBehaviour
 		SetXp(xp, DranevikProfile.GetRequiredXp(level + 1));
 	}
 
-	static Dictionary<string, int> iz;
-
 	void SetXp(int current, int required)
 	{
 		// A required value of 0 gives infinity or NaN rather than an exception, since this is

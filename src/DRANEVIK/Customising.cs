@@ -489,9 +489,6 @@ namespace DRANEVIK
 
 		private int mPendingSelection;
 		private Sex mPendingSex;
-		static Dictionary<string, int> js;
-
-		static Dictionary<string, int> jt;
 
 		public delegate void HideNotCustDel(bool val);
 
