@@ -410,7 +410,7 @@ public class ProfileLevelDisplay : MonoBehaviour
 	{
 		// A required value of 0 gives infinity or NaN rather than an exception, since this is
 		// float division.
-		float percentage = (float)current / ((float)required);
+		float percentage = (float)current / required;
 
 		xpSlider.value = percentage;
 

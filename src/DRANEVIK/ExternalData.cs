@@ -1088,7 +1088,7 @@ namespace DRANEVIK
 				// The server function is expected to return a JSON object holding a string
 				// "returnedValue". Any other shape throws inside this callback, which skips the
 				// events and RemoveUserServerCode.
-				JsonObject returnedValues = (JsonObject) result.ReturnedValue;
+				JsonObject returnedValues = result.ReturnedValue;
 
 				string returnedValue = returnedValues.GetString("returnedValue");
 
@@ -1155,7 +1155,7 @@ namespace DRANEVIK
 				if (typeStr == "System.Int32")
 				{
 					Debug.LogError("Warning: Int casted to a float: " + (obj is KiiSerialisedData).ToString());
-					return (float)obj.GetInt (objName);
+					return obj.GetInt (objName);
 				}
 				else if (typeStr == "System.Double")
 				{

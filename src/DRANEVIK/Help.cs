@@ -150,7 +150,7 @@ namespace DRANEVIK
 			{
 				UIManager uiMan = SingletonComponent<Manager>.Instance.uiMan;
 				
-				if ((bool)uiMan)
+				if (uiMan)
 				{
                     // The same callback is passed for the button and the close action, so both
                     // dismiss the help the same way.
