@@ -175,8 +175,7 @@ public class NotificationsData : MonoBehaviour
 		{
 			if(e!=null)
 			{
-				string result = "Execution failed : " + e.ToString();
-				Debug.Log(result);
+				Debug.Log("Execution failed : " + e.ToString());
 				return;
 			}
 			else
@@ -261,8 +260,7 @@ public class NotificationsData : MonoBehaviour
 									
 									if(tutorialCompleted)
 									{
-										GameObject tutnot = GameObject.Find("TutorialNotification");
-										Destroy(tutnot);
+										Destroy(GameObject.Find("TutorialNotification"));
 										DownloadingURI();
 										tutorials_ON = false;
 									}
@@ -729,8 +727,7 @@ public class NotificationsData : MonoBehaviour
 			// raw object out of the list.
 			if(theReplacement.name.Equals("videoGems"))
 			{
-				int vidGems = p.GetInt("gemCount");
-				videoGems = vidGems;
+				videoGems = p.GetInt("gemCount");
 				if (videoGemObj == null)
 				{
 					CreateVideoGemsRewardNotif();

@@ -362,15 +362,13 @@ public class OfflineSerialisedData : global::SerialisedData
 		{
 			try
 			{
-				string d = obj.GetString(key);
-				mData[key] = d;
+				mData[key] = obj.GetString(key);
 			}
 			catch (IllegalKiiBaseObjectFormatException exc)
 			{
 				try
 				{
-					bool d = obj.GetBoolean(key);
-					mData[key] = d;
+					mData[key] = obj.GetBoolean(key);
 				}
 				catch (IllegalKiiBaseObjectFormatException exc2)
 				{
@@ -503,8 +501,7 @@ public class OfflineSerialisedData : global::SerialisedData
 	
 	public override JsonArray GetJsonArray(string key)
 	{
-		JsonArray jsonArray = new JsonArray(GetString(key));
-		return jsonArray;
+		return new JsonArray(GetString(key));
 	}
 	
 	public override JsonObject GetJsonObject(string key)

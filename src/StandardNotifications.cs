@@ -93,7 +93,6 @@ public class StandardNotifications: NotificationBase
 
     public void GetNotificationObj()
     {
-        List<string> list;
     }
 
     string VideoAdvertRewardString()

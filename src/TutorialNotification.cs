@@ -213,11 +213,9 @@ public class TutorialNotification : NotificationBase {
 			
 			tutorialStage = tutStage;
 			
-			string[] tutArray = new string[6];
-			
 			// The row must hold at least six entries, read in order as name, localisation key,
-			// type, URL, object URI and picture; the array built above is discarded.
-			tutArray = dTutorialData[tutorialStage];
+			// type, URL, object URI and picture.
+			string[] tutArray = dTutorialData[tutorialStage];
 			dName = tutArray[0];
 			
 			//  This will translate the Notification regardless if you're playing the game

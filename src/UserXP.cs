@@ -124,8 +124,7 @@ public class UserXP : MonoBehaviour
 			
 			
 			// Only the first object in the bucket is used; an empty result would fail here.
-			KiiObject obj = result[0];
-			theUri = obj.Uri;
+			theUri = result[0].Uri;
 			
 			DownloadLevelingAmount(newXp);	
 		});

@@ -180,8 +180,7 @@ public class WallpaperSelectionDisplay : MonoBehaviour
 		}
 		mSelectionSlotIndex = int.Parse(obj.name);
 
-		var vemee = Dranevik.Instance.GetProfile();
-		int current = vemee.GetActiveSlot();
+		int current = Dranevik.Instance.GetProfile().GetActiveSlot();
 
 		if(this.mSelection == current)
 		{
@@ -231,9 +230,7 @@ public class WallpaperSelectionDisplay : MonoBehaviour
 			UIManager.Instance.OpenDoors();
 			Debug.Log("Simply copying");
 
-			string path2 = WallpaperFolder() + "/LWP.bin";
-
-			System.IO.File.Copy(path, path2, true);
+			System.IO.File.Copy(path, WallpaperFolder() + "/LWP.bin", true);
 
 			listContainer.transform.GetChild(mSelectionSlotIndex).GetChild(2).gameObject.SetActive(true);
 		}

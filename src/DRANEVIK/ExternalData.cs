@@ -690,9 +690,7 @@ namespace DRANEVIK
 
 			Debug.LogError ("PSEUDO LOGIN");
 
-			string token = KiiUser.AccessToken;
-
-			KiiUser.LoginWithToken (token, delegate(KiiUser user, System.Exception e) {
+			KiiUser.LoginWithToken (KiiUser.AccessToken, delegate(KiiUser user, System.Exception e) {
 				if (e != null) {
 					VLog.error("Can't Login Pseudo User: {0}", e.ToString());
 
@@ -944,9 +942,7 @@ namespace DRANEVIK
 			{
 				if (kiiPushPlugin != null)
 				{
-					KiiPushInstallation.DeviceType deviceType = KiiPushInstallation.DeviceType.IOS;
-
-					KiiUser.PushInstallation().Uninstall(kiiPushToken, deviceType, new KiiPushInstallationCallback(delegate(Exception e) {
+					KiiUser.PushInstallation().Uninstall(kiiPushToken, KiiPushInstallation.DeviceType.IOS, new KiiPushInstallationCallback(delegate(Exception e) {
 
 						//push uninstall for device
 						kiiPushPlugin.UnregisterPush(new KiiPushPlugin.KiiUnregisterPushCallback(delegate(Exception e1){
@@ -992,9 +988,7 @@ namespace DRANEVIK
 		{
 			if (KiiUser.CurrentUser != null)
 			{
-				bool isVerified = KiiUser.CurrentUser.EmailVerified;
-
-				return isVerified;
+				return KiiUser.CurrentUser.EmailVerified;
 			}
 
 			return false;
@@ -1004,9 +998,7 @@ namespace DRANEVIK
 		{
 			if (user != null)
 			{
-				bool isVerified = user.EmailVerified;
-
-				return isVerified;
+				return user.EmailVerified;
 			}
 
 			return false;
@@ -1016,9 +1008,7 @@ namespace DRANEVIK
 		{
 			if (KiiUser.CurrentUser != null)
 			{
-				KiiUser user = KiiUser.CurrentUser;
-
-				user.Refresh(delegate(KiiUser refreshedUser, Exception e) {
+				KiiUser.CurrentUser.Refresh(delegate(KiiUser refreshedUser, Exception e) {
 
 					if (e != null)
 					{

@@ -34,14 +34,11 @@ namespace DRANEVIK
         {
             mGyroMan = SingletonComponent<Manager>.Instance.gyroMan;
 
-            string tempString;
-
             WebCamDevice[] devices = WebCamTexture.devices;
             // Takes the second camera, or the only one; a device with no camera has no feed.
             if (devices.Length > 0)
             {
-                tempString = devices[devices.Length > 1 ? 1 : 0].name;
-                wct = new WebCamTexture(tempString, 400, 300, 12);
+                wct = new WebCamTexture(devices[devices.Length > 1 ? 1 : 0].name, 400, 300, 12);
                 camMaterial.mainTexture = wct;
                 wct.Play();
             }
@@ -76,8 +73,7 @@ namespace DRANEVIK
         {
             if (mGyroMan.Supported)
             {
-                Quaternion att = mGyroMan.GetAttitude() * rotFix;
-                dummyObject.transform.localRotation = att;
+                dummyObject.transform.localRotation = mGyroMan.GetAttitude() * rotFix;
 
                 float colX = dummyObject.transform.eulerAngles.x;
 

@@ -724,8 +724,7 @@ namespace DRANEVIK
 				// giving an eased return.
 				mDranevikRotationY = Mathf.Lerp(mDranevikRotationY, mDranevikTargetRotationY, Time.deltaTime * mDranevikRotationSpeed);
 			}
-			Quaternion rot = Quaternion.Euler(0, mDranevikRotationY, 0);
-			Dranevik.Instance.gameObject.transform.localRotation = rot;
+			Dranevik.Instance.gameObject.transform.localRotation = Quaternion.Euler(0, mDranevikRotationY, 0);
 
 		}
 

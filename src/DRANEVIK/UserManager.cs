@@ -27,8 +27,7 @@ namespace DRANEVIK
 			// are treated as different users.
 			KiiQuery query = new KiiQuery(KiiClause.Equals(User.USER_FIELD_URI, uri.ToString()));
 
-			KiiBucket bucket = UserManager.GetBucket();
-			KiiQueryResult<KiiObject> result = bucket.Query(query);
+			KiiQueryResult<KiiObject> result = UserManager.GetBucket().Query(query);
 			// Zero matches and more than one match both return null; only a single hit yields a
 			// User, so a null result does not mean "not found".
 			if (result.Count == 0) {
@@ -54,8 +53,7 @@ namespace DRANEVIK
 						KiiClause.StartsWith(User.USER_FIELD_EMAIL, keyword)));
 			}
 			List<User> users = new List<User>();
-			KiiBucket bucket = UserManager.GetBucket();
-			KiiQueryResult<KiiObject> result = bucket.Query(query);
+			KiiQueryResult<KiiObject> result = UserManager.GetBucket().Query(query);
 			foreach(KiiObject obj in result) {
 				users.Add(new User(obj));
 			}

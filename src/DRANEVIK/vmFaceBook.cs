@@ -192,9 +192,7 @@ public class vmFaceBook  {
 	public void PostFeed(string pfLink, string pfLinkName, string pfLinkCaption, string pfLinkDesc, string pfPicURL,  fbDelegateCB postFeedCB = null) {
 		if (IsLoggedIn()) {
 			mPostFeedCB = postFeedCB;
-			Dictionary<string, string[]> dictguy = null;
-
-			FB.Feed(string.Empty, pfLink, pfLinkName, pfLinkCaption, pfLinkDesc, pfPicURL, string.Empty, string.Empty, string.Empty, string.Empty, dictguy,PostFeedCB);
+			FB.Feed(string.Empty, pfLink, pfLinkName, pfLinkCaption, pfLinkDesc, pfPicURL, string.Empty, string.Empty, string.Empty, string.Empty, null,PostFeedCB);
 		}
 	}
 	// Callback for post feed
