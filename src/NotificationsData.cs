@@ -26,7 +26,7 @@ public class NotificationsData : MonoBehaviour
 	
 	// Public ints for switching between Customising and GemsShop
 	[HideInInspector]
-	public int whichPartOfCustomisingScene = 2;
+	public int whichPartOfCustomisingScene = (int)CustomiseScene.eWardrobe;
 	[HideInInspector]
 	public int tutorialStage = 1;// ONLY USED FOR A TEST, THIS GETS OVER WRITTEN WHEN DATA IS LOADED FROM KII
 	

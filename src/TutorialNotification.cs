@@ -476,7 +476,7 @@ public class TutorialNotification : NotificationBase {
 			
 			case 4:
 			
-				NotificationsData.Instance.whichPartOfCustomisingScene = 2;
+				NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eWardrobe;
 				Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 				Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 				UIManager.Instance.CloseDranevikDoors(false);
@@ -489,7 +489,7 @@ public class TutorialNotification : NotificationBase {
 			break;
 			
 			case 5:
-			NotificationsData.Instance.whichPartOfCustomisingScene = 2;
+			NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eWardrobe;
 			Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 			Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 			UIManager.Instance.CloseDranevikDoors(false);
@@ -503,7 +503,7 @@ public class TutorialNotification : NotificationBase {
 			
 			
 			case 6:
-			NotificationsData.Instance.whichPartOfCustomisingScene = 1;
+			NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eCustomising;
 			Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 			Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 			UIManager.Instance.CloseDranevikDoors(false);
@@ -514,7 +514,7 @@ public class TutorialNotification : NotificationBase {
 			break;
 			
 			case 7:
-			NotificationsData.Instance.whichPartOfCustomisingScene = 1;
+			NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eCustomising;
 			Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 			Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 			UIManager.Instance.CloseDranevikDoors(false);
@@ -526,7 +526,7 @@ public class TutorialNotification : NotificationBase {
 			
 			case 8:
 			NotificationsData.Instance.StopRandomFootHighlight = true;
-			NotificationsData.Instance.whichPartOfCustomisingScene = 2;
+			NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eWardrobe;
 			Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 			Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 			UIManager.Instance.CloseDranevikDoors(false);
@@ -540,7 +540,7 @@ public class TutorialNotification : NotificationBase {
 			case 10:
 			case 11:
 			case 12:
-			NotificationsData.Instance.whichPartOfCustomisingScene = 2;
+			NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eWardrobe;
 			Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 			Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 			UIManager.Instance.CloseDranevikDoors(false);
@@ -553,7 +553,7 @@ public class TutorialNotification : NotificationBase {
 			
 			case 13:
 			
-			NotificationsData.Instance.whichPartOfCustomisingScene = 2;
+			NotificationsData.Instance.whichPartOfCustomisingScene = (int)CustomiseScene.eWardrobe;
 			Manager.Instance.sessionMan.SubScene = NotificationsData.Instance.whichPartOfCustomisingScene;
 			Manager.Instance.sessionMan.RequestState = AppState.eCustomise;
 			UIManager.Instance.CloseDranevikDoors(false);

@@ -1,8 +1,7 @@
 namespace DRANEVIK
 {
 	/// <summary>
-	/// The customise sub-screen that SessionManager.SubScene selects. The tutorial writes the
-	/// raw 1 (customising screen) and 2 (wardrobe screens).
+	/// The customise sub-screen that SessionManager.SubScene selects.
 	/// </summary>
 	public enum CustomiseScene
 	{

@@ -549,7 +549,7 @@ namespace DRANEVIK
 			{
 				mNotificationsPrefab = Instantiate (notificationsPrefab) as GameObject;
 			    mNotificationsPrefab.transform.parent = mUIMan.Root.transform;
-			    mNotificationsPrefab.transform.localPosition = new Vector3(0f,0f, 0);
+			    mNotificationsPrefab.transform.localPosition = Vector3.zero;
 				mNotificationsPrefab.transform.localScale = Vector3.one;
 			    mNotificationsPrefab.name = "NotificationsPanel";
 
@@ -589,7 +589,7 @@ namespace DRANEVIK
 			mScreenFlash.name = "ScreenFlash";
 			mScreenFlash.transform.parent = mUIMan.Root.transform;
 			mScreenFlash.transform.localScale = Vector3.one;
-			mScreenFlash.transform.localPosition = new Vector3(0, 0, 0);
+			mScreenFlash.transform.localPosition = Vector3.zero;
 
 			// Get Screen Flash Image Component
 			GameObject screenFlashSpr = GameObject.FindWithTag("ScreenFlashImage");
