@@ -110,7 +110,7 @@ public class CloudTests
 		}
 	}
 
-	// Job 3's postcard share: the image is saved, uploaded and published at a URL that serves it;
+	// The postcard share: the image is saved, uploaded and published at a URL that serves it;
 	// a share that fails answers once with no URL, and the next one publishes once.
 	[Fact]
 	public void PostcardIsPublishedAtAUrlThatServesTheImage()

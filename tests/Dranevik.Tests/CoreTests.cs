@@ -17,7 +17,7 @@ public class CoreTests
 		go.SendMessage("OnPress", false);
 	}
 
-	// Job 1: storage denied -> the two-button pop-up; OK asks again (denied again -> the pop-up
+	// Storage denied -> the two-button pop-up; OK asks again (denied again -> the pop-up
 	// again); once the user grants it on the device, OK gets it, the pop-up goes and home shows.
 	[Fact]
 	public void StartWithStorageDeniedShowsPopUpAndOkAsksAgainUntilGranted()
@@ -55,7 +55,7 @@ public class CoreTests
 		Assert.True(EngineHost.QuitRequested);
 	}
 
-	// Job 18: in place at once with the backdrop fade at 0 (slide off as written), button text,
+	// In place at once with the backdrop fade at 0 (slide off as written), button text,
 	// disabled buttons, icon, an added sprite with its spacing, then the time-out closes it.
 	[Fact]
 	public void PopUpShowsTextStateIconSpriteAndTimesOut()

@@ -64,7 +64,7 @@ public class EditorTests
 		return stored;
 	}
 
-	// Job 19: from the home screen into the editor, a swipe picks the next chin, and Exit goes home
+	// From the home screen into the editor, a swipe picks the next chin, and Exit goes home
 	// with the slot's saved look holding the new choice, and the tour's home card shown again.
 	[Fact]
 	public void SwipeThenExitSavesTheNewChoice()
@@ -161,7 +161,7 @@ public class EditorTests
 		Assert.Equal("X123", StoredProfile().usedSlots);
 	}
 
-	// Job 23: the small widgets: toggle, pressed sprite, slot slide, face frame offset, item tags,
+	// The small widgets: toggle, pressed sprite, slot slide, face frame offset, item tags,
 	// avatar part names and the asset-load failure event.
 	[Fact]
 	public void WidgetsShowTheirState()

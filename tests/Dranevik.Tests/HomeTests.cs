@@ -46,7 +46,7 @@ public class HomeTests
 		return y > 180.0f ? y - 360.0f : y;
 	}
 
-	// Job 14: the buttons are laid out, a drag turns Dranevik and he eases back, a tap on him
+	// The buttons are laid out, a drag turns Dranevik and he eases back, a tap on him
 	// poses (a second tap within 0.3 s is ignored), and the buttons route to the menus, the
 	// profile and the editor; a menu's close button and the back key close it.
 	[Fact]
@@ -97,7 +97,7 @@ public class HomeTests
 		Assert.Equal((int)CustomiseScene.eSelect, Manager.Instance.sessionMan.SubScene);
 	}
 
-	// Job 15: a tap on the capture button flashes, saves a picture under the pictures folder and
+	// A tap on the capture button flashes, saves a picture under the pictures folder and
 	// shows the export pop-up; Close closes it; View opens the image; the next capture gets a new
 	// name. The first is taken at the tour's first card: it is the tour's hit, and the next stage
 	// names another button, which greys out no pop-up button.
@@ -136,7 +136,7 @@ public class HomeTests
 		Assert.True(File.Exists(Path.Combine(folder, "Dranevik1.jpg")));
 	}
 
-	// Job 16: holding the capture button records; on release Dranevik plays it back at pitch 1.4
+	// Holding the capture button records; on release Dranevik plays it back at pitch 1.4
 	// moving his mouth while the button is off, then the button comes back.
 	[Fact]
 	public void CaptureHoldRecordsThenTalksWithMouthAndButtonComesBack()
@@ -175,7 +175,7 @@ public class HomeTests
 		Assert.Single(handlers.GetInvocationList());
 	}
 
-	// Job 17: the home screen shows the initial overlay by itself the first time; the back key
+	// The home screen shows the initial overlay by itself the first time; the back key
 	// (like a tap) closes each page, the last one closing the chain; the help button's overlay blocks dragging and
 	// closes on a tap; the once-only topics are saved, so nothing shows after a restart.
 	[Fact]
@@ -225,7 +225,7 @@ public class HomeTests
 		return hud;
 	}
 
-	// Job 24: the HUD shows the back camera feed, follows the gyro, and a snapshot writes a PNG
+	// The HUD shows the back camera feed, follows the gyro, and a snapshot writes a PNG
 	// (the same file each time) and moves the button along. A device with one camera, held in
 	// landscape right, shows that camera and keeps the gyro's turn.
 	[Fact]
@@ -251,7 +251,7 @@ public class HomeTests
 		Assert.Equal(1.0f, one.dummyObject.transform.localRotation.w, 3);
 	}
 
-	// Job 25: the banner stays off, so the bottom row keeps its place (130 up, not 300).
+	// The banner stays off, so the bottom row keeps its place (130 up, not 300).
 	[Fact]
 	public void BannerStaysOffAndBottomRowKeepsItsPlace()
 	{

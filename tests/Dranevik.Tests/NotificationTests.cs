@@ -64,7 +64,7 @@ public class NotificationTests
 		return found[0];
 	}
 
-	// Job 10: once the tour is swiped away, the daily-gems notice and the app's notices fill the
+	// Once the tour is swiped away, the daily-gems notice and the app's notices fill the
 	// three slots in importance order; a tap on the daily gems opens the profile menu; a
 	// swiped-away notice is remembered and stays hidden on the next start; the video-gems notice
 	// is saved and comes back.
@@ -101,7 +101,7 @@ public class NotificationTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 9: two apps' rewards show as notices once the tour is swiped away; a tap on the first
+	// Two apps' rewards show as notices once the tour is swiped away; a tap on the first
 	// cashes it in, the second, asked for while the first holds the lock, waits and runs after it,
 	// and the HUD shows the gems.
 	[Fact]
@@ -127,7 +127,7 @@ public class NotificationTests
 		Assert.Equal((gems + 12).ToString(), GameObject.Find("GemButton/Gems").GetComponent<UILabel>().text);
 	}
 
-	// Job 11: a new player gets the tour's first row on the home screen, a button hit (a capture)
+	// A new player gets the tour's first row on the home screen, a button hit (a capture)
 	// advances it; a stage naming a button greys out the others, so only the named one advances it and the
 	// next card shows; back home a "show" stage is shown again and an "advance" stage moves on,
 	// and the last hit saves completion.

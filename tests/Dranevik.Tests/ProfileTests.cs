@@ -54,7 +54,7 @@ public class ProfileTests
 		obj.SaveOffline();
 	}
 
-	// Job 1 (second half): on the first start a new guest signs in, the default profile (male,
+	// On the first start a new guest signs in, the default profile (male,
 	// slot 1) is loaded, then the app goes home. With the cloud unreachable nobody is signed in:
 	// the no-internet pop-up, whose OK tries again.
 	[Fact]
@@ -102,7 +102,7 @@ public class ProfileTests
 		Assert.Equal(AppState.eHome, Manager.Instance.sessionMan.RequestState);
 	}
 
-	// Job 2: "ExportModel" for the active slot asks for the wallpaper state.
+	// "ExportModel" for the active slot asks for the wallpaper state.
 	[Fact]
 	public void ExportModelLaunchForTheActiveSlotRequestsWallpaper()
 	{
@@ -117,7 +117,7 @@ public class ProfileTests
 		Assert.Equal("com.DRANEVIK.VMV", ApplicationParametersManager.GoBackToAppTarget);
 	}
 
-	// Job 5: a stored profile with keys missing loads with the defaults; an unreadable one is
+	// A stored profile with keys missing loads with the defaults; an unreadable one is
 	// hard-reset to a male slot 1, which replaces it in the store.
 	[Fact]
 	public void ProfileMissingKeysGetsDefaultsAndACorruptOneIsHardReset()
@@ -169,7 +169,7 @@ public class ProfileTests
 		info.Save((obj, e) => { });
 	}
 
-	// Job 8: the HUD's gem button opens the profile menu, whose gift loads and is available; it
+	// The HUD's gem button opens the profile menu, whose gift loads and is available; it
 	// is claimed once (gems added, the HUD shows them), then not available; offline the menu
 	// shows "not signed in".
 	[Fact]
@@ -248,7 +248,7 @@ public class ProfileTests
 		Assert.Equal(0, rewards.GetReward(1));
 	}
 
-	// Job 12: the profile menu (the HUD's gem button) shows the level labels and the achievement
+	// The profile menu (the HUD's gem button) shows the level labels and the achievement
 	// list loaded with the profile; an achievement got shows the hand-in button and is saved.
 	[Fact]
 	public void AchievementGotIsSavedAndReadBack()
@@ -271,7 +271,7 @@ public class ProfileTests
 		Assert.Equal("Completed", stored);
 	}
 
-	// Job 13: UserXP as written: its Start leaves the level-up check off.
+	// UserXP as written: its Start leaves the level-up check off.
 	[Fact]
 	public void UserXpStartLeavesTheLevelUpCheckOff()
 	{
@@ -293,7 +293,7 @@ public class ProfileTests
 		return GameObject.Find("WallpaperSelection/List").transform;
 	}
 
-	// Job 20: the slot list; selecting a slot whose exported model exists copies it to LWP.bin
+	// The slot list; selecting a slot whose exported model exists copies it to LWP.bin
 	// and ticks the entry; the LWP button launches the wallpaper app; the back key goes home.
 	// Selecting the active slot exports its avatar to its model file and LWP.bin, launches the
 	// video app that asked and goes home. The tour's first card stays up: this screen is out of the tour.

@@ -11,7 +11,7 @@ public class SocialTests
 		TestApp.Reset();
 	}
 
-	// Job 21: log in, friends (none before they load), a random one of them, its picture, and a
+	// Log in, friends (none before they load), a random one of them, its picture, and a
 	// feed post whose callback already sees the post's success, as does a post with no callback.
 	[Fact]
 	public void FriendsComeFromTheGraphAndAPostSucceeds()
@@ -57,7 +57,7 @@ public class SocialTests
 		Assert.Equal("Service unavailable", fb.GetLastError());
 	}
 
-	// Job 22: a reported purchase marks a non-consumable owned, leaves a consumable unmarked, and
+	// A reported purchase marks a non-consumable owned, leaves a consumable unmarked, and
 	// credits nothing (crediting is off as written).
 	[Fact]
 	public void AReportedPurchaseMarksOnlyNonConsumablesOwned()
