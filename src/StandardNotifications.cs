@@ -1,5 +1,4 @@
 using DRANEVIK;
-using System.Collections.Generic;
 using JsonOrg;
 using KiiCorp.Cloud.Storage;
 using DRANEVIK.Inventory;
